@@ -1,0 +1,173 @@
+using System.Collections.Concurrent;
+using Eco.Welbeto.Interfaces;
+using Eco.Shared.Utils;
+
+namespace Eco.Welbeto.Helpers
+{
+    public class Timers
+    {
+        public static bool NeedsInit
+        (
+            ConcurrentDictionary<IWelbetoTickable, string> tickables
+        )
+        {
+            bool result = tickables != null && !tickables.IsEmpty == true && tickables.Any
+            (
+                i => i.Key != null && i.Key.IsActive == true && i.Key.IsInitialized == false
+            );
+
+            return result;
+        }
+        public static bool NeedsInit
+        (
+            ConcurrentDictionary<IWelbetoSchedulable, string> schedulables
+        )
+        {
+            bool result = schedulables != null && !schedulables.IsEmpty == true && schedulables.Any
+            (
+                i => i.Key != null && i.Key.IsActive == true && i.Key.IsInitialized == false
+            );
+
+            return result;
+        }
+        public static bool NeedsReset
+        (
+            ConcurrentDictionary<IWelbetoSchedulable, string> schedulables
+        )
+        {
+            bool result = schedulables != null && !schedulables.IsEmpty == true && schedulables.Any
+            (
+                i => i.Key != null 
+                && i.Key.IsTriggering == true
+                && Timezones.GetCurrentTime().Value.Hour == i.Key.Hour
+                && Timezones.GetCurrentTime().Value.Minute != i.Key.Minutes
+            );
+
+            return result;
+        }
+        public static bool NeedsTick
+        (
+            ConcurrentDictionary<IWelbetoTickable, string> tickables
+        )
+        {
+            bool result = tickables != null && !tickables.IsEmpty == true && tickables.Any
+            (
+                t => t.Key != null 
+                && t.Key.IsActive == true 
+                && t.Key.IsInitialized == true 
+            );
+
+            return result;
+        }
+        public static bool NeedsTrigger
+        (
+            ConcurrentDictionary<IWelbetoTickable, string> tickables
+        )
+        {
+            bool result = tickables != null && !tickables.IsEmpty == true && tickables.Any
+            (
+                t => t.Key != null
+                && t.Key.IsActive == true
+                && t.Key.IsInitialized == true
+                && t.Key.TimeLeft <= 0.0f
+            );
+
+            return result;
+        }
+
+        public static bool NeedsTrigger
+        (
+            ConcurrentDictionary<IWelbetoSchedulable, string> trigerables
+        )
+        {
+            bool result = trigerables != null && !trigerables.IsEmpty == true && trigerables.Any
+            (
+                t => t.Key != null
+                && t.Key.IsActive == true
+                && t.Key.IsInitialized == true
+                && t.Key.Hour.Equals(Timezones.GetCurrentTime().Value.Hour)
+                && t.Key.Minutes.Equals(Timezones.GetCurrentTime().Value.Minute)
+                && Timezones.GetCurrentTime().Value.Second.Equals(0)
+            );
+
+            return result;
+        }
+
+        public static bool NeedsTick
+        (
+            ConcurrentDictionary<IWelbetoSchedulable, string> trigerables
+        )
+        {
+            bool result = trigerables != null && !trigerables.IsEmpty == true && trigerables.Any
+            (
+                t => t.Key != null
+                && t.Key.IsActive == true
+                && t.Key.IsInitialized == true
+                && t.Key.IsTriggering == false
+            );
+
+            return result;
+        }
+
+        public static bool IsGlobalEnabled
+        (
+            string name
+        )
+        {
+            TimerManager.InterfacesEnabled.TryGetValue(name, out bool result);
+
+            return result;
+        }
+
+        internal static void PopulateTimedTypesEnableLists()
+        {
+            Type schedulabktable = typeof(IWelbetoSchedulable);
+
+            var iSchedulableFoundTypes = AppDomain.CurrentDomain.GetAssemblies().SelectMany
+            (
+                assembly => assembly.GetTypes()
+            ).Where
+            (
+                type => schedulabktable.IsAssignableFrom(type) 
+                && type.IsClass == true
+            );
+
+            if (iSchedulableFoundTypes != null && iSchedulableFoundTypes.Any() == true)
+            {
+                iSchedulableFoundTypes.ForEach
+                (x =>
+                { 
+                    TimerManager.InterfacesEnabled.TryAdd
+                    (
+                        x.FullName, 
+                        true
+                    );
+                });
+            }
+
+            Type tickable = typeof(IWelbetoTickable);
+
+            var iTickableFoundTypes = AppDomain.CurrentDomain.GetAssemblies().SelectMany
+            (
+                assembly => assembly.GetTypes()
+            ).Where
+            (
+                type => tickable.IsAssignableFrom(type) 
+                && type.IsClass == true
+            );
+
+            if (iTickableFoundTypes != null && iTickableFoundTypes.Any() == true)
+            {
+                iTickableFoundTypes.ForEach
+                (x =>
+                {
+                    TimerManager.InterfacesEnabled.TryAdd
+                    (
+                        x.FullName,
+                        true
+                    );
+                });
+            }
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Eco.Welbeto
+{
+    internal class Patches
+    {
+    }
+}
