@@ -153,7 +153,7 @@ namespace Eco.Welbeto.Helpers
             if (IsServerVersionPresent().IsPresent == false)
             {
                 string message = Textual.Localize("Impossible to determine Eco Server version!");
-                Eco.EM.Framework.Logging.Textual.WriteLine(ConsoleColor.Blue, message, true, Log.LogType.Warn);
+                Textual.WriteLine(ConsoleColor.Blue, message, true, Log.LogType.Warn);
                 return;
             }
 

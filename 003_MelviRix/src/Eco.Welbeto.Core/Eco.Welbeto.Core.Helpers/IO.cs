@@ -6,7 +6,7 @@ using Eco.EM.Framework.Logging;
 
 namespace Eco.Welbeto.Helpers
 {
-    public class IO
+    public partial class IO
     {
         /// <summary>
         /// Checks if directory exists, if not creates one.

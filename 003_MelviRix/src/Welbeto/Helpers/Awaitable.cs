@@ -1,7 +1,6 @@
 using Eco.Gameplay.Players;
 using Eco.Shared.Localization;
 using Eco.Shared.Networking;
-using NetFabric.Hyperlinq;
 
 namespace Eco.Welbeto.Helpers
 {
