@@ -47,7 +47,7 @@ namespace Eco.EM.Framework.Groups
         }
     }
 
-    public class GroupsManagerData
+    public partial class GroupsManagerData
     {
         public HashSet<Group> Groups { get; } = new();
 

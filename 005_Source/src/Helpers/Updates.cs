@@ -92,10 +92,10 @@ namespace Eco.Welbeto.ChatTags.Helpers
         internal static void UpdateTagConfig(ChatTag tag)
         {
             tag.TagString = Style.FormatTagString(tag);
-            tag.ChatString = Style.FormatTagString(tag, isChatString: true);
+            tag.ChatString = Style.FormatTagString(tag, formatForChat: true);
             tag.TooltipString = Style.FormatTooltipString(tag);
-            tag.UIString = Style.FormatTagString(tag, forUI: true);
-            tag.ObjectivesString = Style.FormatTagString(tag, isObjectiveString: true);
+            tag.UIString = Style.FormatTagString(tag, formatForUI: true);
+            tag.ObjectivesString = Style.FormatTagString(tag, formatForObjectives: true);
             if (tag.Members.Any())
                 foreach (Member member in tag.Members)
                     UpdateUserStrings(member);

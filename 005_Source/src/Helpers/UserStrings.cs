@@ -5,8 +5,8 @@ using Eco.Gameplay.Utils;
 using Eco.Welbeto.ChatTags.Entities;
 using Eco.Welbeto.Entities;
 using Eco.Welbeto.Helpers;
-using Eco.Welbeto.Managers;
 using Eco.Shared.Localization;
+using Player = Eco.Welbeto.Helpers.Player;
 using System.Text;
 using static Eco.Welbeto.ChatTags.Config;
 

@@ -11,7 +11,7 @@ namespace Eco.Shared.Localization
         public override string ToString() => text ?? "";
     }
 
-    public static class Localizer
+    public static partial class Localizer
     {
         public static LocString DoStr(string text) => new(text);
         public static string LocalizeString(string text) => text;

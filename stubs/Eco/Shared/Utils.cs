@@ -16,7 +16,7 @@ namespace Eco.Shared.Utils
         public static string Link(string text, string link) => $"<link=\"{link}\">{text}</link>";
     }
 
-    public static class EnumerableExtensions
+    public static partial class EnumerableExtensions
     {
         public static void ForEach<T>(this IEnumerable<T> items, Action<T> action)
         {

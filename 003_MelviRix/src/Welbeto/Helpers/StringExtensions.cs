@@ -3,7 +3,7 @@ namespace Eco.Welbeto.Helpers
     /// <summary>
     /// Extension forms of <see cref="Textual"/>'s localization.
     /// </summary>
-    public static class StringExtensions
+    public static partial class StringExtensions
     {
         public static string LocalizeStr(this string text) => Textual.LocalizeStr(text);
 

@@ -83,8 +83,8 @@ namespace Eco.Welbeto.ChatTags.Helpers
 
             if (Directory.Exists(path))
             {
-                Textual.WriteLine(text, true, Log.LogType.Warning);
-                Textual.WriteLine(text2, true, Log.LogType.Warning);
+                Textual.WriteLine(text, true, Log.LogType.Warn);
+                Textual.WriteLine(text2, true, Log.LogType.Warn);
             }
         }
 
@@ -123,7 +123,7 @@ namespace Eco.Welbeto.ChatTags.Helpers
             {
                 string message = Textual.LocalizeFormat("Fixed wrong properties of {0} tag. It is an EMGroup tag, it cannot be self assigned.", tag.TagName);
                 tag.FixSelfAssigned();
-                Textual.WriteLine(ConsoleColor.White, message, true, Log.LogType.Warning);
+                Textual.WriteLine(ConsoleColor.White, message, true, Log.LogType.Warn);
             }
         }
 

@@ -18,6 +18,13 @@ namespace Eco.Welbeto.ChatTags
             Eco.Welbeto.Errors.ErrorConsole(console, reason);
         }
 
+        internal static void ErrorConsoleWrongColorValue(string colorCategory, string wrongValue)
+        {
+            string console = Textual.LocalizeFormat("Color value {0} set for {1} is not valid. Default color will be used.", wrongValue, colorCategory);
+            string reason = Textual.LocalizeStr("Make sure you either use HEX color code or one of the 16 available color names.");
+            Eco.Welbeto.Errors.ErrorConsole(console, reason);
+        }
+
         internal static void ErrorConsoleWrongBracketsColorValue(string colorCategory, string wrongValue)
         {
             string console = Textual.LocalizeFormat("Brackets color value {0} set for {1} is not valid. Default color will be used.", wrongValue, colorCategory);
@@ -29,6 +36,12 @@ namespace Eco.Welbeto.ChatTags
         {
             Eco.Welbeto.Errors.ErrorConsole(Textual.LocalizeFormat("Brackets characters {0} set for {1} is are not valid. Default brackets will be used.", wrongValue, colorCategory));
         }
+
+        internal static void ErrorConsole(string message, string reason = null) => Eco.Welbeto.Errors.ErrorConsole(message, reason);
+
+        internal static void ErrorConsoleLoadingData(string file, Exception ex) => Eco.Welbeto.Errors.ErrorConsoleLoadingData(file, ex);
+
+        internal static void ErrorConsoleSavingData(string file, Exception ex) => Eco.Welbeto.Errors.ErrorConsoleSavingData(file, ex);
 
         internal static void ErrorConsoleUnableConfig(string file)
         {

@@ -4,10 +4,11 @@ using Eco.Welbeto.ChatTags.Helpers;
 using Eco.Welbeto.Helpers;
 using System.Runtime.CompilerServices;
 
-using EM = Eco.Welbeto.ChatTags.Helpers.EM;
+using Eco.Shared.Utils;
 
 namespace Eco.Welbeto.ChatTags
 {
+    using EM = Eco.Welbeto.ChatTags.Helpers.EM;
 
     internal static class Logic
     {
@@ -86,9 +87,9 @@ namespace Eco.Welbeto.ChatTags
             {
                 tag.TagString = Style.FormatTagString(tag);
                 tag.TooltipString = Style.FormatTooltipString(tag);
-                tag.UIString = Style.FormatTagString(tag, uiTag: true);
-                tag.ChatString = Style.FormatTagString(tag, uiTag: false, chatTag: true);
-                tag.ObjectivesString = Style.FormatTagString(tag, uiTag: false, chatTag: false, objTag: true);
+                tag.UIString = Style.FormatTagString(tag, formatForUI: true);
+                tag.ChatString = Style.FormatTagString(tag, formatForUI: false, formatForChat: true);
+                tag.ObjectivesString = Style.FormatTagString(tag, formatForUI: false, formatForChat: false, formatForObjectives: true);
                 
                 ChatTagsDirector.Config.PlayerTags.Add(tag);
 

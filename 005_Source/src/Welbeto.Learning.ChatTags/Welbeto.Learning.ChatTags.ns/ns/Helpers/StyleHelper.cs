@@ -224,7 +224,7 @@ namespace Eco.Welbeto.ChatTags.Helpers
             {
                 try
                 {
-                    if (type == Config.TagType.Normal)
+                    if (type == Config.TagType.Manual)
                     {
                         if (tag.Members != null && tag.Members.Count > 0)
                         {

@@ -4,6 +4,7 @@ using Eco.EM.Framework.Groups;
 using Eco.Gameplay.Players;
 using Eco.Welbeto.ChatTags.Entities;
 using Eco.Welbeto.Helpers;
+using Player = Eco.Welbeto.Helpers.Player;
 
 namespace Eco.Welbeto.ChatTags.Helpers
 {

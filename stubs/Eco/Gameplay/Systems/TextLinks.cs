@@ -1,0 +1,21 @@
+// Stand-in of the Eco server's text links (Eco.Gameplay.Systems.TextLinks): a link shows its content; the
+// player can hover over it (see Eco.StandIn.Hover). The link names the object as "Type:Name".
+using Eco.Shared.Localization;
+
+namespace Eco.Gameplay.Systems.TextLinks
+{
+    /// <summary>Something that can be shown as a link.</summary>
+    public partial interface ILinkable
+    {
+        LocString UILinkContent();
+    }
+
+    public static partial class TextLinkExtensions
+    {
+        /// <summary>A link to the object, showing its content.</summary>
+        public static LocString UILink(this ILinkable target) => target.UILink(target.UILinkContent());
+
+        /// <summary>A link to the object, showing the given content.</summary>
+        public static LocString UILink(this ILinkable target, LocString content) => new($"<link=\"{StandIn.Hover.LinkId(target)}\">{content}</link>");
+    }
+}
