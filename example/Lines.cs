@@ -82,7 +82,7 @@ namespace EcoServer
             var user = UserNamed(words[0]);
             var text = string.Join(' ', words.Skip(1));
             if (text.StartsWith('/')) ChatCommands.Run(user, text);
-            else Out.Show("chat", user.Name, text);
+            else Out.Show("chat", user.MarkedUpChatTag, text);
         }
 
         /// <summary>rcon /COMMAND: a command typed in the server's RCON console.</summary>

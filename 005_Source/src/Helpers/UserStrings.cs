@@ -161,7 +161,7 @@ namespace Eco.Welbeto.ChatTags.Helpers
             StringBuilder sb = new();
 
             //Add space if enabled
-            if (ChatTagsDirector.Config.SpaceBetweenTagAndNameChat)
+            if (dictionary == ChatTagsDirector.TagStringMembersUI ? ChatTagsDirector.Config.SpaceBetweenTagAndNameUI : ChatTagsDirector.Config.SpaceBetweenTagAndNameChat)
                 sb.Append(' ');
 
             //Add user name

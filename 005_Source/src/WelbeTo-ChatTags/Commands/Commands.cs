@@ -569,6 +569,7 @@ namespace Eco.Welbeto.ChatTags
                     ChatTagsDirector.Config.PlayerTags.Remove(targetTag);
                     ConfigFiles.SaveConfig();
                     Updates.UpdateAllUserStrings();
+                    targetTag.GetAllTagUsers().ForEach(Updates.UpdateUserStrings);
                     var dt1 = Textual.LocalizeFormat("Removed player chat tag {0}", Style.FormatSingleTag(targetTag));
                     var dt2 = Textual.LocalizeFormat("{0} removed player chat tag {1}", chatClient.Name, tagNameSanitized);
 

@@ -116,6 +116,7 @@ namespace Eco.Welbeto.ChatTags
                 ChatTagsDirector.Config.PlayerTags.Remove(tag);
 
                 Updates.UpdateAllUserStrings();
+                tag.GetAllTagUsers().ForEach(Updates.UpdateUserStrings);
                 ConfigFiles.SaveConfig();
             }
         }

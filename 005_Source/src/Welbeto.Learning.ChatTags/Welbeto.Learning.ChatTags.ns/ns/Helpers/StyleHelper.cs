@@ -195,8 +195,8 @@ namespace Eco.Welbeto.ChatTags.Helpers
             // Underline
             if (tag.Underline)
             {
-                sb.Append("<color=" + tag.Color + ">");
                 sb.Append("</u>");
+                sb.Append("</color>");
             }
             // Italic
             if (tag.Italic)
