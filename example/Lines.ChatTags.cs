@@ -47,9 +47,10 @@ namespace EcoServer
         [Line("look")]
         private static void Look(string[] words)
         {
+            var viewer = UserNamed(words[0]).Name;
             var other = UserNamed(words[1]);
-            Out.Show(words[0], "name tag", other.MarkedUpName);
-            Out.Show(words[0], "reputation", other.MarkedUpReputationAndName);
+            Out.Show(viewer, "name tag", other.MarkedUpName);
+            Out.Show(viewer, "reputation", other.MarkedUpReputationAndName);
         }
     }
 }
