@@ -5,8 +5,8 @@ namespace Eco.Welbeto.Helpers
     /// </summary>
     public static partial class Format
     {
-        /// <summary>Two columns: the name padded to its width, then the value padded to its width, then the extra text.</summary>
-        public static string TextDisplayColumn(string name, int nameWidth, string value, int valueWidth, string extra = null)
-            => name.PadRight(nameWidth) + (value ?? "").PadRight(valueWidth) + extra;
+        /// <summary>Two columns: the name and that many tabs, the value and that many tabs, then the extra text.</summary>
+        public static string TextDisplayColumn(string name, int nameTabs, string value, int valueTabs, string extra = null)
+            => name + new string('\t', nameTabs) + value + new string('\t', valueTabs) + extra;
     }
 }
