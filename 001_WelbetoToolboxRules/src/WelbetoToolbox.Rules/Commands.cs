@@ -347,7 +347,7 @@ namespace Eco.Welbeto.Rules
         {
             try
             {
-                Chat.SendPlayerConf(true, user, RulesDirector.RulesNotification);
+                Chat.SendPlayerConf(true, user, TokenReplacer.ReplaceTokens(RulesDirector.RulesNotification, user));
             }
             catch (Exception)
             {
