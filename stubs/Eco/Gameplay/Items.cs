@@ -1,4 +1,4 @@
-// Stand-in of the Eco server's items (Eco.Gameplay.Items, Eco.Mods.TechTree): items and a player's toolbar.
+// Stand-in of the Eco server's items (Eco.Gameplay.Items, Eco.Mods.TechTree): items, food, and a player's toolbar.
 using Eco.Gameplay.Items;
 
 namespace Eco.Gameplay.Items
@@ -7,6 +7,8 @@ namespace Eco.Gameplay.Items
     {
         public override string ToString() => GetType().Name;
     }
+
+    public partial class FoodItem : Item { }
 
     /// <summary>A player's inventory: here only the toolbar.</summary>
     public partial class Inventory

@@ -36,4 +36,10 @@ namespace Eco.Shared.Utils
         public static implicit operator LazyResult(Result result) => new(result);
         public static implicit operator bool(LazyResult result) => result?.Success ?? false;
     }
+
+    /// <summary>The one instance of a server-wide type.</summary>
+    public static partial class Singleton<T> where T : new()
+    {
+        public static T Obj { get; } = new();
+    }
 }

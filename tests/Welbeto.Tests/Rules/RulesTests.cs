@@ -118,12 +118,12 @@ namespace Welbeto.Tests.Rules
             AllPrevented(server);
             var output = server.Run([Admin, "join Bob", "answer Bob yes", "say Bob /rules-accept", .. Acts]);
             Assert.DoesNotContain(Deny, output);
-            Assert.Equal(4, output.Split(": allowed").Length - 1);
+            Assert.All(ActionNames, name => Assert.Contains($"[Bob] {name}: allowed", output));
 
             output = server.Run([Admin, "join Bob", "say Ann /rules-enable false", "logout Bob", "join Cid", .. Acts.Select(a => a.Replace("Bob", "Cid"))]);
             Assert.Contains("[Ann] chat: <color=#50C878>[WelbetoToolbox]: </color>Server Rules is now disabled.", output);
             Assert.DoesNotContain(Deny, output);
-            Assert.Equal(4, output.Split(": allowed").Length - 1);
+            Assert.All(ActionNames, name => Assert.Contains($"[Cid] {name}: allowed", output));
         }
 
         [Fact]
