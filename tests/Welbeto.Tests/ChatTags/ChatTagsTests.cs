@@ -105,7 +105,7 @@ namespace Welbeto.Tests.ChatTags
             Assert.Contains("[Ann] chat: <color=#50C878>[WelbetoToolbox]: </color>Available tags: <color=#FDE698>[</color><color=#FFFF00>Admin</color><color=#FDE698>]</color>, " + Mod, output);
             Assert.Contains("[RCON] chat: Available tags: Admin, Mod", output);
             var box = output[output.IndexOf("[Ann] info box \"" + Mod + "\"")..];
-            Assert.Contains("Tag name: </color><color=yellow>Mod</color>", box);
+            Assert.Contains("Tag name: </color>\t<color=yellow>Mod</color>", box);
             Assert.Contains("<u>Members</u>: </color></size>\n<link=\"User:Bob\">Bob</link>", box.Replace("\r", ""));
             Assert.Contains("[Ann] error: Command /tag-show failed: Specified tag Nope does not exist.", output);
         }
