@@ -3,7 +3,7 @@ using System.Globalization;
 
 namespace Eco.Shared.Localization
 {
-    public readonly struct LocString
+    public readonly partial struct LocString
     {
         private readonly string text;
         public LocString(string text) => this.text = text ?? "";

@@ -10,7 +10,7 @@ namespace Eco.Shared
 
 namespace Eco.Shared.Utils
 {
-    public static class Text
+    public static partial class Text
     {
         /// <summary>A text that copies <paramref name="link"/> when clicked.</summary>
         public static string Link(string text, string link) => $"<link=\"{link}\">{text}</link>";

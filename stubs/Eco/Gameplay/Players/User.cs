@@ -54,7 +54,7 @@ namespace Eco.Gameplay.Players
         public static ThreadSafeAction<User> NewUserJoinedEvent { get; } = new();
 
         public static IEnumerable<User> Users { get { lock (users) return users.ToList(); } }
-        public static IEnumerable<User> OnlineUsers => Users.Where(u => u.IsOnline);
+        public static List<User> OnlineUsers => Users.Where(u => u.IsOnline).ToList();
 
         public static User FindUserByName(string name) => Users.FirstOrDefault(u => u.Name.Equals(name, StringComparison.OrdinalIgnoreCase));
 

@@ -1,0 +1,38 @@
+// Stand-in of the Eco server's Eco.Shared.Math: rotations and block positions.
+using System.Numerics;
+
+namespace Eco.Shared.Math
+{
+    /// <summary>A rotation about the vertical axis, in degrees.</summary>
+    public partial struct Quaternion
+    {
+        public float Yaw { get; set; }
+        /// <summary>The unit vector the rotation faces (yaw 0 faces +Z).</summary>
+        public Vector3 Forward => new(MathF.Sin(Yaw * MathF.PI / 180), 0, MathF.Cos(Yaw * MathF.PI / 180));
+        public override string ToString() => $"{Yaw:0.#}°";
+    }
+
+    /// <summary>A whole-numbered position: a block.</summary>
+    public partial struct Vector3i
+    {
+        public Vector3i(int x, int y, int z) { X = x; Y = y; Z = z; }
+        public int X { get; }
+        public int Y { get; }
+        public int Z { get; }
+        public override string ToString() => $"({X}, {Y}, {Z})";
+    }
+
+    public static partial class VectorExtensions
+    {
+        public static Vector3i XYZi(this Vector3 v) => new((int)MathF.Round(v.X), (int)MathF.Round(v.Y), (int)MathF.Round(v.Z));
+    }
+}
+
+namespace Eco.World
+{
+    public static partial class World
+    {
+        /// <summary>Distance between two points of the world.</summary>
+        public static float WrappedDistance(Vector3 a, Vector3 b) => Vector3.Distance(a, b);
+    }
+}

@@ -1,0 +1,46 @@
+// Stand-in only (no counterpart in the Eco server): the services the server registers at start, and placing
+// vehicles and stores in the world.
+using System.Numerics;
+using System.Runtime.CompilerServices;
+using Eco.Core.Controller;
+using Eco.Gameplay.Components;
+using Eco.Gameplay.Components.Storage;
+using Eco.Gameplay.Objects;
+using Eco.Gameplay.Players;
+using Eco.Gameplay.Systems.NewTooltip;
+using Eco.Mods.TechTree;
+using Eco.Shared.IoC;
+
+namespace Eco.StandIn
+{
+    public static partial class World
+    {
+        [ModuleInitializer]
+        internal static void RegisterServices()
+        {
+            ServiceHolder<IWorldObjectManager>.Obj = new WorldObjectManager();
+            ServiceHolder<ITooltipSubscriptions>.Obj = new Tooltips();
+        }
+
+        /// <summary>A vehicle owned by the user is placed; mounted or not, with items in its storage or not.</summary>
+        public static PhysicsWorldObject PlaceVehicle(string name, User owner, Vector3 position, bool mounted, int items)
+        {
+            var vehicle = new PhysicsWorldObject { Name = name, Position = position };
+            vehicle.Auth.Owners = owner;
+            vehicle.Components.Add(new MountComponent { IsMounted = mounted });
+            var storage = new PublicStorageComponent();
+            if (items > 0) storage.Storage.Stacks["Log"] = items;
+            vehicle.Components.Add(storage);
+            WorldObjectManager.Add(vehicle);
+            return vehicle;
+        }
+
+        /// <summary>A store owned by the user is placed, open or closed.</summary>
+        public static StoreObject PlaceStore(string name, User owner, Vector3 position, bool enabled)
+        {
+            var store = new StoreObject { Name = name, Position = position, Owners = owner, Enabled = enabled };
+            WorldObjectManager.Add(store);
+            return store;
+        }
+    }
+}
