@@ -22,7 +22,6 @@ using Eco.Shared.Networking;
 using Eco.Shared.Serialization;
 using Eco.Shared.Utils;
 using Eco.Simulation.Time;
-using MediatorNS;
 using Eco.Gameplay.Pipes;
 using Eco.Gameplay.Pipes.LiquidComponents;
 using Eco.World;
@@ -36,13 +35,9 @@ using static Eco.Welbeto.Helpers.Roles;
 using Eco.Gameplay.Food;
 using Eco.Gameplay.Players.PlayerFood.MVC;
 using Eco.Gameplay.StatusBars;
-using Eco.Welbeto.Authorization;
-using Eco.Welbeto.Core.Models;
-using Eco.Welbeto.Framework.Services;
 using Eco.Shared.SharedTypes;
 using Eco.Shared.View;
 using Eco.Gameplay.Aliases;
-using FunctionWords;
 using Eco.Core.Plugins.Interfaces;
 using Eco.Simulation.Agents;
 using Eco.Moderation;
@@ -75,31 +70,31 @@ namespace Eco.Welbeto.PlayerManager.Commands
             {
                 var errorMsg = LocalizeFormat("Taste value is wrong, pick one of these: {0}", $"Horrible, Bad, Ok, Good, Delicious");
                 if (!CallerRCON(chatClient)) Chat.SendError(errorMsg, PlayerUtils.GetUser(chatClient.Name));
-                else Errors.SendRCONError(chatClient, _Title, message: errorMsg);
+                else Welbeto.Errors.SendRCONError(chatClient, _Title, message: errorMsg);
                 return;
             }
 
             if (taste.Equals("worst", StringComparison.OrdinalIgnoreCase) || taste.Equals("favorite", StringComparison.OrdinalIgnoreCase))
             {
                 var errorMsg = LocalizeFormat("Do not use {0}, to set favorite or worst food, use appropriate command.", $"Worst, Favorite");
-                if (!CallerRCON(chatClient)) Errors.Error(PlayerUtils.GetUser(chatClient.Name), _Title, message: errorMsg);
-                else Errors.SendRCONError(chatClient, _Title, message: errorMsg);
+                if (!CallerRCON(chatClient)) Welbeto.Errors.Error(PlayerUtils.GetUser(chatClient.Name), _Title, message: errorMsg);
+                else Welbeto.Errors.SendRCONError(chatClient, _Title, message: errorMsg);
                 return;
             }
 
             if (!Enum.TryParse(taste, true, out ItemTaste.TastePreference tastePref))
             {
                 var errorMsg = LocalizeStr("There was an error when matching your selected preference type.");
-                if (!CallerRCON(chatClient)) Errors.Error(PlayerUtils.GetUser(chatClient.Name), _Title, message: errorMsg);
-                else Errors.SendRCONError(chatClient, _Title, message: errorMsg);
+                if (!CallerRCON(chatClient)) Welbeto.Errors.Error(PlayerUtils.GetUser(chatClient.Name), _Title, message: errorMsg);
+                else Welbeto.Errors.SendRCONError(chatClient, _Title, message: errorMsg);
                 return;
             }
 
             if (food == tasteBuds.Favorite || food == tasteBuds.Worst)
             {
                 var errorMsg = LocalizeFormat("Selected food is either user's favourite or worst food, please use appropriate commands to change these.");
-                if (!CallerRCON(chatClient)) Errors.Error(PlayerUtils.GetUser(chatClient.Name), _Title, message: errorMsg);
-                else Errors.SendRCONError(chatClient, _Title, message: errorMsg);
+                if (!CallerRCON(chatClient)) Welbeto.Errors.Error(PlayerUtils.GetUser(chatClient.Name), _Title, message: errorMsg);
+                else Welbeto.Errors.SendRCONError(chatClient, _Title, message: errorMsg);
                 return;
             }
 
@@ -138,22 +133,22 @@ namespace Eco.Welbeto.PlayerManager.Commands
             if (!CheckViableFoodPreference(food))
             {
                 var errorMsg = LocalizeFormat("Your server settings require that food has at least {0} calories and {1} nutrients as well as cannot be in hidden category to be set as favorite.", $"{ItemTaste.MinCaloriesToBeFavOrWorst}", $"{ItemTaste.MinNutrientsToBeFavOrWorst}");
-                if (!CallerRCON(chatClient)) Errors.Error(PlayerUtils.GetUser(chatClient.Name), _Title, message: errorMsg);
-                else Errors.SendRCONError(chatClient, _Title, message: errorMsg);
+                if (!CallerRCON(chatClient)) Welbeto.Errors.Error(PlayerUtils.GetUser(chatClient.Name), _Title, message: errorMsg);
+                else Welbeto.Errors.SendRCONError(chatClient, _Title, message: errorMsg);
                 return;
             }
             if (food == tasteBuds.Favorite)
             {
                 var errorMsg = LocalizeStr("This food item is already set as user's favorite.");
-                if (!CallerRCON(chatClient)) Errors.Error(PlayerUtils.GetUser(chatClient.Name), _Title, message: errorMsg);
-                else Errors.SendRCONError(chatClient, _Title, message: errorMsg);
+                if (!CallerRCON(chatClient)) Welbeto.Errors.Error(PlayerUtils.GetUser(chatClient.Name), _Title, message: errorMsg);
+                else Welbeto.Errors.SendRCONError(chatClient, _Title, message: errorMsg);
                 return;
             }
             if (food == tasteBuds.Worst)
             {
                 var errorMsg = LocalizeStr("This food item is already this user's worst food. Please select a different item, or change user's worst food first.");
-                if (!CallerRCON(chatClient)) Errors.Error(PlayerUtils.GetUser(chatClient.Name), _Title, message: errorMsg);
-                else Errors.SendRCONError(chatClient, _Title, message: errorMsg);
+                if (!CallerRCON(chatClient)) Welbeto.Errors.Error(PlayerUtils.GetUser(chatClient.Name), _Title, message: errorMsg);
+                else Welbeto.Errors.SendRCONError(chatClient, _Title, message: errorMsg);
                 return;
             }
 
@@ -165,8 +160,8 @@ namespace Eco.Welbeto.PlayerManager.Commands
                 if (propertyToUpdate is null)
                 {
                     var errorMsg = LocalizeStr("Unable to assign the selected food. This is an internal logic error, report at WelbetoToolbox discord.");
-                    if (!CallerRCON(chatClient)) Errors.Error(PlayerUtils.GetUser(chatClient.Name), _Title, message: errorMsg);
-                    else Errors.SendRCONError(chatClient, _Title, message: errorMsg);
+                    if (!CallerRCON(chatClient)) Welbeto.Errors.Error(PlayerUtils.GetUser(chatClient.Name), _Title, message: errorMsg);
+                    else Welbeto.Errors.SendRCONError(chatClient, _Title, message: errorMsg);
                     return;
                 }
 
@@ -213,22 +208,22 @@ namespace Eco.Welbeto.PlayerManager.Commands
             if (!CheckViableFoodPreference(food))
             {
                 var errorMsg = LocalizeFormat("Your server settings require that food has at least {0} calories and {1} nutrients as well as cannot be in hidden category to be set as favorite.", $"{ItemTaste.MinCaloriesToBeFavOrWorst}", $"{ItemTaste.MinNutrientsToBeFavOrWorst}");
-                if (!CallerRCON(chatClient)) Errors.Error(PlayerUtils.GetUser(chatClient.Name), _Title, message: errorMsg);
-                else Errors.SendRCONError(chatClient, _Title, message: errorMsg);
+                if (!CallerRCON(chatClient)) Welbeto.Errors.Error(PlayerUtils.GetUser(chatClient.Name), _Title, message: errorMsg);
+                else Welbeto.Errors.SendRCONError(chatClient, _Title, message: errorMsg);
                 return;
             }
             if (food == tasteBuds.Worst)
             {
                 var errorMsg = LocalizeStr("This food item is already set as user's worst.");
-                if (!CallerRCON(chatClient)) Errors.Error(PlayerUtils.GetUser(chatClient.Name), _Title, message: errorMsg);
-                else Errors.SendRCONError(chatClient, _Title, message: errorMsg);
+                if (!CallerRCON(chatClient)) Welbeto.Errors.Error(PlayerUtils.GetUser(chatClient.Name), _Title, message: errorMsg);
+                else Welbeto.Errors.SendRCONError(chatClient, _Title, message: errorMsg);
                 return;
             }
             if (food == tasteBuds.Favorite)
             {
                 var errorMsg = LocalizeStr("This food item is this user's favorite food. Please select a different item, or change user's favorite food first.");
-                if (!CallerRCON(chatClient)) Errors.Error(PlayerUtils.GetUser(chatClient.Name), _Title, message: errorMsg);
-                else Errors.SendRCONError(chatClient, _Title, message: errorMsg);
+                if (!CallerRCON(chatClient)) Welbeto.Errors.Error(PlayerUtils.GetUser(chatClient.Name), _Title, message: errorMsg);
+                else Welbeto.Errors.SendRCONError(chatClient, _Title, message: errorMsg);
                 return;
             }
 
@@ -240,8 +235,8 @@ namespace Eco.Welbeto.PlayerManager.Commands
                 if (propertyToUpdate is null)
                 {
                     var errorMsg = LocalizeStr("Unable to assign the selected food. This is an internal logic error, report at WelbetoToolbox discord.");
-                    if (!CallerRCON(chatClient)) Errors.Error(PlayerUtils.GetUser(chatClient.Name), _Title, message: errorMsg);
-                    else Errors.SendRCONError(chatClient, _Title, message: errorMsg);
+                    if (!CallerRCON(chatClient)) Welbeto.Errors.Error(PlayerUtils.GetUser(chatClient.Name), _Title, message: errorMsg);
+                    else Welbeto.Errors.SendRCONError(chatClient, _Title, message: errorMsg);
                     return;
                 }
 

@@ -12,12 +12,13 @@ using Eco.Shared.Networking;
 using Eco.Shared.Utils;
 using Eco.Mods.TechTree;
 using Eco.Gameplay.Aliases;
+using Text = Eco.Shared.Utils.Text;
 
 namespace Eco.Welbeto.PlayerManager
 {
 
     #region login tooltip info for player
-    [TooltipLibraryFiles.TooltipLibrary]
+    [Eco.Gameplay.Systems.NewTooltip.TooltipLibraryFiles.TooltipLibrary]
     internal static class Tooltips
     {
         internal static LocString PlayerInfo(this User user, User callingUser)

@@ -10,7 +10,6 @@ using Eco.Gameplay.Systems.TextLinks;
 using Eco.Gameplay.World;
 using Eco.Gameplay.World.EcoLog;
 using Eco.Welbeto.Helpers;
-using Eco.Welbeto.Models;
 using Eco.Shared.Localization;
 using Eco.Shared.Networking;
 using Eco.Shared.Utils;
@@ -24,7 +23,7 @@ using ChatHelper = Eco.Welbeto.Helpers.Chat;
 namespace Eco.Welbeto.PlayerManager.Commands
 {
     [ChatCommandHandler]
-    internal class Chat
+    internal class ChatCommands
     {
         [ChatSubCommand("ManagePlayer", "Sends server announcement.", "Ann", ChatAuthorizationLevel.Admin)]
         public static void Ann(IChatClient chatClient, string text, int size = 28, bool showAsPopUp = false, bool showAsOKBox = true, bool addToMail = true, string windowHeader = "", string tag = "Notification")

@@ -4,9 +4,7 @@ using Eco.Gameplay.Players;
 using Eco.Gameplay.Systems.Chat;
 using Eco.Gameplay.Systems.Messaging.Chat.Commands;
 using Eco.Gameplay.Systems.TextLinks;
-using Eco.Welbeto.Exceptions;
 using Eco.Welbeto.Helpers;
-using Eco.Welbeto.Logging;
 using Eco.Welbeto.PlayerManager.Entities;
 using Eco.Welbeto.PlayerManager.Helpers;
 using Eco.Welbeto.Entities;
@@ -19,7 +17,6 @@ using System.Net.Http;
 using Newtonsoft.Json;
 using System.Threading.Tasks;
 using System.Text.RegularExpressions;
-using Eco.Welbeto.PlayerManager.Pages;
 using System.Diagnostics.CodeAnalysis;
 using static Eco.Welbeto.PlayerManager.Helpers.Style;
 using Player = Eco.Welbeto.Helpers.Player;
@@ -554,7 +551,7 @@ namespace Eco.Welbeto.PlayerManager.Commands
                 }
                 catch (Exception)
                 {
-                    Textual.WriteLine("There was a problem getting detailed IP address information. Only basic info will be available.", true, Log.LogType.Warning);
+                    Textual.WriteLine("There was a problem getting detailed IP address information. Only basic info will be available.", true, Log.LogType.Warn);
                     return null;
                 }
             }

@@ -38,8 +38,8 @@ namespace Eco.Welbeto.PlayerManager.Commands
             if (cars == null || !cars.Any())
             {
                 var errStr = "User has no deployed vehicles.".LocalizeStr();
-                if (!Player.CallerRCON(chatClient)) Errors.Error(calledBy, commandType, null, null, errStr);
-                else Errors.SendRCONError(chatClient, commandType, null, null, errStr);
+                if (!Player.CallerRCON(chatClient)) Welbeto.Errors.Error(calledBy, commandType, null, null, errStr);
+                else Welbeto.Errors.SendRCONError(chatClient, commandType, null, null, errStr);
 
                 return;
             }
@@ -83,7 +83,7 @@ namespace Eco.Welbeto.PlayerManager.Commands
             Quaternion desiredRotation = targetUser.Rotation;
             // offset player position by 3 units in its forward direction
             System.Numerics.Vector3 desiredPosition = targetUser.Position + desiredRotation.Forward * 3;
-            float distanceFromOrigin = World.WrappedDistance(car.Position, desiredPosition); // detect a distance moved
+            float distanceFromOrigin = Eco.World.World.WrappedDistance(car.Position, desiredPosition); // detect a distance moved
             if (!Helpers.Vehicles.CanMoveVehicle(chatClient, car, desiredRotation, desiredPosition, false, calledBy)) return;
 
             if (Helpers.Vehicles.MoveVehicle(chatClient, car, desiredRotation, desiredPosition))
@@ -109,7 +109,7 @@ namespace Eco.Welbeto.PlayerManager.Commands
             if (cars == null || !cars.Any())
             {
                 string errStr = "You have no deployed vehicles that you own or have ownership rights to.".LocalizeStr();
-                Errors.Error(user, commandType, null, null, errStr);
+                Welbeto.Errors.Error(user, commandType, null, null, errStr);
                 return;
             }
 
@@ -143,13 +143,13 @@ namespace Eco.Welbeto.PlayerManager.Commands
                 Quaternion desiredRotation = user.Rotation;
                 // offset player position by 3 units in its forward direction
                 System.Numerics.Vector3 desiredPosition = user.Position + desiredRotation.Forward * 3;
-                float distanceFromOrigin = World.WrappedDistance(car.Position, desiredPosition); // detect a distance moved
+                float distanceFromOrigin = Eco.World.World.WrappedDistance(car.Position, desiredPosition); // detect a distance moved
 
                 if (!Helpers.Vehicles.CanMoveVehicle(user, car, desiredRotation, desiredPosition, true, user)) return;
                 bool moved = Helpers.Vehicles.MoveVehicle(user, car, desiredRotation, desiredPosition);
                 if (moved && PlayerManagerDirector.Config.UserVehicleCommandCooldownMinutes > 0)
                 {
-                    TimerManager.AddOrUpdateTickable(new CarCooldown() { Title = userCd, IsActive = true });
+                    TimerManager.AddOrUpdateTickable<CarCooldown>(new CarCooldown() { Title = userCd, IsActive = true });
                 }
 
                 if (moved && PlayerManagerDirector.Config.UserVehicleCommandCaloricCost > 0)
@@ -169,7 +169,7 @@ namespace Eco.Welbeto.PlayerManager.Commands
             {
                 string commandType = "car-Rez";
                 var errStr = "Command is disabled on this server.".LocalizeStr();
-                Errors.Error(user, commandType, null, null, errStr);
+                Welbeto.Errors.Error(user, commandType, null, null, errStr);
             }
         }
 
@@ -180,16 +180,16 @@ namespace Eco.Welbeto.PlayerManager.Commands
             if (!PlayerManagerDirector.Config.EnableUserVehicleRescueCommand)
             {
                 var errStr = "Self vehicle rescue is disabled on this server.".LocalizeStr();
-                if (Player.CallerRCON(chatClient)) Errors.SendRCONError(chatClient, commandType, null, null, errStr);
-                else Errors.Error(PlayerUtils.GetUser(chatClient.Name), commandType, null, null, errStr);
+                if (Player.CallerRCON(chatClient)) Welbeto.Errors.SendRCONError(chatClient, commandType, null, null, errStr);
+                else Welbeto.Errors.Error(PlayerUtils.GetUser(chatClient.Name), commandType, null, null, errStr);
                 return;
             }
 
             if (PlayerManagerDirector.Config.UserVehicleCommandCooldownMinutes <= 0)
             {
                 var errStr = "Car rez cooldown is not defined on this server.".LocalizeStr();
-                if (Player.CallerRCON(chatClient)) Errors.SendRCONError(chatClient, commandType, null, null, errStr);
-                else Errors.Error(PlayerUtils.GetUser(chatClient.Name), commandType, null, null, errStr);
+                if (Player.CallerRCON(chatClient)) Welbeto.Errors.SendRCONError(chatClient, commandType, null, null, errStr);
+                else Welbeto.Errors.Error(PlayerUtils.GetUser(chatClient.Name), commandType, null, null, errStr);
                 return;
             }
 
@@ -198,8 +198,8 @@ namespace Eco.Welbeto.PlayerManager.Commands
             if (tickable == null || tickable.TimeLeft <= 0)
             {
                 var errStr = "User has no active cooldown.".LocalizeStr();
-                if (Player.CallerRCON(chatClient)) Errors.SendRCONError(chatClient, commandType, null, null, errStr);
-                else Errors.Error(PlayerUtils.GetUser(chatClient.Name), commandType, null, null, errStr);
+                if (Player.CallerRCON(chatClient)) Welbeto.Errors.SendRCONError(chatClient, commandType, null, null, errStr);
+                else Welbeto.Errors.Error(PlayerUtils.GetUser(chatClient.Name), commandType, null, null, errStr);
                 return;
             }
 

@@ -17,13 +17,13 @@ using Eco.Shared.IoC;
 using Eco.Shared.Math;
 using Eco.Shared.Networking;
 using Eco.Shared.Utils;
-using Eco.Welbeto.Models;
 using Eco.Gameplay.Placement;
 using System.Numerics;
 using Eco.Shared.Voxel;
 using Quaternion = Eco.Shared.Math.Quaternion;
 using Player = Eco.Welbeto.Helpers.Player;
 using Chat = Eco.Welbeto.Helpers.Chat;
+using Text = Eco.Shared.Utils.Text;
 
 namespace Eco.Welbeto.PlayerManager.Helpers
 {
@@ -72,13 +72,13 @@ namespace Eco.Welbeto.PlayerManager.Helpers
             if (requireAuth && PlayerManagerDirector.Config.UserVehicleCommandDistanceLimit > 0f)
             {
                 float maxDist = PlayerManagerDirector.Config.UserVehicleCommandDistanceLimit;
-                float currDist = World.WrappedDistance(vehicle.Position, spawnPosition);
+                float currDist = Eco.World.World.WrappedDistance(vehicle.Position, spawnPosition);
 
                 if (currDist > maxDist)
                 {
                     if (!Player.CallerRCON(chatClient))
                     {
-                        _ = Chat.SendError(Textual.LocalizeFormat("This server enforces maximum vehicle move distance of {0} meters, your move would be {1} meters.", $"<color=yellow>{maxDist:.0#}</color>", $"<color=green>{currDist:.0#}</color>"), user);
+                        Chat.SendError(Textual.LocalizeFormat("This server enforces maximum vehicle move distance of {0} meters, your move would be {1} meters.", $"<color=yellow>{maxDist:.0#}</color>", $"<color=green>{currDist:.0#}</color>"), user);
                     }
                     else
                     {
@@ -99,7 +99,7 @@ namespace Eco.Welbeto.PlayerManager.Helpers
                 {
                     if (!Player.CallerRCON(chatClient))
                     {
-                        _ = Chat.SendError(Textual.LocalizeFormat("This server enforces required calories cost of {0} your stomach has total amount of {1} calories.", $"<color=yellow>{costCal:.0#}</color>", $"<color=green>{curCal:.0#}</color>"), user);
+                        Chat.SendError(Textual.LocalizeFormat("This server enforces required calories cost of {0} your stomach has total amount of {1} calories.", $"<color=yellow>{costCal:.0#}</color>", $"<color=green>{curCal:.0#}</color>"), user);
                     }
                     else
                     {
@@ -138,11 +138,11 @@ namespace Eco.Welbeto.PlayerManager.Helpers
                 string errorMsg = Textual.LocalizeFormat("Unable to teleport vehicle to user. Error was: {0}", e.Message);
                 if (!Player.CallerRCON(chatClient))
                 {
-                    _ = Errors.Error(movingUser, comID, null, null, errorMsg, null);
+                    _ = Welbeto.Errors.Error(movingUser, comID, null, null, errorMsg, null);
                 }
                 else
                 {
-                    Errors.SendRCONError(chatClient, comID, null, null, errorMsg);
+                    Welbeto.Errors.SendRCONError(chatClient, comID, null, null, errorMsg);
                 }
                 return false;
             }
@@ -173,7 +173,7 @@ namespace Eco.Welbeto.PlayerManager.Helpers
                 commandFinisher = string.Empty;
             }
 
-            _ = carsToProduce.Where(x => x != null).Select(y =>
+            carsToProduce.Where(x => x != null).Select(y =>
             {
                 return $"<br><size=22>------------<color=#96d7f5><br>{y.MarkedUpName}</color><br><color=yellow></size>"
                 + $"{Text.CopyToClipBoard($"<size=21><color=yellow>ID</color>", (object)Text.Color("#ADD8E6", (object)y), y.ToString())}</color></size>"

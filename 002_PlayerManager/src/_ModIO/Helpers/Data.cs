@@ -19,7 +19,7 @@ using Player = Eco.Welbeto.Helpers.Player;
 
 namespace Eco.Welbeto.PlayerManager.Helpers
 {
-    public class Data
+    public static partial class Data
     {
         
         public static readonly List<Item> allSkillsAsItem = 
@@ -317,7 +317,7 @@ namespace Eco.Welbeto.PlayerManager.Helpers
         }
 
 
-        public static Skill GetSkillFromType(Type skillAsType)
+        public static Skill GetSkillFromType(this Type skillAsType)
         {
             var skill = SkillTree.SkillTreeFromSkill(skillAsType).StaticSkill;
             return skill is null ? null : skill;
@@ -382,7 +382,7 @@ namespace Eco.Welbeto.PlayerManager.Helpers
                     targetUser.Skillset.GetSkill(skill.RootSkillTree).ForceSetLevel(targetUser, 0);
                     UpdateTargetSkillViews(targetUser, targetUser.Skillset.GetSkill(skill.RootSkillTree).Type);
 
-                    Textual.WriteLine(Textual.LocalizeFormat("Updated incorrect state of profession: {0} for player {1}. It had no learnt skills under it.", targetUser.Skillset.GetSkill(skill.RootSkillTree).DisplayName, targetUser.Name), showInStdOut: true);
+                    Textual.WriteLine(Textual.LocalizeFormat("Updated incorrect state of profession: {0} for player {1}. It had no learnt skills under it.", targetUser.Skillset.GetSkill(skill.RootSkillTree).DisplayName, targetUser.Name), true);
                 }
             }
         }
@@ -424,13 +424,13 @@ namespace Eco.Welbeto.PlayerManager.Helpers
             return idType switch
             {
                 CoreConfig.UserIdType.Steam => targetUser.SteamId is not null && targetUser.SteamId.Length > 1,
-                CoreConfig.UserIdType.Slg => targetUser.SlgId is not null && targetUser.SlgId.Length > 1,
+                CoreConfig.UserIdType.SlgId => targetUser.SlgId is not null && targetUser.SlgId.Length > 1,
                 _ => false,
             };
         }
 
 
-        public static bool IsIdValid(string id)
+        public static bool IsIdValid(this string id)
         {
             return id is not null && id.Length > 0;
         }
@@ -440,7 +440,7 @@ namespace Eco.Welbeto.PlayerManager.Helpers
         public static bool IsMemberEMGroup(User targetUser, string groupName)
         {
             var validSteamId = HasValidId(targetUser, CoreConfig.UserIdType.Steam);
-            var validSlgId = HasValidId(targetUser, CoreConfig.UserIdType.Slg);
+            var validSlgId = HasValidId(targetUser, CoreConfig.UserIdType.SlgId);
 
             return GroupsManager.Data.Groups.ToHashSet().Any(g =>
                 g.GroupName.Equals(groupName, StringComparison.OrdinalIgnoreCase) 
@@ -450,10 +450,10 @@ namespace Eco.Welbeto.PlayerManager.Helpers
 
 
         // Checks if a user is a member of a any given em groups by looking up their access tokens-SteamId and SlgId. You must possess valid ids to enable this checking.
-        public static bool IsMemberAnyEMGroup(User targetUser, HashSet<string> groupNames)
+        public static bool IsMemberAnyEMGroup(this User targetUser, HashSet<string> groupNames)
         {
             var validSteamId = HasValidId(targetUser, CoreConfig.UserIdType.Steam);
-            var validSlgId = HasValidId(targetUser, CoreConfig.UserIdType.Slg);
+            var validSlgId = HasValidId(targetUser, CoreConfig.UserIdType.SlgId);
             var groups = GroupsManager.Data.Groups.ToHashSet();
 
             return groupNames.Any(g => groups.Any(gr => gr.GroupName.Equals(g, StringComparison.OrdinalIgnoreCase) && IsMemberEMGroup(targetUser, g)));

@@ -10,11 +10,9 @@ namespace Eco.Welbeto.PlayerManager
     using Eco.Gameplay.Systems.TextLinks;
     using Eco.ModKit.Statics;
     using Eco.Welbeto.Helpers;
-    using Eco.Welbeto.Helpers.Permissions;
     using Eco.Welbeto.PlayerManager.Helpers;
     using Eco.Shared.Localization;
     using Eco.Shared.Utils;
-    using Log = Helpers.Logging;
     using Player = Eco.Welbeto.Helpers.Player;
     using System;
     using System.Collections.Generic;
@@ -49,11 +47,11 @@ namespace Eco.Welbeto.PlayerManager
                 string err0 = Textual.LocalizeStr("Target player does not have free specialty points to deduct.");
                 if (!Player.CallerRCON(chatClient))
                 {
-                    Errors.Error(PlayerUtils.GetUser(chatClient.Name), cmd, argumentName: err0);
+                    Welbeto.Errors.Error(PlayerUtils.GetUser(chatClient.Name), cmd, argumentName: err0);
                 }
                 else
                 {
-                    Errors.SendRCONError(chatClient, cmd, argumentName: err0);
+                    Welbeto.Errors.SendRCONError(chatClient, cmd, argumentName: err0);
                 }
                 return;
             }
@@ -85,11 +83,11 @@ namespace Eco.Welbeto.PlayerManager
                 string err0 = Textual.LocalizeStr("When targetting everyone, amount must be positive!");
                 if (!Player.CallerRCON(chatClient))
                 {
-                    Errors.Error(PlayerUtils.GetUser(chatClient.Name), cmd, argumentName: err0);
+                    Welbeto.Errors.Error(PlayerUtils.GetUser(chatClient.Name), cmd, argumentName: err0);
                 }
                 else
                 {
-                    Errors.SendRCONError(chatClient, cmd, argumentName: err0);
+                    Welbeto.Errors.SendRCONError(chatClient, cmd, argumentName: err0);
                 }
                 return;
             }
@@ -111,7 +109,7 @@ namespace Eco.Welbeto.PlayerManager
                         {
                             string errArgumentName = Textual.LocalizeFormat("Unable to grant spec points to {0}.", user.UILink());
                             string errLog = Textual.LocalizeFormat("Unable to grant spec points to {0}.", user.Name);
-                            Errors.Error(caller, cmd, errLog, argumentName: errArgumentName);
+                            Welbeto.Errors.Error(caller, cmd, errLog, argumentName: errArgumentName);
                         }
                     }
                     string msg = Textual.LocalizeFormat("Everyone has been granted {0} specialty points.", amount.ToString());
@@ -134,7 +132,7 @@ namespace Eco.Welbeto.PlayerManager
                     catch (Exception ex)
                     {
                         string errArgumentName = Textual.LocalizeFormat("Unable to grant spec points to {0}.", user.Name);
-                        Errors.SendRCONError(chatClient, cmd, argumentName: errArgumentName);
+                        Welbeto.Errors.SendRCONError(chatClient, cmd, argumentName: errArgumentName);
                     }
                 }
                 string msgConf = Textual.LocalizeFormat("Everyone has been granted {0} specialty points.", amount.ToString());
@@ -163,11 +161,11 @@ namespace Eco.Welbeto.PlayerManager
                 string err0 = Textual.LocalizeStr("Player's level is correct, no need to sync.");
                 if (!Player.CallerRCON(chatClient))
                 {
-                    Errors.Error(PlayerUtils.GetUser(chatClient.Name), cmd, argumentName: err0);
+                    Welbeto.Errors.Error(PlayerUtils.GetUser(chatClient.Name), cmd, argumentName: err0);
                 }
                 else
                 {
-                    Errors.SendRCONError(chatClient, cmd, argumentName: err0);
+                    Welbeto.Errors.SendRCONError(chatClient, cmd, argumentName: err0);
                 }
                 return;
             }
@@ -202,11 +200,11 @@ namespace Eco.Welbeto.PlayerManager
             {
                 if (!Player.CallerRCON(chatClient))
                 {
-                    Errors.Error(PlayerUtils.GetUser(chatClient.Name), cmd, argumentName: err0);
+                    Welbeto.Errors.Error(PlayerUtils.GetUser(chatClient.Name), cmd, argumentName: err0);
                 }
                 else
                 {
-                    Errors.SendRCONError(chatClient, cmd, errMsg2: err0);
+                    Welbeto.Errors.SendRCONError(chatClient, cmd, errMsg2: err0);
                 }
                 return;
             }
@@ -308,11 +306,11 @@ namespace Eco.Welbeto.PlayerManager
                         string err1 = Textual.LocalizeStr("This talent does not seem to be among target user's talents.");
                         if (!Player.CallerRCON(chatClient))
                         {
-                            Errors.Error(PlayerUtils.GetUser(chatClient.Name), cmd, argumentName: err1);
+                            Welbeto.Errors.Error(PlayerUtils.GetUser(chatClient.Name), cmd, argumentName: err1);
                         }
                         else
                         {
-                            Errors.SendRCONError(chatClient, cmd, errMsg2: err1);
+                            Welbeto.Errors.SendRCONError(chatClient, cmd, errMsg2: err1);
                         }
                         return;
                     }
@@ -516,11 +514,11 @@ namespace Eco.Welbeto.PlayerManager
                 string errArgumentName = Textual.LocalizeFormat("There was a problem with {0}. See log for details.", "spec refund");
                 if (!Player.CallerRCON(chatClient))
                 {
-                    Errors.Error(PlayerUtils.GetUser(chatClient.Name), cmd, errArgumentName, ex.Message);
+                    Welbeto.Errors.Error(PlayerUtils.GetUser(chatClient.Name), cmd, errArgumentName, ex.Message);
                 }
                 else
                 {
-                    Errors.SendRCONError(chatClient, cmd, argumentName: errArgumentName, errMsg2: ex.Message);
+                    Welbeto.Errors.SendRCONError(chatClient, cmd, argumentName: errArgumentName, errMsg2: ex.Message);
                 }
             }
         }
@@ -661,7 +659,7 @@ namespace Eco.Welbeto.PlayerManager
                                     }
                                     catch (Exception ex)
                                     {
-                                        Errors.ErrorConsole("Tried to kick player for skills update, but it is no longer online.");
+                                        Welbeto.Errors.ErrorConsole("Tried to kick player for skills update, but it is no longer online.");
                                     }
                                 }
                             }
@@ -808,11 +806,11 @@ namespace Eco.Welbeto.PlayerManager
                                     string msgErr = Textual.LocalizeStr("Skill already on requested level.");
                                     if (!Player.CallerRCON(chatClient))
                                     {
-                                        Errors.Error(PlayerUtils.GetUser(chatClient.Name), cmd, argumentName: msgErr);
+                                        Welbeto.Errors.Error(PlayerUtils.GetUser(chatClient.Name), cmd, argumentName: msgErr);
                                     }
                                     else
                                     {
-                                        Errors.SendRCONError(chatClient, cmd, errMsg2: msgErr);
+                                        Welbeto.Errors.SendRCONError(chatClient, cmd, errMsg2: msgErr);
                                     }
                                 }
                             }
@@ -831,11 +829,11 @@ namespace Eco.Welbeto.PlayerManager
                         string msgErr = Textual.LocalizeFormat("Selected level 0. To reset skill, please use command: {0}", $"job-reset");
                         if (!Player.CallerRCON(chatClient))
                         {
-                            Errors.Error(PlayerUtils.GetUser(chatClient.Name), cmd, argumentName: msgErr);
+                            Welbeto.Errors.Error(PlayerUtils.GetUser(chatClient.Name), cmd, argumentName: msgErr);
                         }
                         else
                         {
-                            Errors.SendRCONError(chatClient, cmd, errMsg2: msgErr);
+                            Welbeto.Errors.SendRCONError(chatClient, cmd, errMsg2: msgErr);
                         }
                     }
                 }
@@ -952,7 +950,7 @@ namespace Eco.Welbeto.PlayerManager
                             }
                             catch (Exception ex)
                             {
-                                Errors.ErrorConsole("Tried to kick player for skills update, but it is no longer online.");
+                                Welbeto.Errors.ErrorConsole("Tried to kick player for skills update, but it is no longer online.");
                             }
                         }
                     }
@@ -965,7 +963,7 @@ namespace Eco.Welbeto.PlayerManager
             catch (Exception ex)
             {
                 string errArgumentName = Textual.LocalizeFormat("There was a problem with {0}. See log for details.", "character reset");
-                Errors.Error(user, "player-reset", errArgumentName, ex.Message);
+                Welbeto.Errors.Error(user, "player-reset", errArgumentName, ex.Message);
             }
         }
 
@@ -1039,7 +1037,7 @@ namespace Eco.Welbeto.PlayerManager
                         }
                         catch (Exception ex)
                         {
-                            Errors.ErrorConsole("Tried to kick player for skills update, but it is no longer online.");
+                            Welbeto.Errors.ErrorConsole("Tried to kick player for skills update, but it is no longer online.");
                         }
                     }
                 }
@@ -1064,7 +1062,7 @@ namespace Eco.Welbeto.PlayerManager
             catch (Exception ex)
             {
                 string errArgumentName = Textual.LocalizeFormat("There was a problem with {0}. See log for details.", "character reset");
-                Errors.SendRCONError(chatClient, "player-reset", errArgumentName, ex.Message);
+                Welbeto.Errors.SendRCONError(chatClient, "player-reset", errArgumentName, ex.Message);
             }
         }
 

@@ -30,14 +30,14 @@ namespace Eco.Welbeto.PlayerManager.Helpers
                     string tags = "<color=yellow>" + string.Join(", ", Config.chatTagTypes) + "</color>";
                     string errDesc = Textual.LocalizeFormat("For tag types use either: {0}", tags);
 
-                    Errors.Error(PlayerUtils.GetUser(chatClient.Name), cmd, message: errDesc);
+                    Welbeto.Errors.Error(PlayerUtils.GetUser(chatClient.Name), cmd, message: errDesc);
 
                     return true;
                 }
 
                 string msg = Textual.LocalizeFormat("For tag types use either: {0}", string.Join(", ", Config.chatTagTypes));
 
-                Errors.SendRCONError(chatClient, cmd, msg);
+                Welbeto.Errors.SendRCONError(chatClient, cmd, msg);
 
                 return true;
             }
@@ -60,7 +60,7 @@ namespace Eco.Welbeto.PlayerManager.Helpers
                                                                         $"showAsOKBox" +
                                                                         $"</color>.");
 
-                    Errors.Error(PlayerUtils.GetUser(chatClient.Name), cmd, message: desc);
+                    Welbeto.Errors.Error(PlayerUtils.GetUser(chatClient.Name), cmd, message: desc);
 
                     return true;
                 }
@@ -108,7 +108,7 @@ namespace Eco.Welbeto.PlayerManager.Helpers
                 }
                 catch (Exception)
                 {
-                    Errors.ConsolePopUpFailed(targetUser);
+                    Welbeto.Errors.ConsolePopUpFailed(targetUser);
                 }
             }
         }
