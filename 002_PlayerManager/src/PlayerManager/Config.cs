@@ -88,6 +88,8 @@ namespace Eco.Welbeto.PlayerManager
             + "<br>This is cooldown time that the player must wait to use the command."
            + "<br> Recommendation: 20mins ")]
         public float UserVehicleCommandCooldownMinutes { get; set; } = 120;
+        [DescriptionAttribute("Address of the IP geolocation service asked by the detailed ip command.")]
+        public string IpGeolocationServiceUrl { get; set; } = "http://api.ipinfodb.com/v3/ip-city/";
 
         #region Administratives and Groups Support
         /// <summary>

@@ -38,7 +38,7 @@ namespace Eco.StandIn
         /// <summary>A store owned by the user is placed, open or closed.</summary>
         public static StoreObject PlaceStore(string name, User owner, Vector3 position, bool enabled)
         {
-            var store = new StoreObject { Name = name, Position = position, Owners = owner, Enabled = enabled };
+            var store = new StoreObject { Owners = owner, Name = name, Position = position, Enabled = enabled };
             WorldObjectManager.Add(store);
             return store;
         }

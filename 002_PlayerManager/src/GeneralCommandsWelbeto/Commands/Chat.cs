@@ -132,7 +132,7 @@ namespace Eco.Welbeto.PlayerManager.Commands
 
             if (windowHeader.Equals("Administrative Message", StringComparison.OrdinalIgnoreCase))
             {
-                if (WelbetoToolbox.GeneralConfig.ServerTag is not null)
+                if (Textual.IsValidServerTag())
                 {
                     windowHeader = WelbetoToolbox.GeneralConfig.ServerTag;
                 }

@@ -531,7 +531,7 @@ namespace Eco.Welbeto.PlayerManager.Commands
             using (var client = new HttpClient())
             {
                 client.Timeout = TimeSpan.FromSeconds(5);
-                var uri = new Uri($"http://api.ipinfodb.com/v3/ip-city/?key={key}&ip={ipAddress}&format=json");
+                var uri = new Uri($"{PlayerManagerDirector.Config.IpGeolocationServiceUrl}?key={key}&ip={ipAddress}&format=json");
 
                 try
                 {

@@ -1,0 +1,86 @@
+// The lines of the Player Manager's world: users with IPs and ids, skills and talents, vehicles and stores,
+// EM groups, and hovering over a user.
+using System.Globalization;
+using System.Net;
+using System.Numerics;
+using Eco.EM.Framework.Groups;
+using Eco.Gameplay.Items;
+using Eco.Gameplay.Players;
+using Eco.Gameplay.Skills;
+using Eco.StandIn;
+
+namespace EcoServer
+{
+    public static partial class Lines
+    {
+        private static Vector3 PositionOf(string[] words, int at)
+            => new(float.Parse(words[at], CultureInfo.InvariantCulture), float.Parse(words[at + 1], CultureInfo.InvariantCulture), float.Parse(words[at + 2], CultureInfo.InvariantCulture));
+
+        /// <summary>
+        /// user NAME [admin] [ip=IP] [steam=ID] [slg=ID] [pos=X,Y,Z]: sets these for the user; a user not yet known
+        /// joins with them and logs in.
+        /// </summary>
+        [Line("user")]
+        private static void UserLine(string[] words)
+        {
+            var user = UserManager.FindUserByName(words[0]);
+            var joins = user == null;
+            user ??= UserManager.AddUser(words[0], words.Contains("admin"));
+            foreach (var option in words.Skip(1).Where(w => w.Contains('=')).Select(w => w.Split('=', 2)))
+            {
+                switch (option[0])
+                {
+                    case "ip": user.Client.IPAddress = IPAddress.Parse(option[1]); break;
+                    case "steam": user.SteamId = option[1]; break;
+                    case "slg": user.SlgId = option[1]; break;
+                    case "pos": user.Position = PositionOf(option[1].Split(','), 0); break;
+                    default: throw new ArgumentException($"unknown option {option[0]}");
+                }
+            }
+            if (joins) UserManager.SetOnline(user, true);
+        }
+
+        /// <summary>learn NAME SKILL LEVEL: the user has the skill (display or type name) at the level.</summary>
+        [Line("learn")]
+        private static void Learn(string[] words)
+        {
+            var user = UserNamed(words[0]);
+            var skill = Item.AllItemsIncludingHidden.OfType<Skill>().FirstOrDefault(s => s.Name.Equals(words[1], StringComparison.OrdinalIgnoreCase) || s.DisplayName.ToString().Equals(words[1], StringComparison.OrdinalIgnoreCase))
+                ?? throw new ArgumentException($"no skill named {words[1]}");
+            user.Skillset.LearnSkill(skill.Type);
+            user.Skillset.GetSkill(skill.Type).ForceSetLevel(user, int.Parse(words[2]));
+        }
+
+        /// <summary>talent NAME TALENT: the user picks the talent (type name).</summary>
+        [Line("talent")]
+        private static void TalentLine(string[] words)
+        {
+            var talent = TalentManager.TypeToTalent.Keys.FirstOrDefault(t => t.Name.Equals(words[1], StringComparison.OrdinalIgnoreCase)) ?? throw new ArgumentException($"no talent named {words[1]}");
+            UserNamed(words[0]).Talentset.Talents.Add(talent);
+        }
+
+        /// <summary>vehicle OWNER NAME X Y Z [mounted] [loaded]: a vehicle of the owner is placed; its id is printed.</summary>
+        [Line("vehicle")]
+        private static void Vehicle(string[] words)
+        {
+            var vehicle = World.PlaceVehicle(words[1], UserNamed(words[0]), PositionOf(words, 2), words.Contains("mounted"), words.Contains("loaded") ? 10 : 0);
+            Out.Show("world", "placed", $"{vehicle.Name} {vehicle} of {words[0]} at {vehicle.Position}");
+        }
+
+        /// <summary>store OWNER NAME X Y Z [closed]: a store of the owner is placed, open unless closed.</summary>
+        [Line("store")]
+        private static void Store(string[] words)
+        {
+            var store = World.PlaceStore(words[1], UserNamed(words[0]), PositionOf(words, 2), !words.Contains("closed"));
+            Out.Show("world", "placed", $"{store.Name} {store} of {words[0]} at {store.Position}");
+        }
+
+        /// <summary>group GROUP NAME: the user is put into the EM group (made when there is none).</summary>
+        [Line("group")]
+        private static void Group(string[] words) => GroupsManager.Data.GetOrAddGroup(words[0]).AddUser(new SimpleGroupUser(UserNamed(words[1])));
+
+        /// <summary>hover VIEWER NAME: the viewer hovers over the user and sees the tooltip.</summary>
+        [Line("hover")]
+        private static void Hover(string[] words) => Tooltips.Hover(UserNamed(words[0]), UserNamed(words[1]));
+    }
+}
