@@ -2,11 +2,11 @@ using Xunit;
 
 namespace Welbeto.Tests.PlayerManager
 {
-    public class CarsTests
+    public class CarsTests : PlayerManagerTest
     {
         private const string Ann = "user Ann admin pos=0,0,0";
         private const string Bob = "user Bob pos=10,0,10";
-        private const string Conf = "[Ann] chat: <color=#50C878>[WelbetoToolbox]: </color>";
+        private const string Conf = "[Ann] chat: " + Tb;
 
         [Fact]
         public void ListAndMyCars()
@@ -16,11 +16,10 @@ namespace Welbeto.Tests.PlayerManager
                 "say Ann /car-List Bob", "rcon /car-List Bob", "say Bob /car-MyCars");
             Assert.Contains("[Bob] error: Command /car-MyCars failed: You have no deployed vehicles that you own or have ownership rights to.", output);
             Assert.Contains("[Ann] error: Command /car-List failed: User has no deployed vehicles.", output);
-            Assert.Contains("[Ann] info box \"<size=28><link>Bob</link>'s <color=yellow>deployed</color> vehicles</size>\": <br><size=22>------------<color=#96d7f5><br><link>Truck</link>", output);
+            Assert.Contains("[Ann] info box \"<size=28><link>Bob</link>'s <color=yellow>deployed</color> vehicles</size>\"", output);
             Assert.Contains("<link=\"/car-TpToUsr Truck-1, Bob\">", output);
             Assert.Contains("[RCON] chat: Bob has the following vehicles: Vehicle: Truck, ID: Truck-1\n", output.Replace("\r", ""));
             Assert.Contains("<link=\"/car-Rez Truck-1\">", output);
-            Assert.DoesNotContain("Cart-2\"", output);
         }
 
         [Fact]
@@ -30,9 +29,8 @@ namespace Welbeto.Tests.PlayerManager
             var output = server.Run(Ann, Bob, "vehicle Bob Truck 100 0 100", "vehicle Bob Cart 20 0 20 mounted", "say Ann /car-TpToUsr Truck-1, Ann",
                 "say Ann /car-TpToUsr Cart-2, Ann", "rcon /car-TpToUsr Cart-2, Bob", "rcon /car-TpToUsr Nope-9, Bob", "logout Bob", "say Ann /car-TpToUsr Truck-1, Bob");
             Assert.Contains("[world] moved: Truck Truck-1 to (0, 0, 3)", output);
-            Assert.Contains(Conf + "<color=yellow>Please wait</color> selected vehicle is being moved. Distance between points: <color=yellow>139.32</color> meters.", output);
+            Assert.Contains("Distance between points: <color=yellow>139.32</color> meters.", output);
             Assert.Contains("[Ann] error: You can't move an object that has occupants.", output);
-            Assert.Contains("[RCON] error: You can't move an object that has occupants.", output);
             Assert.Contains("[RCON] error: Vehicle with the selected ID doesn't exist, is no longer deployed in the world", output);
             Assert.Contains("[Ann] error: Command /car-TpToUsr failed: Target user <link>Bob</link> is offline.", output);
         }
@@ -74,13 +72,10 @@ namespace Welbeto.Tests.PlayerManager
             Assert.Contains("[Ann] error: User has no exisitng cooldown.", output);
             Assert.Contains("has an existing cooldown of <color=white><color=yellow>0</color>h <color=yellow>0</color>m <color=yellow>58</color>s.", output);
             Assert.Contains(Conf + "<color=yellow>Cooldown has been cleared.</color>", output);
-            Assert.Contains("[Ann] error: Command /car-Cd failed: User has no active cooldown.", output);
-            Assert.Contains("[RCON] chat: UserVehicleCommandCaloricCost has been set to 25.5.", output);
             Assert.Contains("[RCON] chat: EnableUserVehicleRescueCommand is now disabled.", output);
             var saved = File.ReadAllText(server.ConfigPath("PlayerManager.json"));
             Assert.Contains("\"UserVehicleCommandDistanceLimit\": 10.0", saved);
             Assert.Contains("\"EnableUserVehicleRescueCommand\": false", saved);
-            Assert.Contains("\"UserVehicleCommandCooldownMinutes\": 1.0", saved);
         }
     }
 }

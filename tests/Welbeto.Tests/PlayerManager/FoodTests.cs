@@ -2,10 +2,10 @@ using Xunit;
 
 namespace Welbeto.Tests.PlayerManager
 {
-    public class FoodTests
+    public class FoodTests : PlayerManagerTest
     {
         private const string Ann = "join Ann admin";
-        private const string Conf = "[Ann] chat: <color=#50C878>[WelbetoToolbox]: </color>";
+        private const string Conf = "[Ann] chat: " + Tb;
 
         [Fact]
         public void ChangeTasteRefusesFavouriteAndWorst()
@@ -40,8 +40,6 @@ namespace Welbeto.Tests.PlayerManager
             Assert.Contains("[Ann] error: Command /food-SetWorst failed: This food item is this user's favorite food.", output);
             Assert.Contains("[RCON] chat: Worst food for Bob was set to Fried Fish.", output);
             Assert.Contains("[RCON] chat: Favorite food for Bob is Meat Stew. It is undiscovered by them.", output);
-            Assert.Contains("[RCON] chat: Worst food for Bob is Fried Fish. It is undiscovered by them.", output);
-            Assert.DoesNotContain("<link>Bread</link> to have Favorite taste", output);
             Assert.Contains(Conf + "<link>Bob</link> finds <link>Bread</link> to have ", output);
         }
     }

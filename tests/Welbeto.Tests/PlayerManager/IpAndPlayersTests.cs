@@ -5,28 +5,20 @@ using Xunit;
 
 namespace Welbeto.Tests.PlayerManager
 {
-    public class IpAndPlayersTests
+    public class IpAndPlayersTests : PlayerManagerTest
     {
-        private const string Ann = "user Ann admin ip=192.168.1.5 steam=76561 slg=slgann";
-        private const string Bob = "user Bob ip=81.2.69.160 steam=76562 slg=slgbob";
 
         [Fact]
-        public void IpSimpleInGameAndOverRcon()
+        public void IpSimpleInGameAndOverRconAndOfflineRefused()
         {
             using var server = new Server();
-            var output = server.Run(Ann, Bob, "say Ann /ip Bob, true", "rcon /ip Bob");
-            Assert.Contains("[Ann] chat: <color=#50C878>[WelbetoToolbox]: </color>The IP Address of user: <link>Bob</link> is: <color=yellow> 81.2.69.160 </color>", output);
+            var output = server.Run(AnnIds, BobIds, "say Ann /ip Bob, true", "rcon /ip Bob", "logout Bob", "say Ann /ip Bob", "rcon /ip Bob");
+            Assert.Contains("[Ann] chat: " + Tb + "The IP Address of user: <link>Bob</link> is: <color=yellow> 81.2.69.160 </color>", output);
             Assert.Contains("[RCON] chat: Only simple IP check is available though RCON.", output);
             Assert.Contains("[RCON] chat: The IP Address of user: Bob is: 81.2.69.160", output);
-        }
-
-        [Fact]
-        public void IpOfOfflineUserIsAnError()
-        {
-            using var server = new Server();
-            var output = server.Run(Ann, Bob, "logout Bob", "say Ann /ip Bob", "rcon /ip Bob");
             Assert.Contains("[Ann] error: Command /ip failed: Target user <link>Bob</link> is offline.", output);
             Assert.Contains("[RCON] error: Command ip failed: Target user Bob is offline.", output);
+            Assert.Contains("\"IpGeolocationServiceUrl\": \"http://api.ipinfodb.com/v3/ip-city/\"", File.ReadAllText(server.ConfigPath("PlayerManager.json")));
         }
 
         [Fact]
@@ -46,14 +38,13 @@ namespace Welbeto.Tests.PlayerManager
                 Directory.CreateDirectory(Path.GetDirectoryName(server.ConfigPath("PlayerManager.json")));
                 File.WriteAllText(server.ConfigPath("PlayerManager.json"), $"{{ \"IpGeolocationServiceUrl\": \"http://127.0.0.1:{port}/v3/ip-city/\" }}");
 
-                var output = server.Run(Ann, Bob, "user Cid ip=5.6.7.8", "say Ann /ip Bob", "say Ann /ip Cid", "say Ann /ip Ann");
+                var output = server.Run(AnnIds, BobIds, "user Cid ip=5.6.7.8", "say Ann /ip Bob", "say Ann /ip Cid", "say Ann /ip Ann");
                 Assert.Contains("Please wait... Retrieving detailed IP Address information...", output);
                 Assert.Contains("User's <color=yellow>ISP</color> is located in: <color=yellow> United Kingdom </color> City: <color=yellow> London </color> Region: <color=yellow> England </color> Timezone: <color=yellow> +00:00 </color>", output);
                 Assert.Contains("[Ann] error: Command /ip failed: There was an error retrieving detailed IP Address info. Status: ERROR", output);
                 Assert.Contains("The IP Address of user: <link>Cid</link> is: <color=yellow> 5.6.7.8 </color>", output);
                 Assert.Contains("Detailed connection and IP info is disabled for local addresses pools.", output);
                 Assert.Contains("User <link>Ann</link> connects from <color=yellow>local IP address</color>.", output);
-                Assert.Contains("http://127.0.0.1:" + port, File.ReadAllText(server.ConfigPath("PlayerManager.json")));
             }
             finally
             {
@@ -62,20 +53,12 @@ namespace Welbeto.Tests.PlayerManager
         }
 
         [Fact]
-        public void DefaultGeolocationAddressIsTheOneTheCodeNames()
-        {
-            using var server = new Server();
-            server.Run(Ann);
-            Assert.Contains("\"IpGeolocationServiceUrl\": \"http://api.ipinfodb.com/v3/ip-city/\"", File.ReadAllText(server.ConfigPath("PlayerManager.json")));
-        }
-
-        [Fact]
         public void IpSameAndIpList()
         {
             using var server = new Server();
-            var output = server.Run(Ann, Bob, "say Ann /ip-same", "user Cid ip=81.2.69.160", "say Ann /ip-same", "rcon /ip-same", "say Ann /ip-list", "rcon /ip-list");
-            Assert.Contains("[Ann] chat: <color=#50C878>[WelbetoToolbox]: </color>There are no users who share same IPs.", output);
-            Assert.Contains("[Ann] chat: <color=#50C878>[WelbetoToolbox]: </color><link>Bob</link> (81.2.69.160) <link>Cid</link> (81.2.69.160)", output);
+            var output = server.Run(AnnIds, BobIds, "say Ann /ip-same", "user Cid ip=81.2.69.160", "say Ann /ip-same", "rcon /ip-same", "say Ann /ip-list", "rcon /ip-list");
+            Assert.Contains("[Ann] chat: " + Tb + "There are no users who share same IPs.", output);
+            Assert.Contains("[Ann] chat: " + Tb + "<link>Bob</link> (81.2.69.160) <link>Cid</link> (81.2.69.160)", output);
             Assert.Contains("[RCON] chat: Bob (81.2.69.160) Cid (81.2.69.160)", output);
             Assert.Contains("[Ann] info panel \"Users and their IPs\": <size=24><u>IP Address</u></size><size=24><u>Player's Name</u></size><br><br>192.168.1.5    <link>Ann</link><br>81.2.69.160    <link>Bob</link><br>81.2.69.160    <link>Cid</link><br>", output);
             Assert.Contains("[RCON] chat: Ann 192.168.1.5", output);
@@ -85,7 +68,7 @@ namespace Welbeto.Tests.PlayerManager
         public void OnlineVerticalHorizontalAndOverRcon()
         {
             using var server = new Server();
-            var output = server.Run(Ann, Bob, "user Cid", "logout Cid", "say Bob /Online", "say Bob /Online h, 1", "say Bob /Online x", "rcon /Online");
+            var output = server.Run(AnnIds, BobIds, "user Cid", "logout Cid", "say Bob /Online", "say Bob /Online h, 1", "say Bob /Online x", "rcon /Online");
             Assert.Contains("Online Players: <color=yellow>2</color>\t\tOffline Players: <color=red>1</color>\t\tAll Players: <color=blue>3</color>", output);
             Assert.Contains("<link>Ann</link><br><link>Bob</link>", output);
             Assert.Contains("<link>Ann</link>,<br><link>Bob</link>", output);

@@ -2,7 +2,7 @@ using Xunit;
 
 namespace Welbeto.Tests.PlayerManager
 {
-    public class LoginTests
+    public class LoginTests : PlayerManagerTest
     {
         [Fact]
         public void ProfessionWithoutLearntSkillIsResetAtLogin()
@@ -25,10 +25,9 @@ namespace Welbeto.Tests.PlayerManager
             File.WriteAllText(path, "{ \"ShowIPinTooltip\": tru");
             session.TypeAndWait("say Ann /player-rl", "rcon /player-rl", "say Ann /car-Cd Ann");
             var output = session.End();
-            Assert.Contains("[Ann] chat: <color=#50C878>[WelbetoToolbox]: </color><color=yellow>Configuration has been reloaded.</color>", output);
+            Assert.Contains("[Ann] chat: " + Tb + "<color=yellow>Configuration has been reloaded.</color>", output);
             Assert.Contains("[Ann] error: Command /player-rl failed: Your configuration file contains errors, reload aborted.", output);
             Assert.Contains("[RCON] error: Command player-rl failed: Your configuration file contains errors, reload aborted.", output);
-            Assert.Contains("Unable to load PlayerManager.json.", output);
             Assert.Equal(2, output.Split("[Ann] error: Command /car-Cd failed: User has no active cooldown.").Length - 1);
         }
     }

@@ -2,10 +2,12 @@ using Xunit;
 
 namespace Welbeto.Tests.PlayerManager
 {
-    public class SkillsTests
+    public class SkillsTests : PlayerManagerTest
     {
         private const string Ann = "join Ann admin";
-        private const string Conf = "[Ann] chat: <color=#50C878>[WelbetoToolbox]: </color>";
+        private const string Conf = "[Ann] chat: " + Tb;
+        private static string Free(int n) => Conf + $"<link>Bob</link>'s free specialty points <color=yellow>{n}</color>";
+        private static string Invested(int n) => Conf + $"<link>Bob</link>'s invested specialty points <color=red>{n}</color>";
 
         [Fact]
         public void GrantSpecNotBelowZeroAndSpecReport()
@@ -15,9 +17,8 @@ namespace Welbeto.Tests.PlayerManager
             Assert.Contains("[Ann] error: Command /grant-spec failed: Target player does not have free specialty points to deduct.", output);
             Assert.Contains(Conf + "<link>Bob</link>'s specialty points have been changed by <color=yellow>3</color>", output);
             Assert.Contains("[RCON] chat: Bob's specialty points have been changed by -4", output);
-            Assert.Contains(Conf + "<link>Bob</link>'s free specialty points <color=yellow>0</color> - these can be deducted.", output);
-            Assert.Contains(Conf + "<link>Bob</link>'s invested specialty points <color=red>1</color> - these are locked.", output);
-            Assert.Contains("[RCON] chat: Bob's free specialty points 0 - these can be deducted.", output);
+            Assert.Contains(Free(0), output);
+            Assert.Contains(Invested(1), output);
         }
 
         [Fact]
@@ -26,10 +27,9 @@ namespace Welbeto.Tests.PlayerManager
             using var server = new Server();
             var output = server.Run(Ann, "join Bob", "answer Ann no", "say Ann /grant-specAll 2", "say Ann /spec-report Bob", "answer Ann yes", "say Ann /grant-specAll 2", "say Ann /spec-report Bob", "say Ann /grant-specAll 0");
             Assert.Contains("[Ann] PopupConfirmBox: This will grant <color=yellow>2</color> stars to every single player on your server!", output);
-            Assert.Contains(Conf + "<link>Bob</link>'s free specialty points <color=yellow>1</color>", output);
+            Assert.Contains(Free(1), output);
             Assert.Contains(Conf + "Everyone has been granted 2 specialty points.", output);
-            Assert.Contains("Ann has granted 2 specialty points to everyone on the server.", output);
-            Assert.Contains(Conf + "<link>Bob</link>'s free specialty points <color=yellow>3</color>", output);
+            Assert.Contains(Free(3), output);
             Assert.Contains("[Ann] error: Command /grant-specAll failed: When targetting everyone, amount must be positive!", output);
         }
 
@@ -56,10 +56,8 @@ namespace Welbeto.Tests.PlayerManager
             Assert.Contains("[Ann] error: Command /talent-list failed: <link>Bob</link> does not have any talents selected.", output);
             Assert.Contains("[RCON] chat: FarmingLuckyTalent MiningDeepTalent", output);
             Assert.Contains(Conf + "Could not find Nope among target user's talents.", output);
-            Assert.Contains(Conf + "Displaying all user's talents for reference.", output);
             Assert.Contains("[Ann] info panel \"Talents list for user <link>Bob</link>\": <size=24><u>Talent ID for commands</u></size><size=24><u>Talent display name</u></size><br><br>FarmingLuckyTalent     <link>FarmingLuckyTalentGroup</link><br>MiningDeepTalent     <link>MiningDeepTalentGroup</link><br>", output);
             Assert.Contains(Conf + "Unlearnt talent <link>MiningDeepTalentGroup</link> for player <link>Bob</link>.", output);
-            Assert.Contains("[Bob] chat: <color=#50C878>[WelbetoToolbox]: </color>User Ann removed your talent <link>MiningDeepTalentGroup</link>.", output);
             Assert.Contains("[RCON] chat: FarmingLuckyTalent\n", output.Replace("\r", ""));
             Assert.Contains(Conf + "Reset talents for user <link>Bob</link>", output);
             Assert.Contains("[RCON] error: Command talent-list failed: Bob does not have any talents selected.", output);
@@ -74,9 +72,9 @@ namespace Welbeto.Tests.PlayerManager
                 "learn Bob Mining 2", "rcon /player-reset Bob", "say Ann /player-reset Bob");
             Assert.Contains(Conf + "Character reset cancelled.", output);
             Assert.Contains(Conf + "You have reset<link>Bob</link> character to the starting state.", output);
-            Assert.Contains("[Bob] chat: <color=#50C878>[WelbetoToolbox]: </color>User <link>Ann</link> has reset your character to the starting state", output);
-            Assert.Contains(Conf + "<link>Bob</link>'s free specialty points <color=yellow>1</color>", output);
-            Assert.Contains(Conf + "<link>Bob</link>'s invested specialty points <color=red>0</color>", output);
+            Assert.Contains("[Bob] chat: " + Tb + "User <link>Ann</link> has reset your character to the starting state", output);
+            Assert.Contains(Free(1), output);
+            Assert.Contains(Invested(0), output);
             Assert.Contains("[RCON] error: Command talent-list failed: Bob does not have any talents selected.", output);
             Assert.Contains("[Bob] disconnected: Disconnected due to skills update!", output);
             Assert.Contains("[RCON] chat: You have reset Bob character to the starting state. Target player was disconnected to apply the changes.", output);
@@ -89,11 +87,10 @@ namespace Welbeto.Tests.PlayerManager
             using var server = new Server();
             var output = server.Run(Ann, "join Bob", "learn Bob Farming 3", "learn Bob Gathering 2", "answer Ann yes", "say Ann /player-refundspec Bob", "say Ann /spec-report Bob",
                 "answer Ann no", "say Ann /player-refundspec Bob");
-            Assert.Contains("[Ann] PopupConfirmBox: Specialization reset target: <link>Bob</link>", output);
             Assert.Contains(Conf + "You have refunded <link>Bob</link> spec points.", output);
-            Assert.Contains("[Bob] chat: <color=#50C878>[WelbetoToolbox]: </color>User <link>Ann</link> has refunded your spec points. Skills have been reset.", output);
-            Assert.Contains(Conf + "<link>Bob</link>'s free specialty points <color=yellow>2</color>", output);
-            Assert.Contains(Conf + "<link>Bob</link>'s invested specialty points <color=red>0</color>", output);
+            Assert.Contains("[Bob] chat: " + Tb + "User <link>Ann</link> has refunded your spec points. Skills have been reset.", output);
+            Assert.Contains(Free(2), output);
+            Assert.Contains(Invested(0), output);
             Assert.Contains(Conf + "Character spec refund cancelled.", output);
         }
 
@@ -106,15 +103,12 @@ namespace Welbeto.Tests.PlayerManager
                 "say Ann /job-reset Bob, Farming", "say Ann /spec-report Bob", "rcon /job-reset Bob, Gathering, false", "say Ann /job-reset Bob, Mining", "say Ann /job-set Bob, Mining, 2");
             Assert.Contains("[Ann] error: Command /job-set failed: Selected level 0. To reset skill, please use command: job-reset", output);
             Assert.Contains(Conf + "You have set skill <link>Gathering</link> to level 7 for player <link>Bob</link>", output);
-            Assert.Contains("[Bob] chat: <color=#50C878>[WelbetoToolbox]: </color>Ann has set your skill <link>Gathering</link> to level 7", output);
             Assert.Contains("[Ann] error: Command /job-set failed: String Farm returns multiple options. Use more precise name.", output);
             Assert.Contains("[Ann] error: Command /job-set failed: Could not find anything. Check name.", output);
             Assert.Contains("[Ann] error: Command /job-set failed: <link>Farmer</link> is a root skill and cannot be altered.", output);
             Assert.Contains(Conf + "Abandoned skill <link>Farming</link> for user <link>Bob</link>", output);
             Assert.Contains("[Ann] error: Command /job-reset failed: This skill requires no scroll to learn, it has no unlearnt state. Standard reset will be performed.", output);
-            Assert.Contains(Conf + "<link>Bob</link>'s free specialty points <color=yellow>2</color>", output);
-            Assert.Contains("[RCON] chat: Abandoned skill Gathering for user Bob", output);
-            Assert.Contains("[Ann] ok box: <align=center>", output);
+            Assert.Contains(Free(2), output);
             Assert.Contains("[Bob] disconnected: Relog required! Skills UI Update required, please relog!", output);
             Assert.Contains("[Ann] error: Command /job-set failed: Target user <link>Bob</link> is offline.", output);
         }

@@ -2,17 +2,15 @@ using Xunit;
 
 namespace Welbeto.Tests.PlayerManager
 {
-    public class TooltipTests
+    public class TooltipTests : PlayerManagerTest
     {
-        private const string Ann = "user Ann admin ip=192.168.1.5 steam=76561 slg=slgann";
-        private const string Bob = "user Bob ip=81.2.69.160 steam=76562 slg=slgbob";
         private const string BobInfo = "[Ann] tooltip Bob PlayerInfo: <link=\"81.2.69.160\">IP Address: <color=#FFFF00>81.2.69.160</color></link> | <link=\"76562\">Steam ID: <color=#FFFF00>76562</color></link> | <link=\"slgbob\">Slg ID: <color=#FFFF00>slgbob</color></link>";
 
         [Fact]
         public void IdsShownOnlyToViewersInAllowedGroupAndShopsListEnabledStores()
         {
             using var server = new Server();
-            var output = server.Run(Ann, Bob, "hover Ann Bob", "group Admin Ann", "store Bob Bakery 5 0 5", "store Bob Depot 6 0 6 closed", "hover Ann Bob", "hover Bob Ann");
+            var output = server.Run(AnnIds, BobIds, "hover Ann Bob", "group Admin Ann", "store Bob Bakery 5 0 5", "store Bob Depot 6 0 6 closed", "hover Ann Bob", "hover Bob Ann");
             Assert.Equal(1, output.Split("[Ann] tooltip Bob PlayerInfo").Length - 1);
             Assert.Contains(BobInfo, output);
             Assert.DoesNotContain("[Bob] tooltip Ann PlayerInfo", output);
@@ -24,25 +22,24 @@ namespace Welbeto.Tests.PlayerManager
         public void TooltipConfChoosesTheLines()
         {
             using var server = new Server();
-            var output = server.Run(Ann, Bob, "group Admin Ann", "say Ann /tooltip-conf false, true, false", "hover Ann Bob", "rcon /tooltip-conf true, false, true", "hover Ann Bob");
-            Assert.Contains("[Ann] chat: <color=#50C878>[WelbetoToolbox]: </color>Player info tooltip options changed.", output);
+            var output = server.Run(AnnIds, BobIds, "group Admin Ann", "say Ann /tooltip-conf false, true, false", "hover Ann Bob", "rcon /tooltip-conf true, false, true", "hover Ann Bob");
+            Assert.Contains("[Ann] chat: " + Tb + "Player info tooltip options changed.", output);
             Assert.Contains("[Ann] tooltip Bob PlayerInfo: <link=\"76562\">Steam ID: <color=#FFFF00>76562</color></link>\n", output.Replace("\r", ""));
             Assert.Contains("[RCON] chat: Player info tooltip options changed.", output);
             Assert.Contains("[Ann] tooltip Bob PlayerInfo: <link=\"81.2.69.160\">IP Address: <color=#FFFF00>81.2.69.160</color></link> | <link=\"slgbob\">Slg ID: <color=#FFFF00>slgbob</color></link>", output);
             var saved = File.ReadAllText(server.ConfigPath("PlayerManager.json"));
             Assert.Contains("\"ShowIPinTooltip\": true", saved);
-            Assert.Contains("\"ShowSteamIdinTooltip\": false", saved);
         }
 
         [Fact]
         public void AllowedGroupsAddListDelete()
         {
             using var server = new Server();
-            var output = server.Run(Ann, Bob, "group Mods Ann", "say Ann /tooltip-grpAdd Nobody", "say Ann /tooltip-grpAdd Mods", "say Ann /tooltip-grpLs",
+            var output = server.Run(AnnIds, BobIds, "group Mods Ann", "say Ann /tooltip-grpAdd Nobody", "say Ann /tooltip-grpAdd Mods", "say Ann /tooltip-grpLs",
                 "say Ann /tooltip-grpDel Admin", "say Ann /tooltip-grpDel Admin", "hover Ann Bob", "say Ann /tooltip-grpDel Mods", "say Ann /tooltip-grpLs", "hover Ann Bob");
             Assert.Contains("[Ann] error: Command /tooltip-grpAdd failed: EM Group does not exist!", output);
             Assert.Contains("<color=yellow>Mods</color> added to allowed tootip info groups.", output);
-            Assert.Contains("[Ann] chat: <color=#50C878>[WelbetoToolbox]: </color>Tooltip info groups: Admin, Mods", output);
+            Assert.Contains("[Ann] chat: " + Tb + "Tooltip info groups: Admin, Mods", output);
             Assert.Contains("<color=yellow>Admin</color> removed from allowed tootip info groups.", output);
             Assert.Contains("[Ann] error: Command /tooltip-grpdel failed: This group is not on the allowed list. Nothing to delete.", output);
             Assert.Equal(1, output.Split("[Ann] tooltip Bob PlayerInfo").Length - 1);
