@@ -1,5 +1,6 @@
-// Stand-in of the Eco server's world objects (Eco.Gameplay.Objects, Eco.Gameplay.Components): objects at
-// positions with their components; vehicles are physics objects with owners, a seat and storage.
+// Stand-in of the Eco server's world objects (Eco.Gameplay.Objects, Eco.Gameplay.Components, the net object
+// manager of Eco.Shared.Networking): objects at positions with their components; vehicles are physics objects
+// with owners, a seat and storage.
 using System.Numerics;
 using Quaternion = Eco.Shared.Math.Quaternion;
 using Eco.Core.Utils;
@@ -73,12 +74,6 @@ namespace Eco.Gameplay.Objects
 
         /// <summary>Stand-in only: an object is placed in the world.</summary>
         public static void Add(WorldObject obj) { lock (objects) objects.Add(obj); }
-
-        public static void Remove(WorldObject obj)
-        {
-            lock (objects) objects.Remove(obj);
-            WorldObjectRemovedEvent.Invoke(obj);
-        }
     }
 }
 
