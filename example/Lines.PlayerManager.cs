@@ -59,6 +59,17 @@ namespace EcoServer
             UserNamed(words[0]).Talentset.Talents.Add(talent);
         }
 
+        /// <summary>taste NAME FOOD [PREFERENCE] [discovered]: the user's taste for the food (name without spaces), found out or not.</summary>
+        [Line("taste")]
+        private static void Taste(string[] words)
+        {
+            var food = Item.AllItemsIncludingHidden.OfType<FoodItem>().FirstOrDefault(f => f.Name.Equals(words[1], StringComparison.OrdinalIgnoreCase) || f.DisplayName.ToString().Replace(" ", "").Equals(words[1], StringComparison.OrdinalIgnoreCase))
+                ?? throw new ArgumentException($"no food named {words[1]}");
+            var tastes = UserNamed(words[0]).Stomach.TasteBuds.FoodToTaste;
+            var preference = words.Skip(2).Where(w => Enum.TryParse<ItemTaste.TastePreference>(w, true, out _)).Select(w => Enum.Parse<ItemTaste.TastePreference>(w, true)).FirstOrDefault(tastes.TryGetValue(food.Type, out var old) ? old.Preference : ItemTaste.TastePreference.Ok);
+            tastes[food.Type] = new ItemTaste { Preference = preference, Discovered = words.Contains("discovered") };
+        }
+
         /// <summary>vehicle OWNER NAME X Y Z [mounted] [loaded]: a vehicle of the owner is placed; its id is printed.</summary>
         [Line("vehicle")]
         private static void Vehicle(string[] words)

@@ -13,7 +13,7 @@ namespace Welbeto.Tests.PlayerManager
             using var server = new Server();
             var output = server.Run(Ann, "join Bob", "say Ann /food-ChangeTaste Bob, Fried Fish, Favorite", "say Ann /food-ChangeTaste Bob, Fried Fish, Yummy",
                 "say Ann /food-ChangeTaste Bob, Bread, Good", "say Ann /food-ChangeTaste Bob, Fried Fish, Delicious", "rcon /food-ChangeTaste Bob, Berries, bad",
-                "say Ann /food-Check Bob, Fried Fish", "rcon /food-Check Bob, Berries", "say Ann /food-Check Bob, Meat Stew", "say Ann /food-Check Bob, Pizza");
+                "say Ann /food-Check Bob, Fried Fish", "rcon /food-Check Bob, Berries", "say Ann /food-Check Bob, Meat Stew", "say Ann /food-Check Bob, Pizza", "taste Bob Bread discovered", "say Ann /food-Check Bob");
             Assert.Contains("[Ann] error: Command /food-ChangeTaste failed: Do not use Worst, Favorite, to set favorite or worst food, use appropriate command.", output);
             Assert.Contains("[Ann] error: Taste value is wrong, pick one of these: Horrible, Bad, Ok, Good, Delicious", output);
             Assert.Contains("[Ann] error: Command /food-ChangeTaste failed: Selected food is either user's favourite or worst food, please use appropriate commands to change these.", output);
@@ -23,6 +23,7 @@ namespace Welbeto.Tests.PlayerManager
             Assert.Contains("[RCON] chat: Bob finds Berries to have Bad taste.", output);
             Assert.Contains(Conf + "<link>Bob</link> haven't tried <link>Meat Stew</link> yet, they don't know how it tastes.", output);
             Assert.Contains("[Ann] error: Nothing named Pizza was found.", output);
+            Assert.Contains("<link>Bread</link>. It is discovered by them.", output);
         }
 
         [Fact]
