@@ -36,7 +36,7 @@ namespace EcoServer
         [Line("reputation")]
         private static void Reputation(string[] words) => ReputationManager.SetReputation(UserNamed(words[0]), float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture));
 
-        /// <summary>hover NAME LINK: the player hovers over a link shown to them ("User:Ann", "ChatTag:Admin") and sees its tooltip.</summary>
+        /// <summary>hover NAME LINK: the player hovers over a link shown to them ("User:Ann", "ChatTag:Admin"), or over a user by name, and sees the tooltip.</summary>
         [Line("hover")]
         private static void HoverOver(string[] words)
         {

@@ -3,6 +3,7 @@ using Eco.Core.Utils;
 using Eco.Gameplay.GameActions;
 using Eco.Gameplay.Players;
 using Eco.Shared.Items;
+using Eco.Shared.Math;
 
 namespace Eco.Welbeto.Laws
 {
@@ -29,10 +30,10 @@ namespace Eco.Welbeto.Laws
         public void Initialize(TimedTask timer)
         {
             UserManager.NewUserJoinedEvent.Add(user =>
-                ActionUtil.Perform(new GameActions.FirstLoginSettlementsAction { Citizen = user, ActionLocation = user.Position }));
+                ActionUtil.Perform(new GameActions.FirstLoginSettlementsAction { Citizen = user, ActionLocation = user.Position.XYZi() }));
 
             Stomach.OnEat += (user, food) =>
-                ActionUtil.Perform(new GameActions.FoodConsumedAction { FoodItem = food.GetType(), Eater = user, Citizen = user, ActionLocation = user.Position, AccessNeeded = AccessType.None });
+                ActionUtil.Perform(new GameActions.FoodConsumedAction { FoodItem = food.GetType(), Eater = user, Citizen = user, ActionLocation = user.Position.XYZi(), AccessNeeded = AccessType.None });
         }
     }
 }

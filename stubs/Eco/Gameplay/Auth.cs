@@ -33,6 +33,8 @@ namespace Eco.Gameplay.Aliases
     public interface IAlias
     {
         bool ContainsExactAlias(IAlias alias);
+        bool ContainsUser(User user);
+        User OneUser();
     }
 
     public partial class AliasSet : IAlias
@@ -40,6 +42,7 @@ namespace Eco.Gameplay.Aliases
         public List<IAlias> Members { get; } = new();
         public bool ContainsExactAlias(IAlias alias) => Members.Any(m => m == alias || m.ContainsExactAlias(alias));
         public bool ContainsUser(User user) => ContainsExactAlias(user);
+        public User OneUser() => Members.Select(m => m.OneUser()).FirstOrDefault(u => u != null);
     }
 }
 
@@ -49,7 +52,10 @@ namespace Eco.Gameplay.Components.Auth
     public partial class AuthComponent : WorldObjectComponent, Eco.Gameplay.Auth.IOwned
     {
         public Deed Deed { get; set; }
-        public IAlias Owners => Deed?.Owners;
+        private IAlias owners;
+
+        /// <summary>The object's own owners, else its deed's.</summary>
+        public IAlias Owners { get => owners ?? Deed?.Owners; set => owners = value; }
         public AliasSet UsersWithFullAccess { get; set; } = new();
         public AliasSet UsersWithConsumerAccess { get; set; } = new();
     }

@@ -1,5 +1,6 @@
 // Stand-in of the Eco server's world objects (Eco.Gameplay.Objects): things placed in the world, with components.
 using Eco.Core.Controller;
+using Eco.Gameplay.Components.Auth;
 using Eco.Gameplay.GameActions;
 using Eco.Gameplay.Players;
 using Eco.Shared.Math;
@@ -10,18 +11,13 @@ namespace Eco.Gameplay.Objects
 {
     public partial class WorldObject : INamed, IController
     {
-        public string Name { get; set; }
-        public Vector3i Position { get; set; }
-        public List<WorldObjectComponent> Components { get; } = new();
-        public string MarkedUpName => Name;
-
         public bool TryGetComponent<T>(out T component) where T : WorldObjectComponent
         {
             component = Components.OfType<T>().FirstOrDefault();
             return component != null;
         }
 
-        public PlotPos PlotPos() => Position.XZ.ToPlotPos();
+        public PlotPos PlotPos() => Position.XYZi().XZ.ToPlotPos();
 
         /// <summary>Whether the object lets anyone do the action whatever the owners say: not by default.</summary>
         public virtual LazyResult ShouldOverrideAuth(GameAction action) => LazyResult.FailedNoMessage;
@@ -32,9 +28,9 @@ namespace Eco.Gameplay.Objects
         public WorldObject Parent { get; set; }
     }
 
-    public static partial class WorldObjectManager
+    public partial class WorldObjectManager
     {
-        /// <summary>The objects the user owns; the stand-in's world has none.</summary>
-        public static IEnumerable<WorldObject> GetOwnedBy(User user) => Enumerable.Empty<WorldObject>();
+        /// <summary>The objects the user owns.</summary>
+        public static IEnumerable<WorldObject> GetOwnedBy(User user) => Objects.Where(o => o.GetComponent<AuthComponent>()?.Owners?.ContainsUser(user) == true);
     }
 }

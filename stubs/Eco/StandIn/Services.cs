@@ -1,5 +1,6 @@
 // Stand-in only: the services the Eco server registers at its start, before any mod runs.
 using System.Runtime.CompilerServices;
+using Eco.Gameplay.Objects;
 using Eco.Gameplay.Players;
 using Eco.Gameplay.Systems.NewTooltip;
 using Eco.Shared.IoC;
@@ -15,6 +16,7 @@ namespace Eco.StandIn
         {
             ServiceHolder<IUserMarkUpService>.Obj = new UserMarkUpService();
             ServiceHolder<ITooltipSubscriptions>.Obj = new TooltipSubscriptions();
+            ServiceHolder<IWorldObjectManager>.Obj = new WorldObjectManager();
         }
     }
 }

@@ -4,9 +4,7 @@ using Eco.Gameplay.Players;
 using Eco.Gameplay.Systems.Chat;
 using Eco.Gameplay.Systems.Messaging.Chat.Commands;
 using Eco.Gameplay.Systems.TextLinks;
-using Eco.Welbeto.Exceptions;
 using Eco.Welbeto.Helpers;
-using Eco.Welbeto.Logging;
 using Eco.Welbeto.PlayerManager.Entities;
 using Eco.Welbeto.PlayerManager.Helpers;
 using Eco.Welbeto.Entities;
@@ -19,7 +17,6 @@ using System.Net.Http;
 using Newtonsoft.Json;
 using System.Threading.Tasks;
 using System.Text.RegularExpressions;
-using Eco.Welbeto.PlayerManager.Pages;
 using System.Diagnostics.CodeAnalysis;
 using static Eco.Welbeto.PlayerManager.Helpers.Style;
 using Player = Eco.Welbeto.Helpers.Player;
@@ -534,7 +531,7 @@ namespace Eco.Welbeto.PlayerManager.Commands
             using (var client = new HttpClient())
             {
                 client.Timeout = TimeSpan.FromSeconds(5);
-                var uri = new Uri($"http://api.ipinfodb.com/v3/ip-city/?key={key}&ip={ipAddress}&format=json");
+                var uri = new Uri($"{PlayerManagerDirector.Config.IpGeolocationServiceUrl}?key={key}&ip={ipAddress}&format=json");
 
                 try
                 {
@@ -554,7 +551,7 @@ namespace Eco.Welbeto.PlayerManager.Commands
                 }
                 catch (Exception)
                 {
-                    Textual.WriteLine("There was a problem getting detailed IP address information. Only basic info will be available.", true, Log.LogType.Warning);
+                    Textual.WriteLine("There was a problem getting detailed IP address information. Only basic info will be available.", true, Log.LogType.Warn);
                     return null;
                 }
             }

@@ -11,8 +11,6 @@ namespace Eco.Gameplay.Players
     {
         private Stomach stomach;
 
-        /// <summary>Where the user stands: a new user appears at the stand-in's spawn point.</summary>
-        public Vector3i Position { get; set; } = new(10, 60, 10);
         public IEnumerable<Settlement> AllCitizenships => Registrars.Get<Settlement>().Where(s => s.Citizens.Contains(this));
         public Stomach Stomach => stomach ??= new Stomach(this);
     }

@@ -9,13 +9,11 @@ namespace Eco.Gameplay.Players
     public partial class User : IAlias
     {
         public bool DevToolSelected { get; set; }
-        public Inventory Inventory { get; } = new();
         public bool ContainsExactAlias(IAlias alias) => alias == this;
     }
 
     public partial class Player
     {
-        public void OkBox(LocString text) => StandIn.Out.Show(User.Name, "ok box", text);
         public void Error(LocString text) => StandIn.Out.Show(User.Name, "error", text);
     }
 }
