@@ -1,7 +1,5 @@
 using Eco.Core.Plugins.Interfaces;
-using Eco.Welbeto.Core.Tools;
 using Eco.Welbeto.Interfaces;
-using WelbetoToolbox.CleanServer.Methods;
 
 namespace Eco.Welbeto.CleanServer
 {

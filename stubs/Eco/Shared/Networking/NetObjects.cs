@@ -1,0 +1,34 @@
+// Stand-in of the Eco server's networked objects (Eco.Shared.Networking): every object placed in the world
+// (rubble, trees, world objects) is kept in one list in memory.
+using System.Numerics;
+using Eco.Shared.Math;
+
+namespace Eco.Shared.Networking
+{
+    public partial interface INetObject
+    {
+        int ID { get; }
+        Vector3 Position { get; }
+    }
+
+    public partial class NetObjectManager
+    {
+        private static int lastId;
+        private readonly List<INetObject> objects = new();
+
+        public static NetObjectManager Default { get; } = new();
+
+        public IEnumerable<INetObject> All { get { lock (objects) return objects.ToList(); } }
+
+        public IEnumerable<INetObject> GetObjectsWithin(Vector2 center, float radius) => All.Where(o => Vector2.Distance(o.Position.XZ(), center) <= radius);
+
+        /// <summary>Stand-in only: a new id for an object placed in the world.</summary>
+        public static int NextId() => Interlocked.Increment(ref lastId);
+
+        /// <summary>Stand-in only: the object appears in the world.</summary>
+        public void Add(INetObject obj) { lock (objects) objects.Add(obj); }
+
+        /// <summary>Stand-in only: the object is gone from the world.</summary>
+        public void Remove(INetObject obj) { lock (objects) objects.Remove(obj); }
+    }
+}
