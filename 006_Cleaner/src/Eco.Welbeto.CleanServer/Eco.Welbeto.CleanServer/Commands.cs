@@ -300,7 +300,7 @@ namespace Eco.Welbeto.CleanServer
         {
             ClearRubble(chatClient);
             ClearTreeDebris(chatClient);
-            ClearFallenTrees(chatClient, false);
+            ClearFallenTrees(chatClient, true);
         }
         #endregion
 
@@ -473,7 +473,7 @@ namespace Eco.Welbeto.CleanServer
             if (CleanServerDirector.Config.CleanAtScheduledTime)
             {
                 HashSet<ScheduledCleaner> schedCleaner = TimerManager.GetAllSchedulablesType<ScheduledCleaner>()
-                                                            .OrderBy(x => x.TimeLeft).
+                                                            ?.OrderBy(x => x.TimeLeft).
                                                             ToHashSet();
 
                 if (schedCleaner != null && schedCleaner.Any())
@@ -1076,8 +1076,8 @@ namespace Eco.Welbeto.CleanServer
             {
                 Eco.Gameplay.Objects.WorldObject worldObject = target as Eco.Gameplay.Objects.WorldObject;
 
-                var tailingsCount = Getters.CountTailingsContained<TailingsItem>();
-                var wetTailingsCount = Getters.CountTailingsContained<WetTailingsItem>();
+                var tailingsCount = Items.GetItemStacksFromObject<TailingsItem>(worldObject).Sum(s => s.Quantity);
+                var wetTailingsCount = Items.GetItemStacksFromObject<WetTailingsItem>(worldObject).Sum(s => s.Quantity);
 
                 if (tailingsCount <= 0 && wetTailingsCount <= 0)
                 {

@@ -1,0 +1,20 @@
+// Stand-in only (no counterpart in the Eco server): sets up the plain world the Clean Server acts on. The
+// world object manager is registered as a service, and a command argument naming a net object by its id
+// ("7" or "#7", as the placing lines print it) stands for the object the player targets.
+using System.Runtime.CompilerServices;
+using Eco.Gameplay.Objects;
+using Eco.Shared.IoC;
+using Eco.Shared.Networking;
+
+namespace Eco.StandIn
+{
+    internal static partial class WorldSetup
+    {
+        [ModuleInitializer]
+        internal static void Start()
+        {
+            ServiceHolder<IWorldObjectManager>.Obj ??= new WorldObjectManager();
+            ChatCommands.Converters[typeof(INetObject)] = (_, text) => NetObjectManager.Default.All.FirstOrDefault(o => o.ID.ToString() == text.TrimStart('#'));
+        }
+    }
+}
