@@ -49,7 +49,7 @@ namespace Eco.Mods.Organisms
 
     public partial class TrunkPiece
     {
-        private bool Collected;
+        private bool Collected = false; // set by the Clean Server through reflection
 
         public Guid ID { get; } = Guid.NewGuid();
         public bool IsCollected => Collected;

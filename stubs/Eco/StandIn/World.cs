@@ -10,6 +10,7 @@ namespace Eco.StandIn
 {
     internal static partial class WorldSetup
     {
+#pragma warning disable CA2255 // the stand-in is the server: it sets its services up once its assembly is loaded
         [ModuleInitializer]
         internal static void Start()
         {
