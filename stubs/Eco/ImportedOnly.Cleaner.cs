@@ -8,10 +8,7 @@ namespace Eco.Gameplay.Pipes.LiquidComponents { internal static partial class Na
 namespace Eco.Gameplay.Pipes.Liquids { internal static partial class Namespace { } }
 namespace Eco.Gameplay.Systems.Messaging.Chat.Notifications { internal static partial class Namespace { } }
 namespace Eco.Gameplay.Systems.Tooltip { internal static partial class Namespace { } }
-namespace Eco.Gameplay.Utils { internal static partial class Namespace { } }
-namespace Eco.Shared.Serialization { internal static partial class Namespace { } }
 namespace Eco.Shared.Services { internal static partial class Namespace { } }
-namespace Eco.Shared.View { internal static partial class Namespace { } }
 namespace Eco.Simulation.Agents { internal static partial class Namespace { } }
 namespace Eco.Simulation.Time { internal static partial class Namespace { } }
 namespace Eco.Simulation.World { internal static partial class Namespace { } }

@@ -5,8 +5,8 @@ using Eco.Gameplay.Utils;
 using Eco.Welbeto.ChatTags.Entities;
 using Eco.Welbeto.Entities;
 using Eco.Welbeto.Helpers;
-using Eco.Welbeto.Managers;
 using Eco.Shared.Localization;
+using Player = Eco.Welbeto.Helpers.Player;
 using System.Text;
 using static Eco.Welbeto.ChatTags.Config;
 
@@ -161,7 +161,7 @@ namespace Eco.Welbeto.ChatTags.Helpers
             StringBuilder sb = new();
 
             //Add space if enabled
-            if (ChatTagsDirector.Config.SpaceBetweenTagAndNameChat)
+            if (dictionary == ChatTagsDirector.TagStringMembersUI ? ChatTagsDirector.Config.SpaceBetweenTagAndNameUI : ChatTagsDirector.Config.SpaceBetweenTagAndNameChat)
                 sb.Append(' ');
 
             //Add user name

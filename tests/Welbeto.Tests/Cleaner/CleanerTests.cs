@@ -117,7 +117,7 @@ namespace Welbeto.Tests.Cleaner
                 "rcon /clear-tailingsObject 3");
             Assert.Contains("[Ann] error: Storage does not have any tailings type item.", output);
             Assert.Contains("[Ann] error: You need to target a world object.", output);
-            Assert.Contains("Target was <color=yellow>Storage #2</color> belonging to: Ann", output);
+            Assert.Contains("Target was <color=yellow><link=\"WorldObject:Storage #2\">Storage #2</link></color> belonging to: <link=\"User:Ann\">Ann</link>", output);
             Assert.Contains("Destroyed <color=yellow>20</color> tailing blocks and <color=yellow>5</color> wet tailing blocks for a total of <color=yellow>25</color> blocks in the target storage.", output);
             Assert.Contains(TailingsCount(7, 0), output);
             Assert.Contains("[RCON] error: /clear-tailingsObject can only be used by a player.", output);

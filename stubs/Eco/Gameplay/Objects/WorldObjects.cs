@@ -2,11 +2,13 @@
 // and components (such as a storage), and mining rubble lying on the ground.
 using System.Numerics;
 using Eco.Gameplay.Aliases;
+using Eco.Gameplay.Systems.TextLinks;
+using Eco.Shared.Localization;
 using Eco.Shared.Networking;
 
 namespace Eco.Gameplay.Objects
 {
-    public partial class WorldObject : INetObject
+    public partial class WorldObject : INetObject, ILinkable
     {
         public WorldObject(string name, Vector3 position, IAlias owners, params object[] components)
         {
@@ -25,6 +27,7 @@ namespace Eco.Gameplay.Objects
 
         public bool HasComponent<T>() => Components.OfType<T>().Any();
         public T GetComponent<T>() => Components.OfType<T>().FirstOrDefault();
+        public LocString UILinkContent() => new(ToString());
         public override string ToString() => $"{Name} #{ID}";
     }
 
@@ -32,13 +35,6 @@ namespace Eco.Gameplay.Objects
     {
         IEnumerable<WorldObject> All { get; }
         IEnumerable<WorldObject> GetObjectsWithin(Vector2 center, float radius);
-    }
-
-    /// <summary>The world objects among the objects of the world.</summary>
-    public partial class WorldObjectManager : IWorldObjectManager
-    {
-        public IEnumerable<WorldObject> All => NetObjectManager.Default.All.OfType<WorldObject>();
-        public IEnumerable<WorldObject> GetObjectsWithin(Vector2 center, float radius) => NetObjectManager.Default.GetObjectsWithin(center, radius).OfType<WorldObject>();
     }
 
     public partial class RubbleObject : INetObject

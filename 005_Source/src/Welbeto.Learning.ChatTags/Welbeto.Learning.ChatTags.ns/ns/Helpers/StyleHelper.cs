@@ -195,8 +195,8 @@ namespace Eco.Welbeto.ChatTags.Helpers
             // Underline
             if (tag.Underline)
             {
-                sb.Append("<color=" + tag.Color + ">");
                 sb.Append("</u>");
+                sb.Append("</color>");
             }
             // Italic
             if (tag.Italic)
@@ -224,7 +224,7 @@ namespace Eco.Welbeto.ChatTags.Helpers
             {
                 try
                 {
-                    if (type == Config.TagType.Normal)
+                    if (type == Config.TagType.Manual)
                     {
                         if (tag.Members != null && tag.Members.Count > 0)
                         {
