@@ -218,7 +218,7 @@ namespace Welbeto.Tests.Cleaner
         [Fact]
         public void ScheduledHourCleansAtThatTime()
         {
-            if (DateTime.Now.Second >= 55) Thread.Sleep(TimeSpan.FromSeconds(61 - DateTime.Now.Second));
+            if (DateTime.Now.Second >= 50) Thread.Sleep(TimeSpan.FromSeconds(61 - DateTime.Now.Second));
             var next = DateTime.Now.AddMinutes(1).ToString("HH:mm");
             using var server = new Server();
             using var session = server.Start();
