@@ -2,6 +2,7 @@
 // storages, and where a player stands.
 using System.Globalization;
 using System.Numerics;
+using Eco.Gameplay.Aliases;
 using Eco.Gameplay.Components.Storage;
 using Eco.Gameplay.Objects;
 using Eco.Mods.Organisms;
@@ -20,13 +21,13 @@ namespace EcoServer
             float.Parse(words[start + 1], CultureInfo.InvariantCulture),
             float.Parse(words[start + 2], CultureInfo.InvariantCulture));
 
-        private static void Placed(INetObject obj, string what) => Out.Show("world", "placed", $"{what} #{obj.ID} at {obj.Position.XYZi()}");
+        private static void Placed(INetObject obj, string what) => Out.Show("world", "placed", $"{what} #{obj.ID} at {obj.Position}");
 
         /// <summary>rubble X Y Z: mining rubble lies at the position.</summary>
         [Line("rubble")]
         private static void Rubble(string[] words)
         {
-            var rubble = new RubbleObject(PositionOf(words, 0));
+            var rubble = new RubbleObject(PositionOf(words, 0).XYZi());
             NetObjectManager.Default.Add(rubble);
             Placed(rubble, "rubble");
         }
@@ -38,7 +39,7 @@ namespace EcoServer
         {
             var fallen = words.Contains("fallen") || words.Contains("stump");
             var stump = words.Contains("stump") || (words.Contains("fallen") && !words.Contains("nostump"));
-            var tree = new TreeEntity(PositionOf(words, 0), fallen, stump, words.Contains("fallen") ? 3 : 0);
+            var tree = new TreeEntity(PositionOf(words, 0).XYZi(), fallen, stump, words.Contains("fallen") ? 3 : 0);
             NetObjectManager.Default.Add(tree);
             Placed(tree, !fallen ? "standing tree" : !words.Contains("fallen") ? "lone stump" : stump ? "fallen tree with stump" : "fallen tree without stump");
         }
@@ -67,7 +68,8 @@ namespace EcoServer
             var storage = new PublicStorageComponent();
             if (CountAfter("tailings") > 0) storage.Inventory.AddItems(new TailingsItem(), CountAfter("tailings"));
             if (CountAfter("wet") > 0) storage.Inventory.AddItems(new WetTailingsItem(), CountAfter("wet"));
-            var chest = new WorldObject("Storage", PositionOf(words, 0), (Eco.Gameplay.Aliases.IAlias)owner ?? new NoOwner(), storage);
+            var chest = new WorldObject { Name = "Storage", Position = PositionOf(words, 0).XYZi(), Owners = (IAlias)owner ?? new AliasSet() };
+            chest.Components.Add(storage);
             NetObjectManager.Default.Add(chest);
             Placed(chest, "storage");
         }

@@ -1,13 +1,13 @@
 // Stand-in of the Eco server's trees (Eco.Mods.Organisms): a tree stands or has fallen; a fallen tree lies as
 // trunk pieces beside its stump (or without one); a stump whose trunks are all gone stays as a lone stump.
-using System.Numerics;
+using Eco.Shared.Math;
 using Eco.Shared.Networking;
 
 namespace Eco.Mods.Organisms
 {
     public partial class TreeEntity : INetObject
     {
-        public TreeEntity(Vector3 position, bool fallen, bool stump, int trunks)
+        public TreeEntity(Vector3i position, bool fallen, bool stump, int trunks)
         {
             ID = NetObjectManager.NextId();
             Position = position;
@@ -17,7 +17,7 @@ namespace Eco.Mods.Organisms
         }
 
         public int ID { get; }
-        public Vector3 Position { get; }
+        public Vector3i Position { get; }
         public bool Fallen { get; }
         /// <summary>A stump of the tree stands in the ground.</summary>
         public bool IsStump { get; }

@@ -8,7 +8,7 @@ namespace Eco.Shared.Networking
     public partial interface INetObject
     {
         int ID { get; }
-        Vector3 Position { get; }
+        Vector3i Position { get; }
     }
 
     public partial class NetObjectManager
@@ -20,7 +20,7 @@ namespace Eco.Shared.Networking
 
         public IEnumerable<INetObject> All { get { lock (objects) return objects.ToList(); } }
 
-        public IEnumerable<INetObject> GetObjectsWithin(Vector2 center, float radius) => All.Where(o => Vector2.Distance(o.Position.XZ(), center) <= radius);
+        public IEnumerable<INetObject> GetObjectsWithin(Vector2 center, float radius) => All.Where(o => Vector2.Distance(new(o.Position.X, o.Position.Z), center) <= radius);
 
         /// <summary>Stand-in only: a new id for an object placed in the world.</summary>
         public static int NextId() => Interlocked.Increment(ref lastId);

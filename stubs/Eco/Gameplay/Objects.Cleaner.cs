@@ -1,29 +1,18 @@
-// Stand-in of the Eco server's world objects (Eco.Gameplay.Objects): placed objects with a position, owners
-// and components (such as a storage), and mining rubble lying on the ground.
+// Stand-in of the Eco server's world objects (Eco.Gameplay.Objects): placed objects are net objects with an id,
+// owners and components (such as a storage); mining rubble lies on the ground.
 using System.Numerics;
 using Eco.Gameplay.Aliases;
 using Eco.Gameplay.Systems.TextLinks;
 using Eco.Shared.Localization;
+using Eco.Shared.Math;
 using Eco.Shared.Networking;
 
 namespace Eco.Gameplay.Objects
 {
     public partial class WorldObject : INetObject, ILinkable
     {
-        public WorldObject(string name, Vector3 position, IAlias owners, params object[] components)
-        {
-            ID = NetObjectManager.NextId();
-            Name = name;
-            Position = position;
-            Owners = owners;
-            Components = components.ToList();
-        }
-
-        public int ID { get; }
-        public string Name { get; }
-        public Vector3 Position { get; }
-        public IAlias Owners { get; }
-        public List<object> Components { get; }
+        public int ID { get; } = NetObjectManager.NextId();
+        public IAlias Owners { get; set; }
 
         public bool HasComponent<T>() => Components.OfType<T>().Any();
         public T GetComponent<T>() => Components.OfType<T>().FirstOrDefault();
@@ -39,10 +28,10 @@ namespace Eco.Gameplay.Objects
 
     public partial class RubbleObject : INetObject
     {
-        public RubbleObject(Vector3 position) { ID = NetObjectManager.NextId(); Position = position; }
+        public RubbleObject(Vector3i position) { ID = NetObjectManager.NextId(); Position = position; }
 
         public int ID { get; }
-        public Vector3 Position { get; }
+        public Vector3i Position { get; }
 
         public void Destroy() => NetObjectManager.Default.Remove(this);
     }

@@ -1,12 +1,6 @@
-// Stand-in of the Eco server's items (Eco.Gameplay.Items): item kinds, stacks of them and the inventories
-// that hold the stacks.
+// Stand-in of the Eco server's items (Eco.Gameplay.Items): stacks of items and the inventories that hold them.
 namespace Eco.Gameplay.Items
 {
-    public abstract partial class Item
-    {
-        public override string ToString() => GetType().Name;
-    }
-
     public partial class ItemStack
     {
         public Item Item { get; set; }
