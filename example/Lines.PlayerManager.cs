@@ -13,9 +13,6 @@ namespace EcoServer
 {
     public static partial class Lines
     {
-        private static Vector3 PositionOf(string[] words, int at)
-            => new(float.Parse(words[at], CultureInfo.InvariantCulture), float.Parse(words[at + 1], CultureInfo.InvariantCulture), float.Parse(words[at + 2], CultureInfo.InvariantCulture));
-
         /// <summary>
         /// user NAME [admin] [ip=IP] [steam=ID] [slg=ID] [pos=X,Y,Z]: sets these for the user; a user not yet known
         /// joins with them and logs in.

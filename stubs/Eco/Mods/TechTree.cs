@@ -1,11 +1,13 @@
 // Stand-in of the Eco game's content (Eco.Mods.TechTree), invented for this stand-in: a few foods, two
-// professions with their skills and talents, and stores.
+// professions with their skills and talents, stores, and the tailings left by smelting, dry and wet, as blocks
+// on the ground and as items in storages.
 using Eco.Core.Properties;
 using Eco.Gameplay.Aliases;
 using Eco.Gameplay.Items;
 using Eco.Gameplay.Objects;
 using Eco.Gameplay.Skills;
 using Eco.Shared.Localization;
+using Eco.World.Blocks;
 
 namespace Eco.Mods.TechTree
 {
@@ -32,12 +34,17 @@ namespace Eco.Mods.TechTree
     {
         private bool enabled = true;
 
-        public IAlias Owners { get; set; }
-
         public bool Enabled
         {
             get => enabled;
             set { enabled = value; ChangeWatcher.Changed(this, nameof(Enabled), value); }
         }
     }
+
+    public partial class LogItem : Item { }
+
+    public partial class TailingsBlock : Block { }
+    public partial class WetTailingsBlock : Block { }
+    public partial class TailingsItem : Item { }
+    public partial class WetTailingsItem : Item { }
 }

@@ -1,9 +1,11 @@
-// Stand-in only: the services the Eco server registers at its start, before any mod runs.
+// Stand-in only: the services the Eco server registers at its start, before any mod runs, and how a command
+// argument naming a net object by its id ("7" or "#7") stands for the object the player targets.
 using System.Runtime.CompilerServices;
 using Eco.Gameplay.Objects;
 using Eco.Gameplay.Players;
 using Eco.Gameplay.Systems.NewTooltip;
 using Eco.Shared.IoC;
+using Eco.Shared.Networking;
 
 namespace Eco.StandIn
 {
@@ -17,6 +19,7 @@ namespace Eco.StandIn
             ServiceHolder<IUserMarkUpService>.Obj = new UserMarkUpService();
             ServiceHolder<ITooltipSubscriptions>.Obj = new TooltipSubscriptions();
             ServiceHolder<IWorldObjectManager>.Obj = new WorldObjectManager();
+            ChatCommands.Converters[typeof(INetObject)] = (_, text) => NetObjectManager.Default.All.FirstOrDefault(o => o.ID.ToString() == text.TrimStart('#'));
         }
     }
 }

@@ -23,7 +23,7 @@ namespace Eco.StandIn
             vehicle.Auth.Owners = owner;
             vehicle.Components.Add(new MountComponent { IsMounted = mounted });
             var storage = new PublicStorageComponent();
-            if (items > 0) storage.Storage.Stacks["Log"] = items;
+            if (items > 0) storage.Storage.AddItems(new LogItem(), items);
             vehicle.Components.Add(storage);
             WorldObjectManager.Add(vehicle);
             return vehicle;

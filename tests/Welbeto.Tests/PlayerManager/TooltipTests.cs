@@ -14,7 +14,7 @@ namespace Welbeto.Tests.PlayerManager
             Assert.Equal(1, output.Split("[Ann] tooltip PlayerInfo").Length - 1);
             Assert.Contains(BobInfo, output);
             Assert.DoesNotContain("[Bob] tooltip PlayerInfo", output);
-            Assert.Contains("[Ann] tooltip PlayerShopsInfo: Shops: <color=#30ECB9><link>Bakery</link></color> at <color=#3E7EEC><link>(5, 0, 5)</link></color>", output);
+            Assert.Contains("[Ann] tooltip PlayerShopsInfo: Shops: <color=#30ECB9><link=\"StoreObject:Bakery-1\">Bakery</link></color> at <color=#3E7EEC><link>(5, 0, 5)</link></color>", output);
             Assert.DoesNotContain("Depot</link></color> at", output);
         }
 

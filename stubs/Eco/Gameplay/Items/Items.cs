@@ -62,11 +62,9 @@ namespace Eco.Gameplay.Items
         }
     }
 
-    /// <summary>Items kept by a user or an object, by name and count.</summary>
     public partial class Inventory
     {
-        public Dictionary<string, int> Stacks { get; } = new();
-        public bool IsEmpty => Stacks.Values.All(n => n <= 0);
-        public void Clear() => Stacks.Clear();
+        public bool IsEmpty => Stacks.All(s => s.Quantity <= 0);
+        public void Clear() { lock (stacks) stacks.Clear(); }
     }
 }

@@ -10,15 +10,14 @@ using Eco.Gameplay.Components.Auth;
 using Eco.Gameplay.Components.Storage;
 using Eco.Gameplay.Items;
 using Eco.Shared.Math;
+using Eco.Shared.Networking;
 
 namespace Eco.Gameplay.Objects
 {
     public partial class WorldObject
     {
-        private static int lastId;
         private string name;
 
-        public int Id { get; } = Interlocked.Increment(ref lastId);
         public string Name
         {
             get => name;
@@ -30,6 +29,7 @@ namespace Eco.Gameplay.Objects
         public List<object> Components { get; } = new();
 
         public T GetComponent<T>() => Components.OfType<T>().FirstOrDefault();
+        Vector3i INetObject.Position => Position.XYZi();
 
         /// <summary>Moves the object; the players around see it moved.</summary>
         public void MoveWorldObjectTo(Vector3i position, Quaternion rotation)
@@ -39,7 +39,7 @@ namespace Eco.Gameplay.Objects
             StandIn.Out.Show("world", "moved", $"{Name} {this} to {position}");
         }
 
-        public override string ToString() => $"{Name?.Replace(" ", "")}-{Id}";
+        public override string ToString() => $"{Name?.Replace(" ", "")}-{ID}";
     }
 
     /// <summary>An object the physics engine moves: a vehicle.</summary>
@@ -52,23 +52,17 @@ namespace Eco.Gameplay.Objects
         public void SetPhysicsController(object controller, Func<bool> condition) { }
     }
 
-    public interface IWorldObjectManager
-    {
-        IEnumerable<WorldObject> All { get; }
-    }
-
     public partial class WorldObjectManager : IWorldObjectManager
     {
-        private static readonly List<WorldObject> objects = new();
-
         public static ThreadSafeAction<WorldObject> WorldObjectRemovedEvent { get; } = new();
 
         /// <summary>Every object placed in the world.</summary>
-        public static List<WorldObject> Objects { get { lock (objects) return objects.ToList(); } }
+        public static List<WorldObject> Objects => NetObjectManager.Default.All.OfType<WorldObject>().ToList();
         public IEnumerable<WorldObject> All => Objects;
+        public IEnumerable<WorldObject> GetObjectsWithin(Vector2 center, float radius) => NetObjectManager.Default.GetObjectsWithin(center, radius).OfType<WorldObject>();
 
         /// <summary>Stand-in only: an object is placed in the world.</summary>
-        public static void Add(WorldObject obj) { lock (objects) objects.Add(obj); }
+        public static void Add(WorldObject obj) => NetObjectManager.Default.Add(obj);
     }
 }
 
@@ -79,8 +73,7 @@ namespace Eco.Shared.Networking
     /// <summary>The objects the game clients are told about.</summary>
     public partial class NetObjectManager
     {
-        public static NetObjectManager Default { get; } = new();
-        public IEnumerable<T> GetNetObjectsOfType<T>() => WorldObjectManager.Objects.OfType<T>();
+        public IEnumerable<T> GetNetObjectsOfType<T>() => All.OfType<T>();
         /// <summary>Tells the clients the object moved; shown by the move itself here.</summary>
         public void OnObjectMoved(WorldObject obj) { }
     }
@@ -99,6 +92,6 @@ namespace Eco.Gameplay.Components.Storage
 {
     public partial class PublicStorageComponent
     {
-        public Inventory Storage { get; } = new();
+        public Inventory Storage => Inventory;
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in of the Eco server's Eco.Shared.Math: rotations and block positions.
+// Stand-in of the Eco server's Eco.Shared.Math: rotations.
 using System.Numerics;
 
 namespace Eco.Shared.Math
@@ -10,11 +10,6 @@ namespace Eco.Shared.Math
         /// <summary>The unit vector the rotation faces (yaw 0 faces +Z).</summary>
         public Vector3 Forward => new(MathF.Sin(Yaw * MathF.PI / 180), 0, MathF.Cos(Yaw * MathF.PI / 180));
         public override string ToString() => $"{Yaw:0.#}°";
-    }
-
-    public static partial class VectorExtensions
-    {
-        public static Vector3i XYZi(this Vector3 v) => new((int)MathF.Round(v.X), (int)MathF.Round(v.Y), (int)MathF.Round(v.Z));
     }
 }
 
