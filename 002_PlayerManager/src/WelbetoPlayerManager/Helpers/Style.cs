@@ -1,4 +1,5 @@
 using System.Text;
+using Eco.Welbeto.Helpers;
 
 namespace Eco.Welbeto.PlayerManager.Helpers
 {
@@ -10,25 +11,6 @@ namespace Eco.Welbeto.PlayerManager.Helpers
             return FormatMaxPerLine(maxPerLine, ',', oldText);
         }
 
-        public static string FormatMaxPerLine(int maxPerLine, char separator, string targetText)
-        {
-            StringBuilder text = new (targetText);
-            int newLineCount = 0;
-            for (int i = 0; i < text.Length; i++)
-            {                
-                if (text[i] == separator)
-                {
-                    newLineCount++;
-                }
-
-                if (newLineCount == maxPerLine)
-                {
-                    _ = text.Remove(i + 1, 1);
-                    _ = text.Insert(i + 1, "<br>");
-                    newLineCount = 0;
-                }
-            }
-            return text.ToString();
-        }
+        public static string FormatMaxPerLine(int maxPerLine, char separator, string targetText) => Format.FormatNewLineEveryNSpaces(maxPerLine, separator, targetText);
     }
 }

@@ -1,3 +1,4 @@
+using Eco.Gameplay.Players;
 using Eco.Gameplay.Components.Storage;
 using Eco.Gameplay.Items;
 using Eco.Gameplay.Objects;
@@ -20,5 +21,9 @@ namespace Eco.Welbeto.Helpers
             if (storage == null) return new HashSet<ItemStack>();
             return storage.Inventory.Stacks.Where(s => s.Item is T && s.Quantity > 0).ToHashSet();
         }
+
+        /// <summary>True when the food may be a favourite or worst food: enough calories and nutrients, not hidden.</summary>
+        public static bool CheckViableFoodPreference(FoodItem food)
+            => !food.Hidden && food.Calories >= ItemTaste.MinCaloriesToBeFavOrWorst && food.NutrientTotal >= ItemTaste.MinNutrientsToBeFavOrWorst;
     }
 }
