@@ -25,15 +25,3 @@ namespace Eco.EM.Framework.FileManager
         }
     }
 }
-
-namespace Eco.EM.Framework.Logging
-{
-    // The mod's logging namespace: WelbetoToolbox imports it and calls nothing in it.
-    internal static class Namespace { }
-}
-
-namespace Eco.EM.Framework.Resolvers
-{
-    // The mod's resolvers namespace: WelbetoToolbox imports it and calls nothing in it.
-    internal static class Namespace { }
-}

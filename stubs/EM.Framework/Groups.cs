@@ -1,4 +1,5 @@
-// Replacement of the EM Framework mod's groups of users (Eco.EM.Framework.Groups), kept in memory.
+// Replacement of the EM Framework mod's groups of users (Eco.EM.Framework.Groups), kept in memory: the default
+// groups, groups made and deleted with the events Chat Tags subscribes to, and users by name (Eco.EM.Framework.Utils).
 using Eco.Gameplay.Players;
 
 namespace Eco.EM.Framework.Groups
@@ -51,6 +52,13 @@ namespace Eco.EM.Framework.Groups
     {
         public HashSet<Group> Groups { get; } = new();
 
+        /// <summary>The mod's groups at start: "admin" and "default".</summary>
+        public GroupsManagerData()
+        {
+            GetOrAddGroup("admin");
+            GetOrAddGroup("default");
+        }
+
         /// <summary>The group of that name, made when there is none.</summary>
         public Group GetOrAddGroup(string name)
         {
@@ -65,6 +73,32 @@ namespace Eco.EM.Framework.Groups
     public static class GroupsManager
     {
         public static GroupsManagerData Data { get; } = new();
+    }
+
+    public static partial class GroupsData
+    {
+        /// <summary>Raised with the group's name when a group is made.</summary>
+        public static event Action<string> GroupCreated;
+        /// <summary>Raised with the group's name when a group is deleted.</summary>
+        public static event Action<string> GroupDeleted;
+
+        /// <summary>Makes the group, unless there is one of that name.</summary>
+        public static Group CreateGroup(string name)
+        {
+            var group = GroupsManager.Data.Groups.FirstOrDefault(g => g.GroupName.Equals(name, StringComparison.OrdinalIgnoreCase));
+            if (group != null) return group;
+            group = GroupsManager.Data.GetOrAddGroup(name);
+            GroupCreated?.Invoke(name);
+            return group;
+        }
+
+        /// <summary>Deletes the group; false when there is none of that name.</summary>
+        public static bool DeleteGroup(string name)
+        {
+            if (GroupsManager.Data.Groups.RemoveWhere(g => g.GroupName.Equals(name, StringComparison.OrdinalIgnoreCase)) == 0) return false;
+            GroupDeleted?.Invoke(name);
+            return true;
+        }
     }
 }
 

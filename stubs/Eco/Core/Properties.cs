@@ -1,4 +1,4 @@
-// Stand-in of the Eco server's property change watching (Eco.Core.Properties) and controllers (Eco.Core.Controller).
+// Stand-in of the Eco server's property change watching (Eco.Core.Properties).
 namespace Eco.Core.Properties
 {
     public static partial class ChangeWatcher

@@ -5,6 +5,9 @@ namespace Eco.Core.Systems
     {
         private static readonly List<object> objects = new();
 
+        /// <summary>Every registered object of the type; the stand-in's world registers none.</summary>
+        public static IEnumerable<T> All<T>() => Enumerable.Empty<T>();
+
         public static IEnumerable<T> Get<T>()
         {
             lock (objects) return objects.OfType<T>().ToList();

@@ -1,5 +1,5 @@
 // Stand-in of the Eco server's authorization (Eco.Gameplay.Auth, Eco.Gameplay.Aliases, Eco.Gameplay.Components.Auth):
-// the auth manager every game action is asked of, owners, and sets of users.
+// the auth manager every game action is asked of, owners, sets of users and the one user behind an owner.
 using Eco.Gameplay.Aliases;
 using Eco.Gameplay.GameActions;
 using Eco.Gameplay.Objects;
@@ -43,6 +43,17 @@ namespace Eco.Gameplay.Aliases
         public bool ContainsExactAlias(IAlias alias) => Members.Any(m => m == alias || m.ContainsExactAlias(alias));
         public bool ContainsUser(User user) => ContainsExactAlias(user);
         public User OneUser() => Members.Select(m => m.OneUser()).FirstOrDefault(u => u != null);
+    }
+
+    public static partial class AliasExtensions
+    {
+        /// <summary>The one user behind the alias: the user itself, or the only user of a set; else null.</summary>
+        public static User OneUser(this IAlias alias) => alias switch
+        {
+            User user => user,
+            AliasSet set when set.Members.Count == 1 => set.Members[0].OneUser(),
+            _ => null,
+        };
     }
 }
 

@@ -1,5 +1,6 @@
-// Stand-in of the Eco server's civics (Eco.Gameplay.Civics, Eco.Gameplay.Civics.Laws, Eco.Gameplay.Settlements):
-// the world setting on laws and login, law sections, settlements and their citizens. Laws themselves are not rebuilt.
+// Stand-in of the Eco server's civics (Eco.Gameplay.Civics and below, Eco.Gameplay.Settlements): the world setting on
+// laws and login, law sections, settlements and their citizens; the stand-in's world has no elections, laws or titles.
+using Eco.Core.Controller;
 using Eco.Gameplay.Civics.Laws;
 using Eco.Gameplay.Players;
 using Eco.Shared.Utils;
@@ -16,6 +17,28 @@ namespace Eco.Gameplay.Civics
         /// <summary>The world setting that lets laws prevent a login (off unless set).</summary>
         public bool AllowLawsToPreventLoginOrPlay { get; set; }
     }
+
+    public partial class CivicsData
+    {
+        public static CivicsData Obj { get; } = new();
+
+        public List<Elections.ElectionProcess> ElectionProcesses { get; } = new();
+        public List<Elections.Election> Election { get; } = new();
+        public List<Laws.Law> Laws { get; } = new();
+        public List<CivicArticle> CivicArticles { get; } = new();
+        public List<DistrictMap> DistrictMaps { get; } = new();
+    }
+
+    public partial class CivicArticle : IController { }
+
+    public partial class DistrictMap : IController { }
+}
+
+namespace Eco.Gameplay.Civics.Elections
+{
+    public partial class ElectionProcess : IController { }
+
+    public partial class Election : IController { }
 }
 
 namespace Eco.Gameplay.Civics.Laws
@@ -28,6 +51,13 @@ namespace Eco.Gameplay.Civics.Laws
     {
         Result CanPrevent(LawSection section);
     }
+
+    public partial class Law : IController { }
+}
+
+namespace Eco.Gameplay.Civics.Titles
+{
+    public partial class Title : IController { }
 }
 
 namespace Eco.Gameplay.Settlements

@@ -1,6 +1,5 @@
-// Stand-in of the Eco game's content (Eco.Mods.TechTree), invented for this stand-in: a few foods, two
-// professions with their skills and talents, stores, and the tailings left by smelting, dry and wet, as blocks
-// on the ground and as items in storages.
+// Stand-in of the Eco game's content (Eco.Mods.TechTree), invented for this stand-in: foods, two professions with their
+// skills and talents, stores, logs, the starter camp, and smelting tailings (dry and wet) as blocks and as items.
 using Eco.Core.Properties;
 using Eco.Gameplay.Aliases;
 using Eco.Gameplay.Items;
@@ -42,6 +41,7 @@ namespace Eco.Mods.TechTree
     }
 
     public partial class LogItem : Item { }
+    public partial class StarterCampItem : Item { }
 
     public partial class TailingsBlock : Block { }
     public partial class WetTailingsBlock : Block { }

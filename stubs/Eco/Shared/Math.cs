@@ -1,4 +1,7 @@
-// Stand-in of the Eco server's positions (Eco.Shared.Math): blocks, columns, plots and ranges of the world.
+// Stand-in of the Eco server's positions and rotations (Eco.Shared.Math): blocks, columns, plots and ranges of the
+// world, a float position (where a player stands) as the block it lies in and seen from above, and rotations.
+using System.Numerics;
+
 namespace Eco.Shared.Math
 {
     public partial struct Vector3i
@@ -9,6 +12,7 @@ namespace Eco.Shared.Math
         public int Z { get; set; }
         public Vector2i XZ => new(X, Z);
         public override string ToString() => $"({X}, {Y}, {Z})";
+        public static implicit operator Vector3i(Vector3 v) => new((int)MathF.Floor(v.X), (int)MathF.Floor(v.Y), (int)MathF.Floor(v.Z));
     }
 
     public partial struct Vector2i
@@ -36,5 +40,23 @@ namespace Eco.Shared.Math
             for (var x = from.X; x <= to.X; x++)
                 for (var y = from.Y; y <= to.Y; y++) yield return new PlotPos(x, y);
         }
+    }
+
+    public static partial class Vector3Extensions
+    {
+        /// <summary>The block the position lies in.</summary>
+        public static Vector3i XYZi(this Vector3 v) => v;
+
+        /// <summary>The position seen from above: X and Z.</summary>
+        public static Vector2 XZ(this Vector3 v) => new(v.X, v.Z);
+    }
+
+    /// <summary>A rotation about the vertical axis, in degrees.</summary>
+    public partial struct Quaternion
+    {
+        public float Yaw { get; set; }
+        /// <summary>The unit vector the rotation faces (yaw 0 faces +Z).</summary>
+        public Vector3 Forward => new(MathF.Sin(Yaw * MathF.PI / 180), 0, MathF.Cos(Yaw * MathF.PI / 180));
+        public override string ToString() => $"{Yaw:0.#}°";
     }
 }

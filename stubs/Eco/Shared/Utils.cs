@@ -1,4 +1,5 @@
-// Stand-in of the Eco server's Eco.Shared.Utils, Eco.Shared and Eco.Core.Utils helpers that WelbetoToolbox calls.
+// Stand-in of the Eco server's helpers (Eco.Shared, Eco.Shared.Utils) that WelbetoToolbox calls: the server's
+// version, coloured texts and texts that copy to the clipboard, and collection helpers.
 namespace Eco.Shared
 {
     public static class EcoVersion
@@ -14,33 +15,24 @@ namespace Eco.Shared.Utils
     {
         /// <summary>A text that copies <paramref name="link"/> when clicked.</summary>
         public static string Link(string text, string link) => $"<link=\"{link}\">{text}</link>";
+
+        /// <summary>"name: value" that copies <paramref name="toCopy"/> when clicked.</summary>
+        public static string CopyToClipBoard(string name, object value, string toCopy) => Link($"{name}: {value}", toCopy);
+
+        /// <summary>The text in the colour (a name or a hex code, with or without "#").</summary>
+        public static string Color(string color, object text) => $"<color={(color.Length == 6 && !color.StartsWith('#') ? "#" + color : color)}>{text}</color>";
     }
 
     public static partial class EnumerableExtensions
     {
+        public static void AddRange<T>(this ICollection<T> collection, IEnumerable<T> items)
+        {
+            foreach (var item in items) collection.Add(item);
+        }
+
         public static void ForEach<T>(this IEnumerable<T> items, Action<T> action)
         {
             foreach (var item in items.ToList()) action(item);
-        }
-    }
-}
-
-namespace Eco.Core.Utils
-{
-    /// <summary>Passed to a plug-in's Initialize; the stand-in reports no progress.</summary>
-    public class TimedTask { }
-
-    /// <summary>A list of listeners that any thread may add to and invoke.</summary>
-    public class ThreadSafeAction<T>
-    {
-        private readonly List<Action<T>> actions = new();
-        public void Add(Action<T> action) { lock (actions) actions.Add(action); }
-        public void Remove(Action<T> action) { lock (actions) actions.Remove(action); }
-        public void Invoke(T value)
-        {
-            Action<T>[] copy;
-            lock (actions) copy = actions.ToArray();
-            foreach (var action in copy) action(value);
         }
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in only (no counterpart in the Eco server): the services the server registers at start, and placing
-// vehicles and stores in the world.
+// Stand-in only (no counterpart in the Eco server): placing vehicles (with their seat and storage) and stores in
+// the world.
 using System.Numerics;
 using System.Runtime.CompilerServices;
 using Eco.Core.Controller;

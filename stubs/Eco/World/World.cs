@@ -1,5 +1,6 @@
 // Stand-in of the Eco server's world of blocks (Eco.World, Eco.World.Blocks): the blocks placed in the
-// world, kept by position in memory; every other position is empty.
+// world, kept by position in memory (every other position is empty), and distances in the world.
+using System.Numerics;
 using Eco.Shared.Math;
 using Eco.World.Blocks;
 
@@ -19,6 +20,9 @@ namespace Eco.World
 
         /// <summary>Empties the position.</summary>
         public static void DeleteBlock(Vector3i position, bool force = false) { lock (blocks) blocks.Remove(position); }
+
+        /// <summary>Distance between two points of the world.</summary>
+        public static float WrappedDistance(Vector3 a, Vector3 b) => Vector3.Distance(a, b);
     }
 }
 

@@ -1,11 +1,14 @@
-// Stand-in of the Eco server's food and stomach (Eco.Gameplay.Players): calories, what was eaten, and each
-// user's taste for foods with their favourite and worst food.
+// Stand-in of the Eco server's food and stomach (Eco.Gameplay.Players): calories, what was eaten, eating (which
+// the server is told of), and each user's taste for foods with their favourite and worst food.
 using Eco.Gameplay.Items;
 
 namespace Eco.Gameplay.Players
 {
     public partial class Stomach
     {
+        public Stomach(User owner) => Owner = owner;
+
+        public User Owner { get; }
         public float Calories { get; set; } = 3000;
         public List<StomachEntry> Contents { get; } = new();
         public TasteBuds TasteBuds { get; } = new();
@@ -14,6 +17,15 @@ namespace Eco.Gameplay.Players
         public void ClearCalories(Player player) => Calories = 0;
         /// <summary>Recomputes the nutrients from the contents; nothing is kept of them here.</summary>
         public void RecalcAverageNutrients() { }
+
+        /// <summary>Raised when a user has eaten a food item.</summary>
+        public static event Action<User, FoodItem> OnEat;
+
+        public void Eat(FoodItem food)
+        {
+            StandIn.Out.Show(Owner.Name, "eats", food.ToString());
+            OnEat?.Invoke(Owner, food);
+        }
     }
 
     /// <summary>A food in the stomach.</summary>

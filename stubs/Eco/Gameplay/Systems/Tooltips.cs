@@ -1,6 +1,5 @@
-// Stand-in of the Eco server's tooltips (Eco.Gameplay.Systems.NewTooltip): a [TooltipLibrary] class's methods
-// make the parts of the tooltip of the object they extend; the stand-in makes a tooltip anew each time it is
-// shown (see Eco.StandIn.Hover), so marking a part dirty has nothing to do.
+// Stand-in of the Eco server's tooltips (Eco.Gameplay.Systems.NewTooltip): [TooltipLibrary] methods make the titled
+// parts of an object's tooltip, made anew each time it is shown (see Eco.StandIn.Hover), so dirty parts need nothing.
 using Eco.Core.Controller;
 using Eco.Shared.Localization;
 
@@ -27,6 +26,15 @@ namespace Eco.Gameplay.Systems.NewTooltip
     public static partial class TextLoc
     {
         public static LocString Size(int size, LocString text) => new($"<size={size}>{text}</size>");
+    }
+
+    /// <summary>A titled part of a tooltip.</summary>
+    public partial class TooltipSection
+    {
+        private readonly LocString title;
+        private readonly LocString content;
+        public TooltipSection(LocString title, LocString content) { this.title = title; this.content = content; }
+        public static implicit operator LocString(TooltipSection section) => new($"{section.title}: {section.content}");
     }
 }
 

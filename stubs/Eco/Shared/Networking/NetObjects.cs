@@ -1,6 +1,7 @@
 // Stand-in of the Eco server's networked objects (Eco.Shared.Networking): every object placed in the world
-// (rubble, trees, world objects) is kept in one list in memory.
+// (rubble, trees, world objects) is kept in one list in memory, which the game clients are told about.
 using System.Numerics;
+using Eco.Gameplay.Objects;
 using Eco.Shared.Math;
 
 namespace Eco.Shared.Networking
@@ -11,6 +12,7 @@ namespace Eco.Shared.Networking
         Vector3i Position { get; }
     }
 
+    /// <summary>The objects the game clients are told about.</summary>
     public partial class NetObjectManager
     {
         private static int lastId;
@@ -30,5 +32,9 @@ namespace Eco.Shared.Networking
 
         /// <summary>Stand-in only: the object is gone from the world.</summary>
         public void Remove(INetObject obj) { lock (objects) objects.Remove(obj); }
+
+        public IEnumerable<T> GetNetObjectsOfType<T>() => All.OfType<T>();
+        /// <summary>Tells the clients the object moved; shown by the move itself here.</summary>
+        public void OnObjectMoved(WorldObject obj) { }
     }
 }

@@ -1,4 +1,16 @@
-// Stand-in of the Eco server's chat command attributes (Eco.Gameplay.Systems.Messaging.Chat.Commands).
+// Stand-in of the Eco server's chat (Eco.Gameplay.Systems.Chat, Eco.Gameplay.Systems.Messaging.Chat.Commands): who
+// typed a command, and the chat command attributes.
+namespace Eco.Gameplay.Systems.Chat
+{
+    /// <summary>Who typed a command: a user, or the server's RCON console.</summary>
+    public interface IChatClient
+    {
+        string Name { get; }
+        void MsgLocStr(string text);
+        void ErrorLocStr(string text);
+    }
+}
+
 namespace Eco.Gameplay.Systems.Messaging.Chat.Commands
 {
     public enum ChatAuthorizationLevel { User, Reviewer, Admin }
