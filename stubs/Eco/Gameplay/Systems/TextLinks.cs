@@ -21,9 +21,8 @@ namespace Eco.Gameplay.Systems.TextLinks
         /// <summary>A link to the user, skill, object, type or place, as the game clients show it.</summary>
         public static string UILink(this object obj) => obj switch
         {
-            Players.User user => $"<link>{user.Name}</link>",
+            ILinkable linkable => linkable.UILink(),
             Items.Item item => item.MarkedUpName,
-            Objects.WorldObject wo => wo.MarkedUpName,
             Type type => $"<link>{type.Name}</link>",
             System.Numerics.Vector3 v => $"<link>({v.X:0.#}, {v.Y:0.#}, {v.Z:0.#})</link>",
             _ => $"<link>{obj}</link>",
