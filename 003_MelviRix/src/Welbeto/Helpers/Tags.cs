@@ -1,20 +1,20 @@
 namespace Eco.Welbeto.Helpers
 {
     /// <summary>
-    /// Colour and markup tags for chat and info panels.
+    /// Colour and markup tags for chat and info panels: the names 002 uses for <see cref="Textual.Formatters"/>.
     /// </summary>
     public static class Tags
     {
-        public const string End = "</color>";
-        public const string White = "<color=white>";
-        public const string YellowStart = "<color=yellow>";
-        public const string RedStart = "<color=red>";
-        public const string BlueStart = "<color=blue>";
-        public const string StartItalic = "<i>";
-        public const string EndItalic = "</i>";
-        public const string UStart = "<u>";
-        public const string UEnd = "</u>";
+        public const string End = Textual.Formatters.colOff;
+        public const string White = Textual.Formatters.colWh;
+        public const string YellowStart = Textual.Formatters.colYel;
+        public const string RedStart = Textual.Formatters.colRed;
+        public const string BlueStart = Textual.Formatters.colBlu;
+        public const string StartItalic = Textual.Formatters.formIt;
+        public const string EndItalic = Textual.Formatters.formItOff;
+        public const string UStart = Textual.Formatters.formUn;
+        public const string UEnd = Textual.Formatters.FormUnEnd;
         public const string Size30Start = "<size=30>";
-        public const string Size30End = "</size>";
+        public const string Size30End = Textual.Formatters.sizeOff;
     }
 }
