@@ -1,12 +1,19 @@
 // Stand-in of the Eco server's Eco.Core.Utils: thread-safe collections and actions, and the task passed to a
-// plug-in's Initialize. The stand-in runs one line at a time, so each collection is the plain collection it wraps.
+// plug-in's Initialize. The stand-in runs one line at a time, so each collection is the plain collection it wraps,
+// and, like a thread-safe collection, is enumerated through a copy, so it may change while it is enumerated.
 using System.Collections.Concurrent;
 
 namespace Eco.Core.Utils
 {
-    public partial class ThreadSafeList<T> : List<T> { }
+    public partial class ThreadSafeList<T> : List<T>, IEnumerable<T>
+    {
+        public new IEnumerator<T> GetEnumerator() => ((IEnumerable<T>)ToArray()).GetEnumerator();
+    }
 
-    public partial class ThreadSafeHashSet<T> : HashSet<T> { }
+    public partial class ThreadSafeHashSet<T> : HashSet<T>, IEnumerable<T>
+    {
+        public new IEnumerator<T> GetEnumerator() => ((IEnumerable<T>)this.ToArray()).GetEnumerator();
+    }
 
     public partial class ThreadSafeDictionary<TKey, TValue> : ConcurrentDictionary<TKey, TValue>
     {

@@ -184,6 +184,15 @@ namespace Welbeto.Tests.ChatTags
         }
 
         [Fact]
+        public void RevokeFromOneOfTwoMembersWithoutSteamIdKeepsTheOther()
+        {
+            using var server = new Server();
+            var output = server.Run(With("join Cid", "say Ann /tag-grant Mod, Cid", "say Ann /tag-revoke Mod, Cid", "say Bob kept", "say Cid dropped"));
+            Assert.Contains(Mod, Said(output, "kept"));
+            Assert.Equal("[chat] <link=\"User:Cid\">Cid</link>: dropped", Said(output, "dropped"));
+        }
+
+        [Fact]
         public void AdminTagFollowsAdminsAndGoesOffAndOnDuty()
         {
             using var server = new Server();
@@ -222,9 +231,11 @@ namespace Welbeto.Tests.ChatTags
         public void EmGroupBecomesTagForItsMembersUntilDeleted()
         {
             using var server = new Server();
-            var output = server.Run("join Ann admin", "join Bob", "group-create builders", "group-add builders Bob", "say Bob built",
+            var output = server.Run("join Ann admin", "join Bob", "group-create builders", "group-add builders Bob", "say Bob built", "say Ann /tag-reload", "say Bob reloaded",
                 "say Ann /tag-grant Builders, Ann", "group-remove builders Bob", "say Bob left", "group-add builders Bob", "group-delete builders", "say Bob gone");
             Assert.Contains("<link=\"ChatTag:Builders\"><color=#FDE698>[</color><color=#FFFF00>Builders</color>", Said(output, "built"));
+            Assert.Contains("[Ann] chat: <color=#50C878>[WelbetoToolbox]: </color>Tag Configuration has been reloaded.", output);
+            Assert.Contains("<link=\"ChatTag:Builders\">", Said(output, "reloaded"));
             Assert.Contains("[Ann] error: Command /tag-grant failed: <color=yellow>Builders</color> was created for <b>EM Group</b>", output);
             Assert.Equal("[chat] <link=\"User:Bob\">Bob</link>: left", Said(output, "left"));
             Assert.Equal("[chat] <link=\"User:Bob\">Bob</link>: gone", Said(output, "gone"));

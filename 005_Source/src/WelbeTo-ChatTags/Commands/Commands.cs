@@ -790,7 +790,7 @@ namespace Eco.Welbeto.ChatTags
                 {
                     if (targetTag.Members != null && targetTag.Members.Count > 0 && targetTag.Members.Contains(targetMember))
                     {
-                        var targetToRemove = targetTag.Members.FirstOrDefault(m => (m.SteamId.Equals(targetUser.SteamId)) || (m.Name.Equals(targetUser.Name)));
+                        var targetToRemove = targetTag.Members.FirstOrDefault(m => (!string.IsNullOrEmpty(m.SteamId) && m.SteamId.Equals(targetUser.SteamId)) || (m.Name.Equals(targetUser.Name)));
                         targetTag.RemoveMember(targetToRemove);
                         ConfigFiles.SaveConfig();
                         Updates.UpdateTagConfig(targetTag);

@@ -140,12 +140,12 @@ namespace Eco.Welbeto.ChatTags.Helpers
         }
         public static bool ContainsTagsToHide(HashSet<ChatTag> userTags, User targetUser)
         {
-            return userTags.Any(t => t.HideForMembers.Any(m => m.SteamId.Equals(targetUser.SteamId) || m.Name.Equals(targetUser?.Name)));
+            return userTags.Any(t => t.HideForMembers.Any(m => !string.IsNullOrEmpty(m.SteamId) && m.SteamId.Equals(targetUser.SteamId) || m.Name.Equals(targetUser?.Name)));
         }
         public static HashSet<ChatTag> RemoveTagsToHide(HashSet<ChatTag> userTags, User targetUser)
         {
             var hiddenTags = userTags
-                    .Where(t => t.HideForMembers.Any(m => m.SteamId.Equals(targetUser.SteamId) || m.Name.Equals(targetUser?.Name)))
+                    .Where(t => t.HideForMembers.Any(m => !string.IsNullOrEmpty(m.SteamId) && m.SteamId.Equals(targetUser.SteamId) || m.Name.Equals(targetUser?.Name)))
                     .ToHashSet();
 
             if (hiddenTags != null && hiddenTags.Count > 0)
