@@ -9,7 +9,7 @@ namespace EcoServer
 {
     public static partial class Lines
     {
-        /// <summary>eat NAME FOOD: the player eats a food item (Bread, Beans).</summary>
+        /// <summary>eat NAME FOOD: the player eats a food item (Bread, Berries).</summary>
         [Line("eat")]
         private static void Eat(string[] words) => UserNamed(words[0]).Stomach.Eat(NewItem<FoodItem>(words[1]));
 

@@ -22,7 +22,7 @@ namespace EcoServer
         {
             var user = UserManager.FindUserByName(words[0]);
             var joins = user == null;
-            user ??= UserManager.AddUser(words[0], words.Contains("admin"));
+            user ??= new User(words[0], words.Contains("admin"));
             foreach (var option in words.Skip(1).Where(w => w.Contains('=')).Select(w => w.Split('=', 2)))
             {
                 switch (option[0])
@@ -34,7 +34,7 @@ namespace EcoServer
                     default: throw new ArgumentException($"unknown option {option[0]}");
                 }
             }
-            if (joins) UserManager.SetOnline(user, true);
+            if (joins) UserManager.SetOnline(UserManager.AddUser(user), true);
         }
 
         /// <summary>learn NAME SKILL LEVEL: the user has the skill (display or type name) at the level.</summary>

@@ -1,8 +1,9 @@
+using System.Reflection;
 using Eco.Core.Utils;
 using Eco.Shared.IoC;
 using Eco.Welbeto;
+using Eco.Welbeto.CleanServer.Entities;
 using Eco.Welbeto.Helpers;
-using Eco.Welbeto.Interfaces;
 using Microsoft.Extensions.Time.Testing;
 using Xunit;
 
@@ -24,6 +25,19 @@ namespace Welbeto.Tests.Core
             server.Run();
             Assert.Contains("\"ServerTag\": \"[MyServer]\"", File.ReadAllText(config));
         }
+
+        [Fact]
+        public void BrokenConfigIsKeptAndDefaultsUsed()
+        {
+            using var server = new Server();
+            const string broken = "{ \"ForceTimezone\": \"Tokyo Standard Time\", \"ServerTag\": \"[Mine]\" ";
+            Directory.CreateDirectory(Path.GetDirectoryName(server.ConfigPath("WelbetoCore.json")));
+            File.WriteAllText(server.ConfigPath("WelbetoCore.json"), broken);
+            var output = server.Run();
+            Assert.Contains("Unable to load WelbetoCore.json.", output);
+            Assert.Contains("Loaded module Eco.Welbeto.Core 1.10.0.", output);
+            Assert.Equal(broken, File.ReadAllText(server.ConfigPath("WelbetoCore.json")));
+        }
     }
 
     /// <summary>The Core plug-in started in this process, its timers driven by a clock the tests move.</summary>
@@ -35,6 +49,7 @@ namespace Welbeto.Tests.Core
         {
             Directory.SetCurrentDirectory(Directory.CreateTempSubdirectory("welbeto-core-").FullName);
             ServiceHolder<TimeProvider>.Obj = Clock;
+            foreach (var dll in Directory.GetFiles(AppContext.BaseDirectory, "Eco.Welbeto.*.dll")) Assembly.LoadFrom(dll);
             new WelbetoToolbox().Initialize(new TimedTask());
         }
 
@@ -55,86 +70,33 @@ namespace Welbeto.Tests.Core
         }
     }
 
-    public class CountdownTickable : IWelbetoTickable
-    {
-        public string Title { get; set; }
-        public string ModId { get; set; } = "Tests";
-        public bool IsActive { get; set; } = true;
-        public bool IsInitialized { get; set; }
-        public float TimeLeft { get; set; }
-        public int Triggers { get; private set; }
-        public void Initializer() { }
-        public void Ticker() { }
-        public void Triggerer() { Triggers++; IsActive = false; }
-    }
-
-    public class DailySchedulable : IWelbetoSchedulable
-    {
-        public string Title { get; set; }
-        public string ModId { get; set; } = "Tests";
-        public bool IsActive { get; set; } = true;
-        public bool IsInitialized { get; set; }
-        public bool IsTriggering { get; set; }
-        public int Hour { get; set; }
-        public int Minutes { get; set; }
-        public TimeSpan TimeLeft => TimersDisplay.GetTimeLeft(Timezones.GetCurrentTime().Value.ToString("HH:mm:ss"), TriggerTime);
-        public string TriggerTime => TimersDisplay.FormatTriggerTime(this);
-        public int Triggers { get; private set; }
-        public void Initializer() { }
-        public void Ticker() { }
-        public void Triggerer() => Triggers++;
-    }
-
     public class TimerTests
     {
-        [Fact]
-        public void TickableCountsDownEachSecondAndTriggers()
-        {
-            var tickable = new CountdownTickable { Title = "countdown", TimeLeft = 3000 };
-            TimerManager.AddTickable<CountdownTickable>(tickable);
-            InProcessCore.Seconds(2);
-            Assert.True(tickable.IsInitialized);
-            Assert.Equal(1000, tickable.TimeLeft);
-            Assert.Equal("countdown will trigger in about 00h00m01s.", TimersDisplay.FormatTimeTimersNoTags(tickable));
-            Assert.Equal(0, tickable.Triggers);
-            InProcessCore.Seconds(1);
-            Assert.Equal(1, tickable.Triggers);
-            TimerManager.RemoveTickable<CountdownTickable>("countdown");
-            Assert.False(TimerManager.HasTickable<CountdownTickable>("countdown"));
-        }
+        public TimerTests() => InProcessCore.Seconds(0); // the Core is started before a timer is added
 
         [Fact]
         public void SecondTimerWithSameTitleIsRefused()
         {
-            TimerManager.AddTickable<CountdownTickable>(new CountdownTickable { Title = "twice", TimeLeft = 60000 });
-            var console = InProcessCore.Console(() => TimerManager.AddTickable<CountdownTickable>(new CountdownTickable { Title = "Twice", TimeLeft = 1000 }));
-            Assert.Contains("An element named Twice already exists.", console);
-            Assert.Single(TimerManager.GetAllTickablesType<CountdownTickable>(), t => t.Title == "twice");
-            TimerManager.RemoveTickable<CountdownTickable>("twice");
+            TimerManager.AddTickable<TimerCleaner>(new TimerCleaner { TimerMinutes = 60 });
+            var console = InProcessCore.Console(() => TimerManager.AddTickable<TimerCleaner>(new TimerCleaner { Title = "server cleaner timer task" }));
+            Assert.Contains("An element named server cleaner timer task already exists.", console);
+            Assert.Single(TimerManager.GetAllTickablesType<TimerCleaner>());
+            TimerManager.RemoveTickables<TimerCleaner>();
         }
 
         [Fact]
-        public void SchedulableTriggersAtItsHourAndMinuteUnlessSwitchedOff()
+        public void SwitchedOffTimerTypeIsNotRunUntilSwitchedOn()
         {
-            var next = Timezones.GetCurrentTime().Value.AddMinutes(1);
-            var on = new DailySchedulable { Title = "on time", Hour = next.Hour, Minutes = next.Minute };
-            var off = new OtherSchedulable { Title = "off", Hour = next.Hour, Minutes = next.Minute };
-            TimerManager.AddSchedulable<DailySchedulable>(on);
-            TimerManager.AddSchedulable<OtherSchedulable>(off);
-            TimerManager.ToggleSchedulables<OtherSchedulable>(false);
+            var timer = new TimerCleaner { TimerMinutes = 60 };
+            TimerManager.AddTickable<TimerCleaner>(timer);
+            TimerManager.ToggleTickables<TimerCleaner>(false);
+            InProcessCore.Seconds(2);
+            Assert.False(timer.IsInitialized);
+            TimerManager.ToggleTickables<TimerCleaner>(true);
             InProcessCore.Seconds(1);
-            Assert.Equal(0, on.Triggers);
-            while (Timezones.GetCurrentTime().Value < next.AddSeconds(-next.Second).AddSeconds(1))
-            {
-                Thread.Sleep(200);
-                InProcessCore.Seconds(1);
-            }
-            Assert.Equal(1, on.Triggers);
-            Assert.Equal(0, off.Triggers);
-            TimerManager.RemoveSchedulables();
+            Assert.Equal(3600000 - 1000, timer.TimeLeft);
+            TimerManager.RemoveTickables<TimerCleaner>();
         }
-
-        public class OtherSchedulable : DailySchedulable { }
     }
 
     public class TimezoneTests

@@ -45,6 +45,12 @@ namespace Welbeto.Tests.PlayerManager
                 Assert.Contains("The IP Address of user: <link=\"User:Cid\">Cid</link> is: <color=yellow> 5.6.7.8 </color>", output);
                 Assert.Contains("Detailed connection and IP info is disabled for local addresses pools.", output);
                 Assert.Contains("User <link=\"User:Ann\">Ann</link> connects from <color=yellow>local IP address</color>.", output);
+
+                service.Kill();
+                service.WaitForExit();
+                output = server.Run(AnnIds, BobIds, "say Ann /ip Bob");
+                Assert.Contains("[Ann] error: Command /ip failed: Geolocation data unavailable at this time. Only basic information delivered.", output);
+                Assert.Contains("The IP Address of user: <link=\"User:Bob\">Bob</link> is: <color=yellow> 81.2.69.160 </color>", output);
             }
             finally
             {

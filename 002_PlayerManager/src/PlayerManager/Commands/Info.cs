@@ -111,6 +111,7 @@ namespace Eco.Welbeto.PlayerManager.Commands
                             else
                             {
                                 Eco.Welbeto.Errors.Error(user, cmd, "Geolocation data unavailable at this time. Only basic information delivered.");
+                                Chat.SendPlayerConf(user, ipText);
                             }
                         }
                         else

@@ -946,22 +946,22 @@ namespace Eco.Welbeto.CleanServer
                 Chat.SendPlayerConf(user, nowWetTail);
             }
 
-            if (tailingPositions != null && tailingPositions.Any())
+            if (clearTailings && tailingPositions != null && tailingPositions.Any())
             {
                 tailingsDestroyed += Cleaners.DestroyTailingsNotContained<TailingsBlock>(tailingPositions);
 
             }
 
 
-            if (wetTailingPositions != null && wetTailingPositions.Any())
+            if (clearWetTailings && wetTailingPositions != null && wetTailingPositions.Any())
             {
                 wetTailingsDestroyed += Cleaners.DestroyTailingsNotContained<WetTailingsBlock>(wetTailingPositions);
             }
 
             if (includeContained)
             {
-                tailingsDestroyed += Cleaners.DestroyTailingsInStorages<TailingsItem>(itemTailings);
-                wetTailingsDestroyed += Cleaners.DestroyTailingsInStorages<WetTailingsItem>(itemWetTailings);
+                if (clearTailings) tailingsDestroyed += Cleaners.DestroyTailingsInStorages<TailingsItem>(itemTailings);
+                if (clearWetTailings) wetTailingsDestroyed += Cleaners.DestroyTailingsInStorages<WetTailingsItem>(itemWetTailings);
             }
 
 

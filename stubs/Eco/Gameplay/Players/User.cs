@@ -137,9 +137,11 @@ namespace Eco.Gameplay.Players
             => (!string.IsNullOrEmpty(steamId) && user.SteamId == steamId) || (!string.IsNullOrEmpty(slgId) && user.SlgId == slgId);
 
         /// <summary>Stand-in only: a new user joins the server.</summary>
-        public static User AddUser(string name, bool isAdmin)
+        public static User AddUser(string name, bool isAdmin) => AddUser(new User(name, isAdmin));
+
+        /// <summary>Stand-in only: a new user, made beforehand, joins the server.</summary>
+        public static User AddUser(User user)
         {
-            var user = new User(name, isAdmin);
             lock (users) users.Add(user);
             NewUserJoinedEvent.Invoke(user);
             return user;

@@ -33,9 +33,10 @@ namespace Eco.Welbeto
         public void Initialize(TimedTask timer)
         {
             Textual.WriteLine(Textual.LocalizeFormat("Starting WelbetoToolbox Core {0}.", typeof(WelbetoToolbox).Assembly.GetName().Version.ToString()));
-            GeneralConfig = LoadConfig() ?? new GeneralConfig();
+            var config = LoadConfig();
+            GeneralConfig = config ?? new GeneralConfig();
             GeneralConfig.OverridenTimezone = TimerManager.SetOverridenTimezone();
-            SaveConfig();
+            if (config != null) SaveConfig();
 
             LoadedWelbetoModules = General.GetWelbetoModules() ?? new List<WelbetoModule>();
             foreach (var module in LoadedWelbetoModules)
