@@ -3,6 +3,7 @@
 using System.Globalization;
 using System.Numerics;
 using Eco.Gameplay.Aliases;
+using Eco.Gameplay.Components.Auth;
 using Eco.Gameplay.Components.Storage;
 using Eco.Gameplay.Objects;
 using Eco.Mods.Organisms;
@@ -70,6 +71,7 @@ namespace EcoServer
             if (CountAfter("wet") > 0) storage.Inventory.AddItems(new WetTailingsItem(), CountAfter("wet"));
             var chest = new WorldObject { Name = "Storage", Position = PositionOf(words, 0), Owners = (IAlias)owner ?? new AliasSet() };
             chest.Components.Add(storage);
+            chest.Components.Add(new AuthComponent { Parent = chest, Owners = owner });
             NetObjectManager.Default.Add(chest);
             Placed(chest, "storage");
         }

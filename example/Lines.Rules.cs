@@ -1,6 +1,10 @@
 // Lines of players acting in the world: each action goes the server's way, through the auth manager.
 using Eco.Gameplay.GameActions;
 using Eco.Gameplay.Items;
+using Eco.Gameplay.Objects;
+using Eco.Gameplay.Property;
+using Eco.Shared.Math;
+using Eco.Shared.Networking;
 
 namespace EcoServer
 {
@@ -14,9 +18,23 @@ namespace EcoServer
         [Line("mine")]
         private static void Mine(string[] words) => ActionUtil.Perform(new DigOrMine { Citizen = UserNamed(words[0]) });
 
-        /// <summary>claim NAME: the player claims a plot.</summary>
+        /// <summary>claim NAME: the player claims the plot where they stand for their deed, if allowed.</summary>
         [Line("claim")]
-        private static void Claim(string[] words) => ActionUtil.Perform(new ClaimOrUnclaimProperty { Citizen = UserNamed(words[0]) });
+        private static void Claim(string[] words)
+        {
+            var user = UserNamed(words[0]);
+            if (ActionUtil.Perform(new ClaimOrUnclaimProperty { Citizen = user, ActionLocation = user.Position.XYZi() }))
+                PropertyManager.Claim(user.Position.XYZi().XZ.ToPlotPos(), user);
+        }
+
+        /// <summary>use NAME ID: the player uses the world object with that id (a storage).</summary>
+        [Line("use")]
+        private static void Use(string[] words)
+        {
+            var id = int.Parse(words[1].TrimStart('#'));
+            var obj = NetObjectManager.Default.GetNetObjectsOfType<WorldObject>().FirstOrDefault(o => o.ID == id) ?? throw new ArgumentException($"no object #{id}");
+            ActionUtil.Perform(new UseWorldObject { Citizen = UserNamed(words[0]), WorldObject = obj });
+        }
 
         /// <summary>litter NAME: the player drops garbage.</summary>
         [Line("litter")]

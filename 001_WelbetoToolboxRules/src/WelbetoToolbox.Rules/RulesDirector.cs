@@ -58,7 +58,7 @@ namespace Eco.Welbeto.Rules
 
             try
             {
-                UserManager.OnUserLoggedIn.Add(user => { _ = Helpers.ShowPrompt(user); });
+                UserManager.OnUserLoggedIn.Add(user => { if (RulesConfig.RulesEnabled) _ = Helpers.ShowPrompt(user); });
             }
             catch (Exception ex)
             {

@@ -62,7 +62,8 @@ namespace Eco.Gameplay.Components.Auth
     /// <summary>Who may use a world object.</summary>
     public partial class AuthComponent : WorldObjectComponent, Eco.Gameplay.Auth.IOwned
     {
-        public Deed Deed { get; set; }
+        /// <summary>The deed holding the plot where the object stands.</summary>
+        public Deed Deed => Parent == null ? null : PropertyManager.GetPlotFromPlotPos(Parent.PlotPos())?.Deed;
         private IAlias owners;
 
         /// <summary>The object's own owners, else its deed's.</summary>

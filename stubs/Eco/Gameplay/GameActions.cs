@@ -14,7 +14,7 @@ namespace Eco.Gameplay.GameActions
 {
     public abstract partial class GameAction
     {
-        /// <summary>The deeds whose land the action touches: none in the stand-in's world.</summary>
+        /// <summary>The deeds whose land the action touches: none unless the action says.</summary>
         public virtual IEnumerable<Deed> AffectedDeeds() => Enumerable.Empty<Deed>();
     }
 
@@ -54,14 +54,26 @@ namespace Eco.Gameplay.GameActions
         public User Citizen { get; set; }
     }
 
-    public partial class ClaimOrUnclaimProperty : GameAction, IUserGameAction
+    /// <summary>Claiming the plot at the location asks owner access on the deed that already holds it, if any.</summary>
+    public partial class ClaimOrUnclaimProperty : GameAction, IUserGameAction, IAuthGameAction, IPositionGameAction
     {
         public User Citizen { get; set; }
+        public Vector3i ActionLocation { get; set; }
+        public AccessType AccessNeeded => AccessType.OwnerAccess;
+        public override IEnumerable<Deed> AffectedDeeds() => PropertyManager.GetPlotFromPlotPos(ActionLocation.XZ.ToPlotPos())?.Deed is { } deed ? [deed] : [];
     }
 
     public partial class DropOrPickupGarbage : GameAction, IUserGameAction
     {
         public User Citizen { get; set; }
+    }
+
+    /// <summary>Stand-in only: the citizen uses a world object (opens a storage), which asks citizen access on it.</summary>
+    public partial class UseWorldObject : GameAction, IUserGameAction, IAuthGameAction, IWorldObjectGameAction
+    {
+        public User Citizen { get; set; }
+        public WorldObject WorldObject { get; set; }
+        public AccessType AccessNeeded => AccessType.CitizenAccess;
     }
 
     [AttributeUsage(AttributeTargets.Class)]

@@ -1,6 +1,7 @@
 // Stand-in of the Eco server's property (Eco.Gameplay.Property): deeds and the plots they claim.
 using Eco.Gameplay.Aliases;
 using Eco.Gameplay.Auth;
+using Eco.Gameplay.Players;
 using Eco.Shared.Math;
 using Eco.Shared.SharedTypes;
 
@@ -35,6 +36,16 @@ namespace Eco.Gameplay.Property
         public static PropertyPlot GetPlotFromPlotPos(PlotPos pos)
         {
             lock (plots) return plots.GetValueOrDefault(pos);
+        }
+
+        /// <summary>Stand-in only: the user's deed (made on the first claim, the user its owner and accessor) claims the plot.</summary>
+        public static void Claim(PlotPos pos, User user)
+        {
+            lock (plots)
+            {
+                var deed = plots.Values.Select(p => p.Deed).FirstOrDefault(d => d.Owners == user) ?? new Deed { Name = $"{user.Name}'s Deed", Owners = user, Accessors = { Members = { user } } };
+                plots[pos] = new PropertyPlot { Pos = pos, Deed = deed };
+            }
         }
     }
 }

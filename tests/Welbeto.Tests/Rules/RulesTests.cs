@@ -80,8 +80,9 @@ namespace Welbeto.Tests.Rules
         public void AcceptIsNotRequiredWhenRulesAreOff()
         {
             using var server = new Server();
-            var output = server.Run(Admin, "say Ann /rules-enable false", "join Bob", "say Bob /rules-accept");
+            var output = server.Run(Admin, "say Ann /rules-enable false", "join Bob", "wait 9", "say Bob /rules-accept");
             Assert.Contains("[Bob] chat: <color=#50C878>[WelbetoToolbox]: </color>Accepting rules is not required on this server.", output);
+            Assert.DoesNotContain("[Bob] feed", output);
         }
 
         [Fact]
@@ -124,6 +125,17 @@ namespace Welbeto.Tests.Rules
             Assert.Contains("[Ann] chat: <color=#50C878>[WelbetoToolbox]: </color>Server Rules is now disabled.", output);
             Assert.DoesNotContain(Deny, output);
             Assert.All(ActionNames, name => Assert.Contains($"[Cid] {name}: allowed", output));
+        }
+
+        [Fact]
+        public void OnlyOwnersMayClaimTheirPlotAndUseTheirObjectsOnIt()
+        {
+            using var server = new Server();
+            var output = server.Run(Admin, "join Bob", "join Eve", "claim Bob", "claim Eve", "claim Bob", "storage 10 60 10 owner Bob", "use Eve 1", "use Bob 1",
+                "say Ann /rules-prevent claiming, true", "claim Eve").Replace("\r", "");
+            Assert.Contains("[Bob] ClaimOrUnclaimProperty: allowed\n[Eve] ClaimOrUnclaimProperty: refused: You are not authorized to do that on Bob's Deed.\n[Bob] ClaimOrUnclaimProperty: allowed", output);
+            Assert.Contains("[Eve] UseWorldObject: refused: You are not authorized to use <link>Storage</link>.\n[Bob] UseWorldObject: allowed", output);
+            Assert.Contains("[Eve] ClaimOrUnclaimProperty: " + Deny, output);
         }
 
         [Fact]
