@@ -26,7 +26,9 @@ namespace Eco.Welbeto.News
 
             Relays.CheckConfigDisplayDelay();
 
-            SaveConfig();
+            // a config file that can't be read is kept; the defaults serve until it is mended and reloaded
+            if (Config != null) SaveConfig();
+            Config ??= new Config();
         }
 
         public string GetStatus()
@@ -93,7 +95,7 @@ namespace Eco.Welbeto.News
 
         public static void ReloadConfig()
         {
-            NewsDirector.Config = LoadConfig();
+            NewsDirector.Config = LoadConfig() ?? Config;
             NewsMessage = LoadTxt();
         }
         #endregion Config methods

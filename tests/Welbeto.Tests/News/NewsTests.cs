@@ -79,6 +79,26 @@ namespace Welbeto.Tests.News
         }
 
         [Fact]
+        public void UnreadableConfigIsKeptAtStartAndReload()
+        {
+            using var server = new Server();
+            server.Run();
+            var path = server.ConfigPath("ServerNews.json");
+            const string broken = "{ \"WindowTitle\": \"Mine\" ";
+            File.WriteAllText(path, broken);
+            using var session = server.Start();
+            session.TypeAndWait(Admin, "say Ann /news-show");
+            Assert.Equal(broken, File.ReadAllText(path));
+            session.TypeAndWait("say Ann /news-titleset Daily News");
+            File.WriteAllText(path, broken);
+            session.Type("say Ann /news-reload", "say Ann /news-show");
+            var output = session.End();
+            Assert.Contains("Unable to load ServerNews.json.", output);
+            Assert.Contains("[Ann] info panel \"<color=#add8e6><i>MyServer</i>™</color> <color=yellow>Server News</color>\": Welcome to the server!", output);
+            Assert.Contains("[Ann] info panel \"Daily News\": Welcome to the server!", output);
+        }
+
+        [Fact]
         public void OutOfRangeDelayInConfigIsCorrectedAtStart()
         {
             using var server = new Server();
