@@ -196,7 +196,7 @@ namespace Welbeto.Tests.ChatTags
         public void AdminTagFollowsAdminsAndGoesOffAndOnDuty()
         {
             using var server = new Server();
-            var output = server.Run(With("admin-add Bob", "say Bob admin", "say Bob /offduty", "say Bob off", "say Bob /offduty", "say Bob /onduty", "say Bob on",
+            var output = server.Run(With("admin-add Bob", "say Bob admin", "say Bob /offduty", "say Bob off", "admin-add Bob", "say Bob /offduty", "say Bob /onduty", "say Bob on",
                 "say Bob /onduty", "say Ann /tag-SetOnDutyTag Mod", "say Bob /offduty", "say Bob modoff", "admin-remove Bob", "say Bob plain"));
             const string admin = "<color=#FFFF00>Admin</color>";
             Assert.Contains(admin, Said(output, "admin"));

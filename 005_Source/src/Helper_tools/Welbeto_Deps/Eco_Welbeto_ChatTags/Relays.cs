@@ -35,7 +35,7 @@ namespace Eco.Welbeto.ChatTags
             if (user.IsAdmin && (!tag.HasMember(user)))
                 tag.AddMember(user);
 
-            if (!user.IsAdmin && tag.HasMember(user) || tag.HasHiddenMember(user))
+            if (!user.IsAdmin && (tag.HasMember(user) || tag.HasHiddenMember(user)))
             {
                 if (tag.HasMember(user)) tag.RemoveMember(user);
                 if (tag.HasHiddenMember(user)) tag.RemoveHiddenMember(user);
