@@ -20,7 +20,8 @@ namespace Welbeto.Tests.PlayerManager
             Assert.DoesNotContain("mail: <size=20><color=yellow></color>: Quiet", output);
             Assert.Contains("[RCON] chat: Announcement has been sent.", output);
             Assert.Contains("[Ann] ok box: <size=20><color=yellow>Server Announcement</color><br><br>Testing</size>", output);
-            Assert.Contains("[Bob] chat: <size=20><color=yellow>Server Announcement</color>: Testing</size>", output);
+            Assert.Contains("[Ann] chat: <size=20><color=yellow>Server Announcement</color>: Testing</size>", output);
+            Assert.DoesNotContain("[Bob] chat: <size=20><color=yellow>Server Announcement</color>: Testing</size>", output);
             Assert.DoesNotContain("[Bob] ok box", output);
         }
 

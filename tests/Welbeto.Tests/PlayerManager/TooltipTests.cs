@@ -35,12 +35,13 @@ namespace Welbeto.Tests.PlayerManager
         public void AllowedGroupsAddListDelete()
         {
             using var server = new Server();
+            server.Run(); // the groups are read from the config file, as on every later start
             var output = server.Run(AnnIds, BobIds, "group-create Mods", "group-add Mods Ann", "say Ann /tooltip-grpAdd Nobody", "say Ann /tooltip-grpAdd Mods", "say Ann /tooltip-grpLs",
-                "say Ann /tooltip-grpDel Admin", "say Ann /tooltip-grpDel Admin", "hover Ann Bob", "say Ann /tooltip-grpDel Mods", "say Ann /tooltip-grpLs", "hover Ann Bob");
+                "say Ann /tooltip-grpDel admin", "say Ann /tooltip-grpDel Admin", "hover Ann Bob", "say Ann /tooltip-grpDel Mods", "say Ann /tooltip-grpLs", "hover Ann Bob");
             Assert.Contains("[Ann] error: Command /tooltip-grpAdd failed: EM Group does not exist!", output);
             Assert.Contains("<color=yellow>Mods</color> added to allowed tootip info groups.", output);
             Assert.Contains("[Ann] chat: " + Tb + "Tooltip info groups: Admin, Mods", output);
-            Assert.Contains("<color=yellow>Admin</color> removed from allowed tootip info groups.", output);
+            Assert.Contains("<color=yellow>admin</color> removed from allowed tootip info groups.", output);
             Assert.Contains("[Ann] error: Command /tooltip-grpdel failed: This group is not on the allowed list. Nothing to delete.", output);
             Assert.Equal(1, output.Split("[Ann] tooltip PlayerInfo").Length - 1);
             Assert.Contains("[Ann] error: Command /tooltip-grpLs failed: Allowed groups list is empty.", output);

@@ -75,7 +75,7 @@ namespace Eco.Welbeto.PlayerManager.Commands
                 return;
             }
 
-            ChatHelper.SendAll($"<size={size}>" + $"<color=yellow>{windowHeader}</color>" + ": " + text + "</size>");
+            ChatHelper.SendPlayerConf(false, user, $"<size={size}>" + $"<color=yellow>{windowHeader}</color>" + ": " + text + "</size>");
 
             Display.TryPop(user, showAsPopUp, showAsOKBox, windowHeader, text, size);
         }
