@@ -341,7 +341,7 @@ namespace Eco.Welbeto
         /// </summary>
         public static void UpdateTickable<T>(IWelbetoTickable tickable) where T : IWelbetoTickable
         {
-            if (HasTickable<IWelbetoTickable>(tickable.Title))
+            if (HasTickable<T>(tickable.Title))
             {
                 RemoveTickable<T>(tickable.Title);
                 AddTickable<T>(tickable);
@@ -420,7 +420,7 @@ namespace Eco.Welbeto
         /// </summary>
         public static void UpdateSchedulable<T>(IWelbetoSchedulable schedulable) where T : IWelbetoSchedulable
         {
-            if (HasSchedulable<IWelbetoSchedulable>(schedulable.Title))
+            if (HasSchedulable<T>(schedulable.Title))
             {
                 RemoveSchedulable<T>(schedulable.Title);
                 AddSchedulable<T>(schedulable);

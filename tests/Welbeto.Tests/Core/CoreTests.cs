@@ -97,6 +97,22 @@ namespace Welbeto.Tests.Core
             Assert.Equal(3600000 - 1000, timer.TimeLeft);
             TimerManager.RemoveTickables<TimerCleaner>();
         }
+
+        [Fact]
+        public void UpdateReplacesARegisteredTimerAndSchedule()
+        {
+            TimerManager.AddTickable<TimerCleaner>(new TimerCleaner { TimerMinutes = 60 });
+            var timer = new TimerCleaner { TimerMinutes = 30 };
+            TimerManager.UpdateTickable<TimerCleaner>(timer);
+            Assert.Same(timer, TimerManager.GetTickableAsType<TimerCleaner>(timer.Title));
+            TimerManager.RemoveTickables<TimerCleaner>();
+
+            TimerManager.AddSchedulable<ScheduledCleaner>(new ScheduledCleaner { Title = "cleaner at 10:00", Hour = 10 });
+            var schedule = new ScheduledCleaner { Title = "cleaner at 10:00", Hour = 11 };
+            TimerManager.UpdateSchedulable<ScheduledCleaner>(schedule);
+            Assert.Same(schedule, TimerManager.GetSchedulableAsType<ScheduledCleaner>(schedule.Title));
+            TimerManager.RemoveSchedulables<ScheduledCleaner>();
+        }
     }
 
     public class TimezoneTests
