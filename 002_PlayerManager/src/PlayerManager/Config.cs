@@ -4,6 +4,7 @@ using System;
 using System.IO;
 using Eco.EM.Framework.Groups;
 using System.Collections.Generic;
+using Newtonsoft.Json;
 
 namespace Eco.Welbeto.PlayerManager
 {
@@ -67,6 +68,7 @@ namespace Eco.Welbeto.PlayerManager
         /// <remarks>
         /// Uses EM's GroupsData for permissions.
         /// </remarks>
+        [JsonProperty(ObjectCreationHandling = ObjectCreationHandling.Reuse)] // read into this set, which ignores case
         public HashSet<string> ShowTooltipInfoToGroups { get; set; } = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 
         [DescriptionAttribute("WelbetoToolbox Player Manager: The user must be in an online state for this and other timer settings to work."

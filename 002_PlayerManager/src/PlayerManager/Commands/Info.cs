@@ -431,7 +431,7 @@ namespace Eco.Welbeto.PlayerManager.Commands
 
             lock(PlayerManagerDirector.configSaveLock)
             {
-                PlayerManagerDirector.Config.ShowTooltipInfoToGroups.RemoveWhere(x => x.Equals(groupName, StringComparison.OrdinalIgnoreCase));
+                PlayerManagerDirector.Config.ShowTooltipInfoToGroups.Remove(groupName);
                 PlayerManagerDirector.SaveConfig();
                 Tooltips.InvalidatePlayerInfo();
 
