@@ -14,8 +14,7 @@ namespace Eco.Welbeto.News
         [ChatSubCommand("News", "Displays current server news.", "news-show", ChatAuthorizationLevel.User)]
         public static void NewsShow(User user)
         {
-            var newsMessage = NewsDirector.NewsMessage;
-            user.Player.OpenInfoPanel(NewsDirector.Config.WindowTitle, newsMessage, "log-show + user.Name");
+            user.Player.OpenInfoPanel(NewsDirector.Config.WindowTitle, NewsDirector.NewsMessage, "log-show + user.Name");
         }
 
         [ChatSubCommand("News", "Set Server News window title.", "news-titleset", ChatAuthorizationLevel.Reviewer)]
@@ -34,8 +33,7 @@ namespace Eco.Welbeto.News
         {
             NewsDirector.ReloadConfig();
             Chat.SendPlayerConf(user, "Server News settings have been reloaded from the files.".LocalizeStr());
-            string uNameStr = user.Name;
-            Log.LogMe("{0} has reloaded News settings from the config files.".LocalizeFormat(uNameStr));   
+            Log.LogMe("{0} has reloaded News settings from the config files.".LocalizeFormat(user.Name));   
         }
 
         [ChatSubCommand("News", "Enable or Disable on Login News window popup.", "news-onlogin", ChatAuthorizationLevel.Reviewer)]

@@ -26,8 +26,6 @@ namespace Eco.Welbeto.News
         {
             if (NewsDirector.Config != null && !Helpers.NewsDisplayDelayCorrect(NewsDirector.Config))
             {
-                int defaultDelay = Config.defaultDelaySeconds;
-
                 if (NewsDirector.Config != null)
                 {
                     if (Helpers.HasWelbetoMotd() && NewsDirector.Config.DisplayDelay < Config.defaultDelaySeconds)
@@ -44,7 +42,7 @@ namespace Eco.Welbeto.News
                 }
                 lock (NewsDirector.configSaveLock)
                 {
-                    NewsDirector.Config.DisplayDelay = defaultDelay;
+                    NewsDirector.Config.DisplayDelay = Config.defaultDelaySeconds;
                     NewsDirector.SaveConfig();
                 }
             }
