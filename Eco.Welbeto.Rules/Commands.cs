@@ -160,7 +160,7 @@ namespace Eco.Welbeto.Rules
         {
             var config = RulesDirector.RulesConfig;
             StringBuilder displayTxt = new StringBuilder();
-            string displayTxt1 =
+            string headerTxt =
                 Format.TextDisplayColumn(
                     "<size=24>" + "<u>" + "Setting name" + "</u>" + "</size>", 5, "<size=24>" +
                     "<u>" + "Status" + "</u>" + "</size>", 1, null);
@@ -177,7 +177,7 @@ namespace Eco.Welbeto.Rules
             string password = Textual.LocalizeStr(nameof(Config.Password));
             string viaFile = Textual.LocalizeStr("viewable only inside the file.");
 
-            displayTxt.AppendLine(displayTxt1);
+            displayTxt.AppendLine(headerTxt);
             displayTxt.AppendLine();
             displayTxt.AppendLine(Format.TextDisplayColumn(rulesEnabled, 5, "<color=green>" + config.RulesEnabled + "</color>", 1, null));
             displayTxt.AppendLine(Format.TextDisplayColumn(informEveryone, 4, "<color=green>" + config.InformEveryone + "</color>", 1, null));

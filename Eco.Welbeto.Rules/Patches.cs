@@ -32,10 +32,10 @@ namespace Eco.Welbeto.Rules
             }
             catch (Exception ex)
             {
-                string msg1 = Textual.LocalizeFormat("There was an error updating config file: {0}, default values will be used.", configPath);
-                string msg2 = Textual.LocalizeFormat("Eror was: {0}", ex.Message);
-                Console.WriteLine(msg1);
-                Console.WriteLine(msg2);
+                string errorMsg = Textual.LocalizeFormat("There was an error updating config file: {0}, default values will be used.", configPath);
+                string reasonMsg = Textual.LocalizeFormat("Eror was: {0}", ex.Message);
+                Console.WriteLine(errorMsg);
+                Console.WriteLine(reasonMsg);
                 return;
             }
         }
