@@ -190,8 +190,7 @@ namespace Eco.Welbeto.Rules
             displayTxt.AppendLine(Format.TextDisplayColumn(passwordEnabled, 4, "<color=green>" + config.PasswordEnabled + "</color>", 1, null));
             displayTxt.AppendLine(Format.TextDisplayColumn(password, 6, "<i>" + viaFile + "</i>", 1, null));
 
-            string display = displayTxt.ToString();
-            user.Player.OpenInfoPanel("Settings", display, "welbeto-rules-settings" + user.Name);
+            user.Player.OpenInfoPanel("Settings", displayTxt.ToString(), "welbeto-rules-settings" + user.Name);
         }
 
         [ChatSubCommand("welbetoRules", "Displays current Rules.", "rules-show", ChatAuthorizationLevel.User)]
@@ -207,8 +206,7 @@ namespace Eco.Welbeto.Rules
         [ChatSubCommand("welbetoRules", "Triggers confirm button for testing.", "rules-showbutton", ChatAuthorizationLevel.Admin)]
         public static void WelbetoRulesShowButton(User user)
         {
-            string confirmText = RulesDirector.ConfirmMessage;
-            Helpers.ConfirmBoxStatic(user, FormattableStringFactory.Create(confirmText, user.Name));
+            Helpers.ConfirmBoxStatic(user, FormattableStringFactory.Create(RulesDirector.ConfirmMessage, user.Name));
         }
 
         [ChatSubCommand("welbetoRules", "Shows rules acceptance form.", "rules-accept", ChatAuthorizationLevel.User)]
@@ -333,8 +331,7 @@ namespace Eco.Welbeto.Rules
         {
             try
             {
-                string denyTxt = RulesDirector.RulesDeny;
-                user.Player.Error(Textual.Localize(denyTxt));
+                user.Player.Error(Textual.Localize(RulesDirector.RulesDeny));
             }
             catch (Exception)
             {
