@@ -1570,13 +1570,13 @@ namespace Eco.Welbeto.ChatTags
         public static void TagsTagMakeSelfAssigned(IChatClient chatClient, string tagName, bool makeSelfAssigned)
         {
             var cmdName = "tag-MakeSelfAssigned";
-            var tagNameSanitaized = Format.TrimName(tagName);
+            var tagNameSanitized = Format.TrimName(tagName);
             var user = PlayerUtils.GetUser(chatClient.Name);
-            var targetTag = Data.GetChatTag(tagNameSanitaized);
+            var targetTag = Data.GetChatTag(tagNameSanitized);
 
             if (targetTag == null)
             {
-                Errors.ErrorChatTagNotExists(chatClient, cmdName, tagNameSanitaized);
+                Errors.ErrorChatTagNotExists(chatClient, cmdName, tagNameSanitized);
                 return;
             }
 
@@ -1588,7 +1588,7 @@ namespace Eco.Welbeto.ChatTags
 
             if (targetTag.Type == Config.TagType.EMGroup)
             {
-                Errors.ErrorAssignUserEMGroupTag(chatClient, cmdName, tagNameSanitaized);
+                Errors.ErrorAssignUserEMGroupTag(chatClient, cmdName, tagNameSanitized);
                 return;
             }
 

@@ -123,7 +123,7 @@ namespace Eco.Welbeto.ChatTags
         #endregion
 
         #region EM based tags management
-        internal static void EMTagUnasigned(string group, string playername)
+        internal static void EMTagUnassigned(string group, string playername)
         {
             Updates.UpdateTagMembership(group, playername, Config.TagUpdateType.Remove);
         }

@@ -15,7 +15,7 @@ namespace Eco.Welbeto.ChatTags
             GroupsData.GroupCreated += Logic.AddSaveTag;
             GroupsData.GroupDeleted += Logic.RemoveSaveTag;
             Group.PlayerAdded += Logic.EMTagAssigned;
-            Group.PlayerRemoved += Logic.EMTagUnasigned;
+            Group.PlayerRemoved += Logic.EMTagUnassigned;
         }
 
         internal static void SubscribeToVanillaEvents()

@@ -177,10 +177,10 @@ namespace Eco.Welbeto.ChatTags.Helpers
                 var allTags = GetAllTags();
                 if (allTags != null && allTags.Any() && !allTags.Any(x => x == null))
                 {
-                    var userModifyableTags = allTags.Where(t => t.Type == TagType.Manual && t.Members.Any(m => !string.IsNullOrEmpty(m.SteamId) && m.SteamId.Equals(targetUser.SteamId) || m.Name.Equals(targetUser.Name)));
-                    if (userModifyableTags != null && !userModifyableTags.Any(x => x == null))
+                    var userModifiableTags = allTags.Where(t => t.Type == TagType.Manual && t.Members.Any(m => !string.IsNullOrEmpty(m.SteamId) && m.SteamId.Equals(targetUser.SteamId) || m.Name.Equals(targetUser.Name)));
+                    if (userModifiableTags != null && !userModifiableTags.Any(x => x == null))
                     {
-                        return userModifyableTags.ToHashSet();
+                        return userModifiableTags.ToHashSet();
                     }
                 }
             }

@@ -77,7 +77,7 @@ namespace Eco.Welbeto.ChatTags.Helpers
             user.Changed("MarkedUpName");
             user.Changed("MarkedUpChatTag");
             user.Changed("MarkedUpReputationAndName");
-            UpdateRepuatationTitleTooltip(user);
+            UpdateReputationTitleTooltip(user);
             UpdateSkillRelatedTooltips(user);
         }
 
@@ -182,7 +182,7 @@ namespace Eco.Welbeto.ChatTags.Helpers
                 }
         }
 
-        private static void UpdateRepuatationTitleTooltip(User user)
+        private static void UpdateReputationTitleTooltip(User user)
         {
             if (ReputationManager.Obj.GetReputation(user) != null)
                 SubscriptionsHolder.Obj.MarkTooltipPartDirty("ReputationTooltipTitle", null, ReputationManager.Obj.GetReputation(user));
