@@ -3,7 +3,7 @@ using Eco.Gameplay.Systems.Chat;
 using Eco.Gameplay.Systems.TextLinks;
 using Eco.Welbeto.Helpers;
 
-using EMNids = Eco.EM.Framework.Utils.PlayerUtils;
+using Eco.EM.Framework.Utils;
 using Player = Eco.Welbeto.Helpers.Player;
 using Textual = Eco.Welbeto.Helpers.Textual;
 
@@ -52,7 +52,7 @@ namespace Eco.Welbeto.ChatTags
         {
             string reason = Textual.LocalizeStr("Bracket type should contain only two characters: opening and closing - i.e. <>, [], or **");
             if (!Player.CallerRCON(chatClient))
-                Eco.Welbeto.Errors.Error(EMNids.GetUser(chatClient.Name), cmd, playerFeedback: reason);
+                Eco.Welbeto.Errors.Error(PlayerUtils.GetUser(chatClient.Name), cmd, playerFeedback: reason);
             else
                 Eco.Welbeto.Errors.SendRCONError(chatClient, cmd, reason);
         }
@@ -61,7 +61,7 @@ namespace Eco.Welbeto.ChatTags
         {
             string reason = Textual.LocalizeFormat("Specified tag {0} does not exist.", tagName);
             if (!Player.CallerRCON(chatClient))
-                Eco.Welbeto.Errors.Error(EMNids.GetUser(chatClient.Name), cmd, playerFeedback: reason);
+                Eco.Welbeto.Errors.Error(PlayerUtils.GetUser(chatClient.Name), cmd, playerFeedback: reason);
             else
                 Eco.Welbeto.Errors.SendRCONError(chatClient, cmd, reason);
         }
@@ -70,7 +70,7 @@ namespace Eco.Welbeto.ChatTags
         {
             string reason = Textual.LocalizeStr("Self tagging system is not enabled on this server.");
             if (!Player.CallerRCON(chatClient))
-                Eco.Welbeto.Errors.Error(EMNids.GetUser(chatClient.Name), cmd, playerFeedback: reason);
+                Eco.Welbeto.Errors.Error(PlayerUtils.GetUser(chatClient.Name), cmd, playerFeedback: reason);
             else
                 Eco.Welbeto.Errors.SendRCONError(chatClient, cmd, reason);
         }
@@ -79,7 +79,7 @@ namespace Eco.Welbeto.ChatTags
         {
             string reason = Textual.LocalizeFormat("Specified tag {0} is not hidden on that user.", tagName);
             if (!Player.CallerRCON(chatClient))
-                Eco.Welbeto.Errors.Error(EMNids.GetUser(chatClient.Name), cmd, playerFeedback: reason);
+                Eco.Welbeto.Errors.Error(PlayerUtils.GetUser(chatClient.Name), cmd, playerFeedback: reason);
             else
                 Eco.Welbeto.Errors.SendRCONError(chatClient, cmd, reason);
         }
@@ -88,7 +88,7 @@ namespace Eco.Welbeto.ChatTags
         {
             string reason = Textual.LocalizeFormat("Specified tag {0} is already hidden.", tagName);
             if (!Player.CallerRCON(chatClient))
-                Eco.Welbeto.Errors.Error(EMNids.GetUser(chatClient.Name), cmd, playerFeedback: reason);
+                Eco.Welbeto.Errors.Error(PlayerUtils.GetUser(chatClient.Name), cmd, playerFeedback: reason);
             else
                 Eco.Welbeto.Errors.SendRCONError(chatClient, cmd, reason);
         }
@@ -97,7 +97,7 @@ namespace Eco.Welbeto.ChatTags
         {
             string reason = Textual.LocalizeFormat("Specified tag {0} already exists.", tagName);
             if (!Player.CallerRCON(chatClient))
-                Eco.Welbeto.Errors.Error(EMNids.GetUser(chatClient.Name), cmd, playerFeedback: reason);
+                Eco.Welbeto.Errors.Error(PlayerUtils.GetUser(chatClient.Name), cmd, playerFeedback: reason);
             else
                 Eco.Welbeto.Errors.SendRCONError(chatClient, cmd, reason);
         }
@@ -106,7 +106,7 @@ namespace Eco.Welbeto.ChatTags
         {
             string reason = Textual.LocalizeStr("New name must match the old name. Only size (capitalisation) of the letters can differ.");
             if (!Player.CallerRCON(chatClient))
-                Eco.Welbeto.Errors.Error(EMNids.GetUser(chatClient.Name), cmd, playerFeedback: reason);
+                Eco.Welbeto.Errors.Error(PlayerUtils.GetUser(chatClient.Name), cmd, playerFeedback: reason);
             else
                 Eco.Welbeto.Errors.SendRCONError(chatClient, cmd, reason);
         }
@@ -116,7 +116,7 @@ namespace Eco.Welbeto.ChatTags
             string reason = Textual.LocalizeStr("Tag with this name, cannot be added or removed, it belongs to the protected EM Group or is otherwise vital." +
                                      " Remember that all chat tags can still be hidden!");
             if (!Player.CallerRCON(chatClient))
-                Eco.Welbeto.Errors.Error(EMNids.GetUser(chatClient.Name), cmd, playerFeedback: reason);
+                Eco.Welbeto.Errors.Error(PlayerUtils.GetUser(chatClient.Name), cmd, playerFeedback: reason);
             else
                 Eco.Welbeto.Errors.SendRCONError(chatClient, cmd, reason);
         }
@@ -126,7 +126,7 @@ namespace Eco.Welbeto.ChatTags
             string reason = Textual.LocalizeFormat("{0}{1}{2} was created for {3}EM Group{4}, if you want to alter it, simply change the EM Group.", 
                 "<color=yellow>", tagName, "</color>", "<b>", "</b>");
             if (!Player.CallerRCON(chatClient))
-                Eco.Welbeto.Errors.Error(EMNids.GetUser(chatClient.Name), cmd, playerFeedback: reason);
+                Eco.Welbeto.Errors.Error(PlayerUtils.GetUser(chatClient.Name), cmd, playerFeedback: reason);
             else
                 Eco.Welbeto.Errors.SendRCONError(chatClient, cmd, Textual.LocalizeStr("This tag was created for EM Group, if you want to alter it, simply change the EM Group."));
         }
@@ -135,7 +135,7 @@ namespace Eco.Welbeto.ChatTags
         {
             string reason = Textual.LocalizeStr("Priority must not be negative!");
             if (!Player.CallerRCON(chatClient))
-                Eco.Welbeto.Errors.Error(EMNids.GetUser(chatClient.Name), cmd, playerFeedback: reason);
+                Eco.Welbeto.Errors.Error(PlayerUtils.GetUser(chatClient.Name), cmd, playerFeedback: reason);
             else
                 Eco.Welbeto.Errors.SendRCONError(chatClient, cmd, reason);
         }
@@ -146,7 +146,7 @@ namespace Eco.Welbeto.ChatTags
                                     " simply add/remove players to/from your EM Group.",
                                     "<color=yellow>", tagName, "</color>", "<b>", "</b>");
             if (!Player.CallerRCON(chatClient))
-                Eco.Welbeto.Errors.Error(EMNids.GetUser(chatClient.Name), cmd, playerFeedback: reason);
+                Eco.Welbeto.Errors.Error(PlayerUtils.GetUser(chatClient.Name), cmd, playerFeedback: reason);
             else
                 Eco.Welbeto.Errors.SendRCONError(chatClient, cmd, Textual.LocalizeStr("This tag was created for EM Group, modify EM Group membership instead."));
         }
@@ -155,7 +155,7 @@ namespace Eco.Welbeto.ChatTags
         {
             string reason = Textual.LocalizeStr("Admin tag is assigned automatically to all admins. Simply make player an admin or demote them, to alter it.");
             if (!Player.CallerRCON(chatClient))
-                Eco.Welbeto.Errors.Error(EMNids.GetUser(chatClient.Name), cmd, playerFeedback: reason);
+                Eco.Welbeto.Errors.Error(PlayerUtils.GetUser(chatClient.Name), cmd, playerFeedback: reason);
             else
                 Eco.Welbeto.Errors.SendRCONError(chatClient, cmd, reason);
         }
@@ -164,7 +164,7 @@ namespace Eco.Welbeto.ChatTags
         {
             string reason = Textual.LocalizeFormat("{0} is not a member of {1}{2}{3} tag.", targetUser.UILink(), "<color=yellow>", tagName, "</color>");
             if (!Player.CallerRCON(chatClient))
-                Eco.Welbeto.Errors.Error(EMNids.GetUser(chatClient.Name), cmd, playerFeedback: reason);
+                Eco.Welbeto.Errors.Error(PlayerUtils.GetUser(chatClient.Name), cmd, playerFeedback: reason);
             else
                 Eco.Welbeto.Errors.SendRCONError(chatClient, cmd, Textual.LocalizeFormat("{0} is not  a member of {1} tag.", targetUser.Name, tagName));
         }
@@ -178,7 +178,7 @@ namespace Eco.Welbeto.ChatTags
         {
             string reason = Textual.LocalizeStr("Default on-duty tag not found.");
             if (!Player.CallerRCON(chatClient))
-                Eco.Welbeto.Errors.Error(EMNids.GetUser(chatClient.Name), cmd, playerFeedback: reason);
+                Eco.Welbeto.Errors.Error(PlayerUtils.GetUser(chatClient.Name), cmd, playerFeedback: reason);
             else
                 Eco.Welbeto.Errors.SendRCONError(chatClient, cmd, reason);
         }
@@ -187,7 +187,7 @@ namespace Eco.Welbeto.ChatTags
         {
             string reason = Textual.LocalizeStr("Default on-duty tag not defined in settings, or could not be loaded.");
             if (!Player.CallerRCON(chatClient))
-                Eco.Welbeto.Errors.Error(EMNids.GetUser(chatClient.Name), cmd, playerFeedback: reason);
+                Eco.Welbeto.Errors.Error(PlayerUtils.GetUser(chatClient.Name), cmd, playerFeedback: reason);
             else
                 Eco.Welbeto.Errors.SendRCONError(chatClient, cmd, reason);
         }
@@ -196,7 +196,7 @@ namespace Eco.Welbeto.ChatTags
         {
             string reason = Textual.LocalizeFormat("{0} is already a member of {1}{2}{3} tag.", targetUser.UILink(), "<color=yellow>", tagName, "</color>");
             if (!Player.CallerRCON(chatClient))
-                Eco.Welbeto.Errors.Error(EMNids.GetUser(chatClient.Name), cmd, playerFeedback: reason);
+                Eco.Welbeto.Errors.Error(PlayerUtils.GetUser(chatClient.Name), cmd, playerFeedback: reason);
             else
                 Eco.Welbeto.Errors.SendRCONError(chatClient, cmd, Textual.LocalizeFormat("{0} is already a member of {1} tag.", targetUser.Name, tagName));
         }
