@@ -15,8 +15,8 @@ namespace Eco.Welbeto.ChatTags
             // to account for changed property names for config file
             var configFileName = Config.configFileName + Config.configFileType;
             var configFullPath = Path.Combine(Defaults.configsPath, configFileName);
-            var variable1 = "ShowInTooltip"; var variable2 = "SizeInTooltip"; var variable3 = "Visible";
-            var tooltipVariables = new List<string>() { variable1, variable2, variable3 };
+            var oldShowInTooltip = "ShowInTooltip"; var oldSizeInTooltip = "SizeInTooltip"; var oldVisible = "Visible";
+            var tooltipVariables = new List<string>() { oldShowInTooltip, oldSizeInTooltip, oldVisible };
             
             if(!File.Exists(configFullPath)) return;
             try
@@ -25,9 +25,9 @@ namespace Eco.Welbeto.ChatTags
                 var isOldVersion = tooltipVariables.Any(s => configFile.Contains(s, StringComparison.OrdinalIgnoreCase));
                 if(!isOldVersion) return;
 
-                configFile = configFile.Replace(variable1, "ShowInUserTooltip", StringComparison.OrdinalIgnoreCase);
-                configFile = configFile.Replace(variable2, "SizeInUserTooltip", StringComparison.OrdinalIgnoreCase);
-                configFile = configFile.Replace(variable3, "ShowInChat", StringComparison.OrdinalIgnoreCase);
+                configFile = configFile.Replace(oldShowInTooltip, "ShowInUserTooltip", StringComparison.OrdinalIgnoreCase);
+                configFile = configFile.Replace(oldSizeInTooltip, "SizeInUserTooltip", StringComparison.OrdinalIgnoreCase);
+                configFile = configFile.Replace(oldVisible, "ShowInChat", StringComparison.OrdinalIgnoreCase);
                 
                 Textual.WriteLine("Updated " + configFullPath + " with new property names.");
 
@@ -37,9 +37,9 @@ namespace Eco.Welbeto.ChatTags
             {
                 var consoleMessage = Textual.LocalizeFormat("There was an error updating config file: {0}, default values will be used.", 
                                                                 configFullPath);
-                var consoleMessage2 = Textual.LocalizeFormat("Eror was: {0}", ex.Message);
+                var errorMessage = Textual.LocalizeFormat("Eror was: {0}", ex.Message);
                 Console.WriteLine(consoleMessage);
-                Console.WriteLine(consoleMessage2);
+                Console.WriteLine(errorMessage);
             }
         }
     }

@@ -78,13 +78,13 @@ namespace Eco.Welbeto.ChatTags.Helpers
         internal static void CheckDepsFolder()
         {
             string path = Path.Combine(Defaults.mainPath ?? "", "Dependencies");
-            string text = "Dependencies folder located in " + Defaults.mainPath;
-            string text2 = "Please delete it, as .dlls within are no longer needed and may cause issues with other mods.";
+            string foundMessage = "Dependencies folder located in " + Defaults.mainPath;
+            string deleteMessage = "Please delete it, as .dlls within are no longer needed and may cause issues with other mods.";
 
             if (Directory.Exists(path))
             {
-                Textual.WriteLine(text, true, Log.LogType.Warn);
-                Textual.WriteLine(text2, true, Log.LogType.Warn);
+                Textual.WriteLine(foundMessage, true, Log.LogType.Warn);
+                Textual.WriteLine(deleteMessage, true, Log.LogType.Warn);
             }
         }
 

@@ -153,23 +153,23 @@ namespace Eco.Welbeto.ChatTags.Helpers
             {
                 foreach (ChatTag tag in tags)
                 {
-                    string color1 = Colors.ReturnHtmlColor(tag.Color);
-                    string color2 = Colors.ReturnHtmlColor(tag.BracketColor);
-                    string color3 = Colors.ReturnHtmlColor(tag.UnderlineColor);
+                    string tagColor = Colors.ReturnHtmlColor(tag.Color);
+                    string bracketColor = Colors.ReturnHtmlColor(tag.BracketColor);
+                    string underlineColor = Colors.ReturnHtmlColor(tag.UnderlineColor);
                     int brackets = tag.Brackets.Length;
-                    if (color1 == null)
+                    if (tagColor == null)
                     {
                         Errors.ErrorConsoleWrongColorValue(tag.TagName, tag.Color);
                         save = true;
                         tag.Color = "#FFFF00";
                     }
-                    if (color2 == null)
+                    if (bracketColor == null)
                     {
                         Errors.ErrorConsoleWrongBracketsColorValue(tag.TagName, tag.BracketColor);
                         save = true;
                         tag.BracketColor = "#FDE698";
                     }
-                    if (color3 == null)
+                    if (underlineColor == null)
                     {
                         Errors.ErrorConsoleWrongUnderlineColorValue(tag.TagName, tag.UnderlineColor);
                         save = true;
