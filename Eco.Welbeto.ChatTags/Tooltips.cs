@@ -19,7 +19,7 @@ namespace Eco.Welbeto.ChatTags
 		[TooltipAffectedBy(typeof(User), nameof(User.Reputation))]
 		public static LocString SetUserHeader(this User user)
 		{
-			return TextLoc.Size(32, ((SimpleEntry)user).UILinkContent());
+			return TextLoc.Size(32, user.UILinkContent());
 		}
 
 		[TooltipAffectedBy(typeof(User), nameof(User.MarkedUpName)), TooltipAffectedBy(typeof(User), nameof(User.MarkedUpChatTag)), TooltipAffectedBy(typeof(User), nameof(User.MarkedUpReputationAndName))]

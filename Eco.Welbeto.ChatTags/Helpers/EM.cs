@@ -14,8 +14,7 @@ namespace Eco.Welbeto.ChatTags.Helpers
     {
         public static HashSet<Group> GetGroups()
         {
-            GroupsManagerData groupsData = GroupsManager.Data;
-            return groupsData.Groups.ToHashSet();
+            return GroupsManager.Data.Groups.ToHashSet();
         }
 
         public static Group GetGroup(string groupName)
