@@ -25,7 +25,7 @@ namespace Eco.Welbeto.ChatTags.Helpers
         {
             try
             {
-                return FileManager<Config>.ReadTypeHandledFromFile(Defaults.configsPath, "ChatTags");
+                return FileManager<Config>.ReadTypeHandledFromFile(Defaults.configsPath, Config.configFileName);
             }
             catch (Exception e)
             {
@@ -67,7 +67,7 @@ namespace Eco.Welbeto.ChatTags.Helpers
                 SortListsInConfigs(ChatTagsDirector.Config);
                 CheckSelfAssignedRequirements(ChatTagsDirector.Config);
 
-                FileManager<Config>.WriteTypeHandledToFile(ChatTagsDirector.Config, Defaults.configsPath, "ChatTags");
+                FileManager<Config>.WriteTypeHandledToFile(ChatTagsDirector.Config, Defaults.configsPath, Config.configFileName);
             }
             catch (Exception ex)
             {
