@@ -199,11 +199,11 @@ namespace Eco.Welbeto.CleanServer
 
             var user = PlayerUtils.GetUser(chatClient.Name);
 
-            var conf2 = Textual.LocalizeStr("Checking tree debris objects, please wait...");
+            var checking = Textual.LocalizeStr("Checking tree debris objects, please wait...");
 
             if (!Player.CallerRCON(chatClient))
             {
-                Chat.SendPlayerConf(user, conf2);
+                Chat.SendPlayerConf(user, checking);
             }
 
             if (Getters.HasEligibleFallenTrees())
@@ -280,14 +280,14 @@ namespace Eco.Welbeto.CleanServer
 
             } else
             {
-                var conf3 = Textual.LocalizeStr("There are currently no fallen trees or tree stumps to remove.");
+                var msg = Textual.LocalizeStr("There are currently no fallen trees or tree stumps to remove.");
                 if (!Player.CallerRCON(chatClient))
                 {
-                    Chat.SendPlayerConf(user, conf3);
+                    Chat.SendPlayerConf(user, msg);
                 }
                 else
                 {
-                    Chat.SendRCONMsg(chatClient, conf3);
+                    Chat.SendRCONMsg(chatClient, msg);
                 }
             }
         }
@@ -942,8 +942,8 @@ namespace Eco.Welbeto.CleanServer
 
             if (wetTailingPositions == null || !wetTailingPositions.Any())
             {
-                var nowWetTail = Textual.LocalizeStr("No wet tailing blocks in selected radius.");
-                Chat.SendPlayerConf(user, nowWetTail);
+                var noWetTail = Textual.LocalizeStr("No wet tailing blocks in selected radius.");
+                Chat.SendPlayerConf(user, noWetTail);
             }
 
             if (clearTailings && tailingPositions != null && tailingPositions.Any())

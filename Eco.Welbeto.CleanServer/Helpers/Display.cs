@@ -90,8 +90,8 @@ internal class Display
         {
             if (IsOnline(CallerUser))
             {
-                var msg0 = LocalizeFormat("There are {0}{1}{2} lone tree stumps, {3}{4}{5} fallen trees with no stump, {6}{7}{8} fallen trees with stump, {9}{10}{11} rubble, {12}{13}{14} debris in the world.", "<color=yellow>", treeStumpsNo.ToString(), "</color>", "<color=yellow>", fallenTreeNoStumpNo.ToString(), "</color>", "<color=yellow>", fallenTreeWithStumpNo.ToString(), "</color>", "<color=yellow>", rubbleObjNo.ToString(), "</color>", "<color=yellow>", debrisNo.ToString(), "</color>");
-                SendPlayerConf(CallerUser, msg0);
+                var msg = LocalizeFormat("There are {0}{1}{2} lone tree stumps, {3}{4}{5} fallen trees with no stump, {6}{7}{8} fallen trees with stump, {9}{10}{11} rubble, {12}{13}{14} debris in the world.", "<color=yellow>", treeStumpsNo.ToString(), "</color>", "<color=yellow>", fallenTreeNoStumpNo.ToString(), "</color>", "<color=yellow>", fallenTreeWithStumpNo.ToString(), "</color>", "<color=yellow>", rubbleObjNo.ToString(), "</color>", "<color=yellow>", debrisNo.ToString(), "</color>");
+                SendPlayerConf(CallerUser, msg);
 
                 // Use this for more elaborate features.
                 CallerUser.Player.OpenInfoPanel(LocalizeStr("Debris report"), BuildReportStrings(treeStumpsNo, fallenTreeNoStumpNo, fallenTreeWithStumpNo, debrisNo, rubbleObjNo), "debris-report" + CallerUser.Name);
@@ -165,15 +165,15 @@ internal class Display
         }
         catch (Exception ex)
         {
-            var string1 = LocalizeStr("Unable to get tailings objects.");
+            var msg = LocalizeStr("Unable to get tailings objects.");
             if (!CallerRCON(chatClient))
             {
-                Error(CallerUser, cmd, string1);
+                Error(CallerUser, cmd, msg);
                 Error(CallerUser, cmd, ex.Message);
             }
             else
             {
-                SendRCONError(chatClient, cmd, string1);
+                SendRCONError(chatClient, cmd, msg);
             }
 
             return;
@@ -189,8 +189,8 @@ internal class Display
         }
         else
         {
-            var stringz = LocalizeFormat("There are {0} tailings and {1} wet tailings that sum up to {2} tailings of all kinds, in total.", (tailingsBlockNo + tailingsInStorageNo).ToString(), (wetTailingsBlockNo + wetTailingsInStorageNo).ToString(), (tailingsBlockNo + tailingsInStorageNo + wetTailingsBlockNo + wetTailingsInStorageNo).ToString());
-            SendRCONMsg(chatClient, stringz.ToString());
+            var msg = LocalizeFormat("There are {0} tailings and {1} wet tailings that sum up to {2} tailings of all kinds, in total.", (tailingsBlockNo + tailingsInStorageNo).ToString(), (wetTailingsBlockNo + wetTailingsInStorageNo).ToString(), (tailingsBlockNo + tailingsInStorageNo + wetTailingsBlockNo + wetTailingsInStorageNo).ToString());
+            SendRCONMsg(chatClient, msg);
         }
     }
 
