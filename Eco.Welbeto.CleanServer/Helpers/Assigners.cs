@@ -117,13 +117,11 @@ internal class Assigners
     // make tasks
     private static ScheduledCleaner MakeScheduledCleanerTask(DateTime parsedTime)
     {
-        var JOB = new ScheduledCleaner
+        return new ScheduledCleaner
         {
             Title = $"Server Scheduled Cleaner Task ({parsedTime:HH:mm})",
             Hour = parsedTime.Hour,
             Minutes = parsedTime.Minute,
         };
-
-        return JOB;
     }
 }
