@@ -580,7 +580,7 @@ namespace Eco.Welbeto.CleanServer
             }
 
             if (!(DateTime.TryParseExact((timeSanitized + ":00"), "HH:mm:ss", null,
-                System.Globalization.DateTimeStyles.None, out var temp)))
+                System.Globalization.DateTimeStyles.None, out _)))
             {
                 var msg = Textual.LocalizeFormat("Cannot parse {0} trigger time into DateTime, ensure there are no typos and try again!", timeSanitized);
 

@@ -103,7 +103,7 @@ internal class Cleaners
 
     internal static int DestroyTreeEntity(HashSet<TreeEntity> treesToDestroy)
     {
-        var treeDestroyed = 0; ;
+        var treeDestroyed = 0;
 
         if (treesToDestroy is not null && treesToDestroy.Count > 0)
         {
@@ -228,7 +228,7 @@ internal class Cleaners
                     try
                     {
                         tailingsDestroyed += stack.Quantity;
-                        (stack.Parent).ClearItemStack(stack);
+                        stack.Parent.ClearItemStack(stack);
                     }
                     catch (Exception ex)
                     {
@@ -254,7 +254,7 @@ internal class Cleaners
                     try
                     {
                         tailingsDestroyed += stack.Quantity;
-                        (stack.Parent).ClearItemStack(stack);
+                        stack.Parent.ClearItemStack(stack);
                     }
                     catch (Exception ex)
                     {
