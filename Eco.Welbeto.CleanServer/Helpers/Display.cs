@@ -181,7 +181,7 @@ internal class Display
 
         if (!CallerRCON(chatClient))
         {
-            if (IsOnline(CallerUser) && IsOnline(CallerUser))
+            if (IsOnline(CallerUser))
             {
                 // Use this for more elaborate features.
                 CallerUser.Player.OpenInfoPanel(LocalizeStr("Tailings report"), BuildTailingsStringsReport(tailingsBlockNo, wetTailingsBlockNo, tailingsInStorageNo, wetTailingsInStorageNo), "tailings-report" + CallerUser.Name);
