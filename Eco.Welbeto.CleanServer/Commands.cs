@@ -17,7 +17,6 @@ using Eco.Gameplay.Systems.Chat;
 using Eco.Gameplay.Systems.Messaging.Chat.Commands;
 using Eco.Gameplay.Systems.Messaging.Chat.Notifications;
 using Eco.Gameplay.Systems.TextLinks;
-using Eco.Gameplay.Objects;
 using Eco.Gameplay.Systems.Tooltip;
 using Eco.Mods.Organisms;
 using Eco.Mods.TechTree;
@@ -44,7 +43,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Numerics;
-using Eco.Gameplay.Systems.TextLinks;
 using Player = Eco.Welbeto.Helpers.Player;
 
 
