@@ -17,7 +17,6 @@ using Eco.Gameplay.Systems.Chat;
 using Eco.Gameplay.Systems.Messaging.Chat.Commands;
 using Eco.Gameplay.Systems.Messaging.Chat.Notifications;
 using Eco.Gameplay.Systems.TextLinks;
-using Eco.Gameplay.Objects;
 using Eco.Gameplay.Systems.Tooltip;
 using Eco.Mods.Organisms;
 using Eco.Mods.TechTree;
@@ -44,7 +43,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Numerics;
-using Eco.Gameplay.Systems.TextLinks;
 using Player = Eco.Welbeto.Helpers.Player;
 
 
@@ -199,11 +197,11 @@ namespace Eco.Welbeto.CleanServer
 
             var user = PlayerUtils.GetUser(chatClient.Name);
 
-            var conf2 = Textual.LocalizeStr("Checking tree debris objects, please wait...");
+            var checking = Textual.LocalizeStr("Checking tree debris objects, please wait...");
 
             if (!Player.CallerRCON(chatClient))
             {
-                Chat.SendPlayerConf(user, conf2);
+                Chat.SendPlayerConf(user, checking);
             }
 
             if (Getters.HasEligibleFallenTrees())
@@ -280,14 +278,14 @@ namespace Eco.Welbeto.CleanServer
 
             } else
             {
-                var conf3 = Textual.LocalizeStr("There are currently no fallen trees or tree stumps to remove.");
+                var msg = Textual.LocalizeStr("There are currently no fallen trees or tree stumps to remove.");
                 if (!Player.CallerRCON(chatClient))
                 {
-                    Chat.SendPlayerConf(user, conf3);
+                    Chat.SendPlayerConf(user, msg);
                 }
                 else
                 {
-                    Chat.SendRCONMsg(chatClient, conf3);
+                    Chat.SendRCONMsg(chatClient, msg);
                 }
             }
         }
@@ -580,7 +578,7 @@ namespace Eco.Welbeto.CleanServer
             }
 
             if (!(DateTime.TryParseExact((timeSanitized + ":00"), "HH:mm:ss", null,
-                System.Globalization.DateTimeStyles.None, out var temp)))
+                System.Globalization.DateTimeStyles.None, out _)))
             {
                 var msg = Textual.LocalizeFormat("Cannot parse {0} trigger time into DateTime, ensure there are no typos and try again!", timeSanitized);
 
@@ -942,8 +940,8 @@ namespace Eco.Welbeto.CleanServer
 
             if (wetTailingPositions == null || !wetTailingPositions.Any())
             {
-                var nowWetTail = Textual.LocalizeStr("No wet tailing blocks in selected radius.");
-                Chat.SendPlayerConf(user, nowWetTail);
+                var noWetTail = Textual.LocalizeStr("No wet tailing blocks in selected radius.");
+                Chat.SendPlayerConf(user, noWetTail);
             }
 
             if (clearTailings && tailingPositions != null && tailingPositions.Any())
