@@ -42,7 +42,7 @@ namespace Eco.Welbeto.PlayerManager
             {
                 Welbeto.Errors.ErrorConsole(Textual.LocalizeStr("Unable to register OnLogOut routines."), exc.Message);
             }
-            WorldObjectManager.WorldObjectRemovedEvent.Add((parent) => { Tooltips.StoreObjectReveiverUpdateTooltip(parent); });
+            WorldObjectManager.WorldObjectRemovedEvent.Add((parent) => { Tooltips.StoreObjectReceiverUpdateTooltip(parent); });
             Group.PlayerAdded += (System.Action<string, string>)Tooltips.InvalidatePlayerInfo;
             Group.PlayerRemoved += (System.Action<string, string>)Tooltips.InvalidatePlayerInfo;
             GroupsData.GroupCreated += (System.Action<string>)Tooltips.InvalidatePlayerInfo;
@@ -51,8 +51,8 @@ namespace Eco.Welbeto.PlayerManager
 
         internal static void TooltipEventsSubscriptions()
         {
-            ChangeWatcher.WatchPropOnAllInstances(null, typeof(StoreObject), nameof(StoreObject.Enabled),(parent, _) => { Tooltips.StoreObjectReveiverUpdateTooltip(parent);});
-            ChangeWatcher.WatchPropOnAllInstances(null, typeof(StoreObject), nameof(StoreObject.Name),(parent, _) => { Tooltips.StoreObjectReveiverUpdateTooltip(parent);});
+            ChangeWatcher.WatchPropOnAllInstances(null, typeof(StoreObject), nameof(StoreObject.Enabled),(parent, _) => { Tooltips.StoreObjectReceiverUpdateTooltip(parent);});
+            ChangeWatcher.WatchPropOnAllInstances(null, typeof(StoreObject), nameof(StoreObject.Name),(parent, _) => { Tooltips.StoreObjectReceiverUpdateTooltip(parent);});
         }
     }
 }

@@ -111,7 +111,7 @@ namespace Eco.Welbeto.PlayerManager
         /// These events will trigger a update when a shops relevant property (our watched ones) changes.
         /// </summary>
         /// <param name="obj"></param>
-        internal static void StoreObjectReveiverUpdateTooltip(object obj)
+        internal static void StoreObjectReceiverUpdateTooltip(object obj)
         {
             if((obj == null) || (!(obj is StoreObject))) return;
             var owner = ((obj as StoreObject).Owners).OneUser();
