@@ -888,8 +888,8 @@ namespace Eco.Welbeto.PlayerManager
                         Data.UpdateSpecPoints(targetUser);
                         targetUser.UserXP.StarsAvailable = 1;
                         targetUser.UserXP.TotalStarsEarned = 0;
-                        Data.ResetSurvialSkill(targetUser);
-                        Data.UpdateAllKnownSkilsViews(targetUser);
+                        Data.ResetSurvivalSkill(targetUser);
+                        Data.UpdateAllKnownSkillsViews(targetUser);
                         if (targetUser.Player != null)
                         {
                             Stomach stomach = targetUser.Player.User.Stomach;
@@ -916,7 +916,7 @@ namespace Eco.Welbeto.PlayerManager
                         Data.UpdateSpecPoints(targetUser);
                         targetUser.UserXP.StarsAvailable = 1;
                         targetUser.UserXP.TotalStarsEarned = 0;
-                        Data.ResetSurvialSkill(targetUser);
+                        Data.ResetSurvivalSkill(targetUser);
                         if (targetUser.Player != null)
                         {
                             Stomach stomach = targetUser.Player.User.Stomach;
@@ -985,8 +985,8 @@ namespace Eco.Welbeto.PlayerManager
                     Data.UpdateSpecPoints(targetUser);
                     targetUser.UserXP.StarsAvailable = 1;
                     targetUser.UserXP.TotalStarsEarned = 0;
-                    Data.ResetSurvialSkill(targetUser);
-                    Data.UpdateAllKnownSkilsViews(targetUser);
+                    Data.ResetSurvivalSkill(targetUser);
+                    Data.UpdateAllKnownSkillsViews(targetUser);
                     if (targetUser.Player != null)
                     {
                         Stomach stomach = targetUser.Player.User.Stomach;
@@ -1012,7 +1012,7 @@ namespace Eco.Welbeto.PlayerManager
                     Data.UpdateSpecPoints(targetUser);
                     targetUser.UserXP.StarsAvailable = 1;
                     targetUser.UserXP.TotalStarsEarned = 0;
-                    Data.ResetSurvialSkill(targetUser);
+                    Data.ResetSurvivalSkill(targetUser);
                     if (targetUser.Player != null)
                     {
                         Stomach stomach = targetUser.Player.User.Stomach;

@@ -325,7 +325,7 @@ namespace Eco.Welbeto.PlayerManager.Helpers
 
 
         // Resets the self improvement skill to level 1 with no experience
-        public static void ResetSurvialSkill(User targetUser)
+        public static void ResetSurvivalSkill(User targetUser)
         {
             if (targetUser.Skillset.Skills.FirstOrDefault(x => x.Name == "SelfImprovementSkill") is not null)
             {
@@ -335,7 +335,7 @@ namespace Eco.Welbeto.PlayerManager.Helpers
         }
 
 
-        public static void UpdateAllKnownSkilsViews(User targetUser)
+        public static void UpdateAllKnownSkillsViews(User targetUser)
         {
             var knownSkills = GetKnownSkills(targetUser);
 
