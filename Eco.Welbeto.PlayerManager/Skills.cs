@@ -553,7 +553,7 @@ namespace Eco.Welbeto.PlayerManager
                         else
                         {
                             SkillTree skillTree = SkillTree.SkillTreeFromSkill(targetSkillType);
-                            bool isUnlearable = skillTree.RequiresScroll;
+                            bool isUnlearnable = skillTree.RequiresScroll;
                             if (targetSkill.Talents != null && targetSkill.Talents.Count > 0)
                             {
                                 List<TalentGroup> talents = targetSkill.Talents.ToList();
@@ -574,7 +574,7 @@ namespace Eco.Welbeto.PlayerManager
                             Data.ResetSkillLevel(targetUser, targetSkill.Type);
                             Data.UpdateProfession(targetUser, targetSkill.RootSkillTree);
                             targetSkill.OnReset(targetUser);
-                            if (toUnlearnt && isUnlearable)
+                            if (toUnlearnt && isUnlearnable)
                             {
                                 if (!Player.CallerRCON(chatClient))
                                 {
@@ -644,12 +644,12 @@ namespace Eco.Welbeto.PlayerManager
                                 Chat.SendRCONMsg(chatClient, msgRCon);
                             }
                             Textual.WriteLine(msgLog);
-                            if (!isUnlearable && toUnlearnt)
+                            if (!isUnlearnable && toUnlearnt)
                             {
                                 Errors.ErrorUnlearntNoScroll(chatClient, cmd);
                             }
 
-                            if (isUnlearable && toUnlearnt)
+                            if (isUnlearnable && toUnlearnt)
                             {
                                 if (targetUser.Player != null && targetUser.Player.Client != null)
                                 {
@@ -970,10 +970,10 @@ namespace Eco.Welbeto.PlayerManager
         // --------------------------------------------------------------------------------
         private static void ResetPlayerRCONCaller(IChatClient chatClient, User targetUser)
         {
-            bool isUnlearable = Data.AnyRequireScroll(targetUser);
+            bool isUnlearnable = Data.AnyRequireScroll(targetUser);
             try
             {
-                if (isUnlearable)
+                if (isUnlearnable)
                 {
                     targetUser.Inventory.Clear();
                     targetUser.Talentset.ResetAllTalents();
@@ -1027,7 +1027,7 @@ namespace Eco.Welbeto.PlayerManager
                     targetUser.Changed(nameof(User.SpecialtyPoints));
                     targetUser.Changed(nameof(User.XP));
                 }
-                if (isUnlearable)
+                if (isUnlearnable)
                 {
                     if (targetUser.Player != null && targetUser.Player.Client != null)
                     {
@@ -1043,7 +1043,7 @@ namespace Eco.Welbeto.PlayerManager
                 }
                 string msgRec = Textual.LocalizeFormat("User {0} has reset your character to the starting state", chatClient.Name);
                 Textual.WriteLine(Textual.LocalizeFormat("{0} has reset {1} to starting state.", chatClient.Name, targetUser.Name));
-                if (isUnlearable)
+                if (isUnlearnable)
                 {
                     string msgConf = Textual.LocalizeFormat(
                         "You have reset {0} character to the starting state. Target player was disconnected to apply the changes.", targetUser.Name);
