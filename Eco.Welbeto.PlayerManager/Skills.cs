@@ -175,9 +175,9 @@ namespace Eco.Welbeto.PlayerManager
             targetUser.Changed(nameof(User.SpecialtyPoints));
             targetUser.Changed(nameof(User.XP));
             targetUser.Skillset.RefreshSkills();
-            int calculatedText = targetUser.UserXP.TotalStarsEarned + 1;
+            int correctLevel = targetUser.UserXP.TotalStarsEarned + 1;
             string msgText = Textual.LocalizeFormat("Total stars invested: {0}, Stars available: {1}, calculated correct level {2}",
-                                                    cachedLevel.ToString(), freeStars.ToString(), calculatedText.ToString());
+                                                    cachedLevel.ToString(), freeStars.ToString(), correctLevel.ToString());
             if (!Player.CallerRCON(chatClient))
             {
                 Chat.SendPlayerConf(PlayerUtils.GetUser(chatClient.Name), msgText);
