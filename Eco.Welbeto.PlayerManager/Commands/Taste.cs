@@ -240,8 +240,8 @@ namespace Eco.Welbeto.PlayerManager.Commands
                     return;
                 }
 
-                FoodItem oldFav = tasteBuds.Worst;
-                tasteBuds.FoodToTaste[oldFav.Type] = ItemTaste.MakeRandomNonExtremeTaste(foodDiscovered);
+                FoodItem oldWorst = tasteBuds.Worst;
+                tasteBuds.FoodToTaste[oldWorst.Type] = ItemTaste.MakeRandomNonExtremeTaste(foodDiscovered);
 
                 propertyToUpdate.SetValue(tasteBuds, food);
 
@@ -254,14 +254,14 @@ namespace Eco.Welbeto.PlayerManager.Commands
                 if (!CallerRCON(chatClient))
                 {
                     var msg = LocalizeFormat("Worst food for {0} was set to {1}.", targetUser.MarkedUpName, food.MarkedUpName);
-                    var oldMsg = LocalizeFormat("Tastiness of old worst food {0} was changed to a random value of {1}.", oldFav.MarkedUpName, Enum.GetName(typeof(ItemTaste.TastePreference), tasteBuds.FoodToTaste[oldFav.Type].Preference));
+                    var oldMsg = LocalizeFormat("Tastiness of old worst food {0} was changed to a random value of {1}.", oldWorst.MarkedUpName, Enum.GetName(typeof(ItemTaste.TastePreference), tasteBuds.FoodToTaste[oldWorst.Type].Preference));
                     Chat.SendPlayerConf(PlayerUtils.GetUser(chatClient.Name), msg);
                     Chat.SendPlayerConf(PlayerUtils.GetUser(chatClient.Name), oldMsg);
                 }
                 else
                 {
                     var msg = LocalizeFormat("Worst food for {0} was set to {1}.", targetUser.Name, food.DisplayName);
-                    var oldMsg = LocalizeFormat("Tastiness of old worst food {0} was changed to a random value of {1}.", oldFav.MarkedUpName, Enum.GetName(typeof(ItemTaste.TastePreference), tasteBuds.FoodToTaste[oldFav.Type].Preference));
+                    var oldMsg = LocalizeFormat("Tastiness of old worst food {0} was changed to a random value of {1}.", oldWorst.MarkedUpName, Enum.GetName(typeof(ItemTaste.TastePreference), tasteBuds.FoodToTaste[oldWorst.Type].Preference));
                     Chat.SendRCONMsg(chatClient, msg);
                     Chat.SendRCONMsg(chatClient, oldMsg);
                 }
