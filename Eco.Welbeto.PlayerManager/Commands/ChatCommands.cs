@@ -40,7 +40,7 @@ namespace Eco.Welbeto.PlayerManager.Commands
             string broadcastText = $"<size={size}>" + $"<color=yellow>{windowHeader}</color>" + ": " + text + "</size>";
             var texts = Textual.LocalizeStr("Announcement has been sent.");
 
-            if (Display.CorrectPopUpTypeExclusive(chatClient, showAsPopUp, showAsOKBox, comID) || Display.CorrectTagType(chatClient, comID, tag))
+            if (Display.IncorrectPopUpTypeExclusive(chatClient, showAsPopUp, showAsOKBox, comID) || Display.IncorrectTagType(chatClient, comID, tag))
             {
                 return;
             }
@@ -70,7 +70,7 @@ namespace Eco.Welbeto.PlayerManager.Commands
             tag = tag.Trim();
             windowHeader = windowHeader.Trim();
 
-            if (Display.CorrectPopUpTypeExclusive(user, showAsPopUp, showAsOKBox, comID) || Display.CorrectTagType(user, comID, tag))
+            if (Display.IncorrectPopUpTypeExclusive(user, showAsPopUp, showAsOKBox, comID) || Display.IncorrectTagType(user, comID, tag))
             {
                 return;
             }
@@ -125,7 +125,7 @@ namespace Eco.Welbeto.PlayerManager.Commands
             tag = tag.Trim();
             windowHeader = windowHeader.Trim();
 
-            if (Display.CorrectPopUpTypeExclusive(chatClient, showAsPopUp, showAsOKBox, comID) || Display.CorrectTagType(chatClient, comID, tag))
+            if (Display.IncorrectPopUpTypeExclusive(chatClient, showAsPopUp, showAsOKBox, comID) || Display.IncorrectTagType(chatClient, comID, tag))
             {
                 return;
             }

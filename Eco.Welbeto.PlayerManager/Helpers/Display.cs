@@ -21,7 +21,7 @@ namespace Eco.Welbeto.PlayerManager.Helpers
     public class Display
     {
         // Searches in chatTagTypes to determine if the caller's client or RCON used a wrong tag
-        public static bool CorrectTagType(IChatClient chatClient, string cmd, string tagType)
+        public static bool IncorrectTagType(IChatClient chatClient, string cmd, string tagType)
         {
             if (!Config.chatTagTypes.Any(x => x.Equals(tagType, StringComparison.OrdinalIgnoreCase)))
             {
@@ -47,7 +47,7 @@ namespace Eco.Welbeto.PlayerManager.Helpers
 
 
         // Determines if caller's client or RCON used a popup combination that isn't accepted.
-        public static bool CorrectPopUpTypeExclusive(IChatClient chatClient, bool showAsPopUp, bool showAsOKBox, string cmd)
+        public static bool IncorrectPopUpTypeExclusive(IChatClient chatClient, bool showAsPopUp, bool showAsOKBox, string cmd)
         {
             if (showAsPopUp && showAsOKBox)
             {
