@@ -43,10 +43,10 @@ namespace Eco.Welbeto.PlayerManager
                 Welbeto.Errors.ErrorConsole(Textual.LocalizeStr("Unable to register OnLogOut routines."), exc.Message);
             }
             WorldObjectManager.WorldObjectRemovedEvent.Add((parent) => { Tooltips.StoreObjectReceiverUpdateTooltip(parent); });
-            Group.PlayerAdded += (System.Action<string, string>)Tooltips.InvalidatePlayerInfo;
-            Group.PlayerRemoved += (System.Action<string, string>)Tooltips.InvalidatePlayerInfo;
-            GroupsData.GroupCreated += (System.Action<string>)Tooltips.InvalidatePlayerInfo;
-            GroupsData.GroupDeleted += (System.Action<string>)Tooltips.InvalidatePlayerInfo;
+            Group.PlayerAdded += Tooltips.InvalidatePlayerInfo;
+            Group.PlayerRemoved += Tooltips.InvalidatePlayerInfo;
+            GroupsData.GroupCreated += Tooltips.InvalidatePlayerInfo;
+            GroupsData.GroupDeleted += Tooltips.InvalidatePlayerInfo;
         }
 
         internal static void TooltipEventsSubscriptions()

@@ -176,8 +176,8 @@ namespace Eco.Welbeto.PlayerManager.Helpers
             carsToProduce.Where(x => x != null).Select(y =>
             {
                 return $"<br><size=22>------------<color=#96d7f5><br>{y.MarkedUpName}</color><br><color=yellow></size>"
-                + $"{Text.CopyToClipBoard($"<size=21><color=yellow>ID</color>", (object)Text.Color("#ADD8E6", (object)y), y.ToString())}</color></size>"
-                + $"<br><color=yellow>{((object)Text.CopyToClipBoard($"<size=21>Command", (object)Text.Color("#ACD8E6", (object)"click to copy</size>"), (string)$"{command} {y}{commandFinisher}"))}</color>";
+                + $"{Text.CopyToClipBoard($"<size=21><color=yellow>ID</color>", Text.Color("#ADD8E6", y), y.ToString())}</color></size>"
+                + $"<br><color=yellow>{Text.CopyToClipBoard($"<size=21>Command", Text.Color("#ACD8E6", "click to copy</size>"), $"{command} {y}{commandFinisher}")}</color>";
             }).ToList().ForEach(z => { _ = sb.AppendLine(z); });
 
             _ = sb.AppendLine("<size=22>------------</size>");
