@@ -141,11 +141,9 @@ namespace Eco.Welbeto.PlayerManager.Helpers
         // Retrieves the given user's talent asType
         public static Type GetUserTalent(User targetUser, string talentName)
         {
-            var hasTalent = targetUser.Talentset.Talents
+            return targetUser.Talentset.Talents
                 .ToList()
                 .FirstOrDefault(t => t.Name.Contains(talentName, StringComparison.OrdinalIgnoreCase));
-
-            return hasTalent is null ? null : hasTalent;
         }
 
 
@@ -259,7 +257,7 @@ namespace Eco.Welbeto.PlayerManager.Helpers
             var _isMultiple = IsMultipleSkill(skill);
             var _isLiteral = IsLiteralSkill(skill);
 
-            return _isMultiple && !_isLiteral ? true : false;
+            return _isMultiple && !_isLiteral;
         }
 
 
@@ -285,9 +283,7 @@ namespace Eco.Welbeto.PlayerManager.Helpers
         // Retrieves a skill if it is known
         public static Skill GetSkillInSkillSet(Type skill, Skillset skillset)
         {
-            var skillAsSkillType = skillset.Skills.FirstOrDefault(a => a.Type == skill);
-
-            return skillAsSkillType is null ? null : skillAsSkillType;
+            return skillset.Skills.FirstOrDefault(a => a.Type == skill);
         }
         
 
@@ -319,8 +315,7 @@ namespace Eco.Welbeto.PlayerManager.Helpers
 
         public static Skill GetSkillFromType(this Type skillAsType)
         {
-            var skill = SkillTree.SkillTreeFromSkill(skillAsType).StaticSkill;
-            return skill is null ? null : skill;
+            return SkillTree.SkillTreeFromSkill(skillAsType).StaticSkill;
         }
 
 

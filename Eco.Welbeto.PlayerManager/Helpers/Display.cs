@@ -116,23 +116,20 @@ namespace Eco.Welbeto.PlayerManager.Helpers
 
         internal static string GetTimeLeft(TimeSpan span)
         {
-            string countdown = 
+            return
                 $"{"<color=white>"}" +
                 $"{"<color=yellow>"}{span:h''}{"</color>"}h " +
                 $"{"<color=yellow>"}{span:m''}{"</color>"}m " +
                 $"{"<color=yellow>"}{span:s''}{"</color>"}s";
-            return countdown;
         }
 
 
         internal static string CarMoved(float distance)
         {
-            string msg =
+            return
                 Textual.LocalizeFormat("{0}Please wait{1} selected vehicle is being moved. Distance between points: {2} meters.", $"{"<color=yellow>"}", $"{"</color>"}", $"{"<color=yellow>"}" + distance.ToString(".0#") + "</color>") +
                 $"{"<br>"}" +
                 $"{"<color=yellow>"}{Textual.LocalizeStr("This make take several seconds.")}</color>";
-
-            return msg;
         }
     }
 }

@@ -186,9 +186,8 @@ namespace Eco.Welbeto.PlayerManager.Helpers
             _ = help.AppendLine("<br><size=16><color=yellow><i>Left click</i></color> on the <color=green>command</color> field will copy it's text to clipboard - using <color=yellow><i>Ctrl+V</i></color> in chat prompt will paste the enitre command there.");
             _ = help.AppendLine("<br><color=yellow><i>Hover</i></color> over the <color=green>Vehicle</color> to get details in popup, <color=yellow><i>Ctrl+Click</i></color> to set map marker or <color=yellow><i>Shift+Click</i></color> to inspect deed ownership details.");
 
-            string done = sb.ToString() +
+            return sb.ToString() +
                           help.ToString();
-            return done;
         }
     }
 }
