@@ -17,7 +17,7 @@ namespace Eco.Welbeto.Helpers
         /// <summary>
         /// Registers a resolver that loads assemblies embedded as resources in the executing assembly.
         /// </summary>
-        public static void LoadResourcesAeembly()
+        public static void LoadResourcesAssembly()
         {
             Textual.WriteLine("Adding embedded assemblies on demand loader.", true, Log.LogType.Info);
             AppDomain.CurrentDomain.AssemblyResolve += (sender, bargs) =>
