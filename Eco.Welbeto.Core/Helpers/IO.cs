@@ -30,7 +30,7 @@ namespace Eco.Welbeto.Helpers
         /// <summary>
         /// Checks if only extension are only the allowed ones.
         /// </summary>
-        public static bool CheckOnlyAllowedExtension(string alllowedExtension, string path)
+        public static bool CheckOnlyAllowedExtension(string allowedExtension, string path)
         {
             if (Directory.Exists(path))
             {
@@ -47,7 +47,7 @@ namespace Eco.Welbeto.Helpers
                         extensions.Add(Path.GetExtension(file));
                     });
 
-                    return extensions.Any(x => !x.Equals(alllowedExtension, StringComparison.OrdinalIgnoreCase)) == false;
+                    return extensions.Any(x => !x.Equals(allowedExtension, StringComparison.OrdinalIgnoreCase)) == false;
                 }
                 return true;
             }

@@ -77,10 +77,10 @@ namespace Eco.Welbeto.Helpers
 
         public static bool NeedsTrigger
         (
-            ConcurrentDictionary<IWelbetoSchedulable, string> trigerables
+            ConcurrentDictionary<IWelbetoSchedulable, string> schedulables
         )
         {
-            bool result = trigerables != null && !trigerables.IsEmpty == true && trigerables.Any
+            bool result = schedulables != null && !schedulables.IsEmpty == true && schedulables.Any
             (
                 t => t.Key != null
                 && t.Key.IsActive == true
@@ -95,10 +95,10 @@ namespace Eco.Welbeto.Helpers
 
         public static bool NeedsTick
         (
-            ConcurrentDictionary<IWelbetoSchedulable, string> trigerables
+            ConcurrentDictionary<IWelbetoSchedulable, string> schedulables
         )
         {
-            bool result = trigerables != null && !trigerables.IsEmpty == true && trigerables.Any
+            bool result = schedulables != null && !schedulables.IsEmpty == true && schedulables.Any
             (
                 t => t.Key != null
                 && t.Key.IsActive == true
@@ -121,14 +121,14 @@ namespace Eco.Welbeto.Helpers
 
         internal static void PopulateTimedTypesEnableLists()
         {
-            Type schedulabktable = typeof(IWelbetoSchedulable);
+            Type schedulable = typeof(IWelbetoSchedulable);
 
             var iSchedulableFoundTypes = AppDomain.CurrentDomain.GetAssemblies().SelectMany
             (
                 assembly => assembly.GetTypes()
             ).Where
             (
-                type => schedulabktable.IsAssignableFrom(type) 
+                type => schedulable.IsAssignableFrom(type) 
                 && type.IsClass == true
             );
 

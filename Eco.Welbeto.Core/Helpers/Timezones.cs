@@ -55,7 +55,7 @@ namespace Eco.Welbeto.Helpers
         /// Gets all avaliable Id timezones.
         /// </summary>
         /// <returns>Hashed list of timezone Ids.</returns>
-        public static HashSet<string> AvaliableTimezones()
+        public static HashSet<string> AvailableTimezones()
         {
             var result = TimeZoneInfo.GetSystemTimeZones()
                 .Select(x => x.Id)
