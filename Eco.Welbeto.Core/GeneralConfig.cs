@@ -18,6 +18,6 @@ namespace Eco.Welbeto
         public string ServerIconId { get; set; } = "WelbetoToolbox";
 
         [JsonIgnore]
-        public TimeZoneInfo OverridenTimezone { get; set; } = TimeZoneInfo.Local;
+        public TimeZoneInfo OverriddenTimezone { get; set; } = TimeZoneInfo.Local;
     }
 }

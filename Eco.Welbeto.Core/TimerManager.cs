@@ -49,7 +49,7 @@ namespace Eco.Welbeto
         /// Forces the plugin to use the specific timezone.
         /// </summary>
         /// <returns>Timezone selected or host timezone</returns>
-        public static TimeZoneInfo SetOverridenTimezone()
+        public static TimeZoneInfo SetOverriddenTimezone()
         {
             if (string.IsNullOrWhiteSpace(WelbetoToolbox.GeneralConfig.ForceTimezone)) return TimeZoneInfo.Local;
             var forceTimezone = Timezones.GetTimeZoneInfo(WelbetoToolbox.GeneralConfig.ForceTimezone.Trim());

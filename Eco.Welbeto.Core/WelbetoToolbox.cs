@@ -35,7 +35,7 @@ namespace Eco.Welbeto
             Textual.WriteLine(Textual.LocalizeFormat("Starting WelbetoToolbox Core {0}.", typeof(WelbetoToolbox).Assembly.GetName().Version.ToString()));
             var config = LoadConfig();
             GeneralConfig = config ?? new GeneralConfig();
-            GeneralConfig.OverridenTimezone = TimerManager.SetOverridenTimezone();
+            GeneralConfig.OverriddenTimezone = TimerManager.SetOverriddenTimezone();
             if (config != null) SaveConfig();
 
             LoadedWelbetoModules = General.GetWelbetoModules() ?? new List<WelbetoModule>();

@@ -10,9 +10,9 @@ namespace Eco.Welbeto.Helpers
         /// <returns>Valid datetime.</returns>
         public static DateTime? GetCurrentTime()
         {
-            if (WelbetoToolbox.GeneralConfig.OverridenTimezone != TimeZoneInfo.Local)
+            if (WelbetoToolbox.GeneralConfig.OverriddenTimezone != TimeZoneInfo.Local)
             {
-                return ConvertTime(DateTime.Now, WelbetoToolbox.GeneralConfig.OverridenTimezone.Id);
+                return ConvertTime(DateTime.Now, WelbetoToolbox.GeneralConfig.OverriddenTimezone.Id);
             }
 
             return DateTime.Now;

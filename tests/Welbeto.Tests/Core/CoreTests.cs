@@ -124,19 +124,19 @@ namespace Welbeto.Tests.Core
             try
             {
                 config.ForceTimezone = "Asia/Kathmandu";
-                config.OverridenTimezone = TimerManager.SetOverridenTimezone();
+                config.OverriddenTimezone = TimerManager.SetOverriddenTimezone();
                 var expected = TimeZoneInfo.ConvertTimeFromUtc(DateTime.UtcNow, TimeZoneInfo.FindSystemTimeZoneById("Asia/Kathmandu"));
                 Assert.True((Timezones.GetCurrentTime().Value - expected).Duration() < TimeSpan.FromSeconds(5));
 
                 config.ForceTimezone = "Mars/Olympus";
-                var console = InProcessCore.Console(() => config.OverridenTimezone = TimerManager.SetOverridenTimezone());
+                var console = InProcessCore.Console(() => config.OverriddenTimezone = TimerManager.SetOverriddenTimezone());
                 Assert.Contains("Selected timezone to force Mars/Olympus is incorrect, will use host timezone.", console);
-                Assert.Equal(TimeZoneInfo.Local, config.OverridenTimezone);
+                Assert.Equal(TimeZoneInfo.Local, config.OverriddenTimezone);
             }
             finally
             {
                 config.ForceTimezone = "";
-                config.OverridenTimezone = TimeZoneInfo.Local;
+                config.OverriddenTimezone = TimeZoneInfo.Local;
             }
         }
     }
