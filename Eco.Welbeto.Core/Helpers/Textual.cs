@@ -14,9 +14,7 @@ namespace Eco.Welbeto.Helpers
         /// <returns>Localized string.</returns>
         public static LocString Localize(string message)
         {
-            LocString localized = Localizer.DoStr(message);
-
-            return localized;
+            return Localizer.DoStr(message);
         }
 
         /// <summary>
@@ -43,14 +41,12 @@ namespace Eco.Welbeto.Helpers
             List<string> list
         )
         {
-            string result = string.Concat(
+            return string.Concat(
                 list
                     .ToArray()
                     .Select(m => LocalizeStr(m))
                     .ToArray()
             );
-
-            return result;
         }
 
         /// <summary>
@@ -679,9 +675,7 @@ namespace Eco.Welbeto.Helpers
             bool switcher
         )
         {
-            string result = switcher ? "enabled" : "disabled";
-
-            return result;
+            return switcher ? "enabled" : "disabled";
         }
 
         public static string ToClipBoard
@@ -691,9 +685,7 @@ namespace Eco.Welbeto.Helpers
             string toCopy
         )
         {
-            var result = Eco.Shared.Utils.Text.Link($"{name}: {Underline(inner)}", toCopy) ?? "";
-
-            return result;
+            return Eco.Shared.Utils.Text.Link($"{name}: {Underline(inner)}", toCopy) ?? "";
         }
 
         private static string Underline

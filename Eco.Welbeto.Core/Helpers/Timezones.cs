@@ -57,11 +57,9 @@ namespace Eco.Welbeto.Helpers
         /// <returns>Hashed list of timezone Ids.</returns>
         public static HashSet<string> AvailableTimezones()
         {
-            var result = TimeZoneInfo.GetSystemTimeZones()
+            return TimeZoneInfo.GetSystemTimeZones()
                 .Select(x => x.Id)
                 .ToHashSet();
-
-            return result;
         }
 
         /// <summary>
