@@ -11,68 +11,58 @@ namespace Eco.Welbeto.Helpers
             ConcurrentDictionary<IWelbetoTickable, string> tickables
         )
         {
-            bool result = tickables != null && !tickables.IsEmpty == true && tickables.Any
+            return tickables != null && !tickables.IsEmpty == true && tickables.Any
             (
                 i => i.Key != null && i.Key.IsActive == true && i.Key.IsInitialized == false
             );
-
-            return result;
         }
         public static bool NeedsInit
         (
             ConcurrentDictionary<IWelbetoSchedulable, string> schedulables
         )
         {
-            bool result = schedulables != null && !schedulables.IsEmpty == true && schedulables.Any
+            return schedulables != null && !schedulables.IsEmpty == true && schedulables.Any
             (
                 i => i.Key != null && i.Key.IsActive == true && i.Key.IsInitialized == false
             );
-
-            return result;
         }
         public static bool NeedsReset
         (
             ConcurrentDictionary<IWelbetoSchedulable, string> schedulables
         )
         {
-            bool result = schedulables != null && !schedulables.IsEmpty == true && schedulables.Any
+            return schedulables != null && !schedulables.IsEmpty == true && schedulables.Any
             (
                 i => i.Key != null 
                 && i.Key.IsTriggering == true
                 && Timezones.GetCurrentTime().Value.Hour == i.Key.Hour
                 && Timezones.GetCurrentTime().Value.Minute != i.Key.Minutes
             );
-
-            return result;
         }
         public static bool NeedsTick
         (
             ConcurrentDictionary<IWelbetoTickable, string> tickables
         )
         {
-            bool result = tickables != null && !tickables.IsEmpty == true && tickables.Any
+            return tickables != null && !tickables.IsEmpty == true && tickables.Any
             (
                 t => t.Key != null 
                 && t.Key.IsActive == true 
                 && t.Key.IsInitialized == true 
             );
-
-            return result;
         }
         public static bool NeedsTrigger
         (
             ConcurrentDictionary<IWelbetoTickable, string> tickables
         )
         {
-            bool result = tickables != null && !tickables.IsEmpty == true && tickables.Any
+            return tickables != null && !tickables.IsEmpty == true && tickables.Any
             (
                 t => t.Key != null
                 && t.Key.IsActive == true
                 && t.Key.IsInitialized == true
                 && t.Key.TimeLeft <= 0.0f
             );
-
-            return result;
         }
 
         public static bool NeedsTrigger
@@ -80,7 +70,7 @@ namespace Eco.Welbeto.Helpers
             ConcurrentDictionary<IWelbetoSchedulable, string> schedulables
         )
         {
-            bool result = schedulables != null && !schedulables.IsEmpty == true && schedulables.Any
+            return schedulables != null && !schedulables.IsEmpty == true && schedulables.Any
             (
                 t => t.Key != null
                 && t.Key.IsActive == true
@@ -89,8 +79,6 @@ namespace Eco.Welbeto.Helpers
                 && t.Key.Minutes.Equals(Timezones.GetCurrentTime().Value.Minute)
                 && Timezones.GetCurrentTime().Value.Second.Equals(0)
             );
-
-            return result;
         }
 
         public static bool NeedsTick
@@ -98,15 +86,13 @@ namespace Eco.Welbeto.Helpers
             ConcurrentDictionary<IWelbetoSchedulable, string> schedulables
         )
         {
-            bool result = schedulables != null && !schedulables.IsEmpty == true && schedulables.Any
+            return schedulables != null && !schedulables.IsEmpty == true && schedulables.Any
             (
                 t => t.Key != null
                 && t.Key.IsActive == true
                 && t.Key.IsInitialized == true
                 && t.Key.IsTriggering == false
             );
-
-            return result;
         }
 
         public static bool IsGlobalEnabled

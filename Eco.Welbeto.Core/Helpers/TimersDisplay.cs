@@ -12,7 +12,7 @@ namespace Eco.Welbeto.Helpers
         {
             TimeSpan triggerTime = msg.TimeLeft;
 
-            var result = Textual.LocalizeFormat
+            return Textual.LocalizeFormat
             (
                 "{0}{1}{2} will trigger at {3}{4}{5} server time, in about {6}.",
                 Textual.Formatters.colGr,
@@ -23,8 +23,6 @@ namespace Eco.Welbeto.Helpers
                 Textual.Formatters.colOff,
                 $"{Textual.Formatters.colYel}{triggerTime.ToString("hh")}{Textual.Formatters.colOff}{Textual.Formatters.colWh}<size=14>h{Textual.Formatters.sizeOff}{Textual.Formatters.colYel}{triggerTime.ToString("mm")}{Textual.Formatters.colOff}{Textual.Formatters.colWh}<size=14>m{Textual.Formatters.sizeOff}"
             );
-
-            return result;
         }
 
         /// <summary>
@@ -34,7 +32,7 @@ namespace Eco.Welbeto.Helpers
         {
             TimeSpan triggerTime = TimeSpan.FromMilliseconds(msg.TimeLeft);
 
-            var result = Textual.LocalizeFormat
+            return Textual.LocalizeFormat
             (
                 "{0}{1}{2} will trigger in about {3}.",
                 Textual.Formatters.colGr,
@@ -42,8 +40,6 @@ namespace Eco.Welbeto.Helpers
                 Textual.Formatters.colOff,
                 $"{Textual.Formatters.colYel}{triggerTime.ToString("hh")}{Textual.Formatters.colOff}{Textual.Formatters.colWh}<size=14>h{Textual.Formatters.sizeOff}{Textual.Formatters.colYel}{triggerTime.ToString("mm")}{Textual.Formatters.colOff}{Textual.Formatters.colWh}<size=14>m{Textual.Formatters.sizeOff}{Textual.Formatters.colYel}{triggerTime.ToString("ss")}{Textual.Formatters.colOff}{Textual.Formatters.colWh}<size=14>s{Textual.Formatters.sizeOff}"
             );
-
-            return result;
         }
 
         /// <summary>
@@ -59,12 +55,9 @@ namespace Eco.Welbeto.Helpers
                 scheduledMessage.TriggerTime
             );
 
-            string result =
-                console == false ?
+            return console == false ?
                     $"{Textual.Formatters.colYel}{timeLeft.ToString("hh")}{Textual.Formatters.colOff}{Textual.Formatters.colWh}<size=14>h{Textual.Formatters.sizeOff}{Textual.Formatters.colOff}{Textual.Formatters.colYel}{timeLeft.ToString("mm")}{Textual.Formatters.colOff}{Textual.Formatters.colWh}<size=14>m{Textual.Formatters.sizeOff}{Textual.Formatters.colOff}{Textual.Formatters.colYel}{timeLeft.ToString("ss")}{Textual.Formatters.colOff}{Textual.Formatters.colWh}<size=14>s{Textual.Formatters.sizeOff}{Textual.Formatters.colOff}" :
                     $"{timeLeft.ToString("hh")}h{timeLeft.ToString("mm")}m{timeLeft.ToString("ss")}s";
-
-            return result;
         }
 
         /// <summary>
@@ -76,12 +69,9 @@ namespace Eco.Welbeto.Helpers
         {
             TimeSpan timeLeft = TimeSpan.FromMilliseconds(timerMessage.TimeLeft);
 
-            string result =
-                console == false ?
+            return console == false ?
                     $"{Textual.Formatters.colYel}{timeLeft.ToString("hh")}{Textual.Formatters.colOff}{Textual.Formatters.colWh}<size=14>h{Textual.Formatters.sizeOff}{Textual.Formatters.colOff}{Textual.Formatters.colYel}{timeLeft.ToString("mm")}{Textual.Formatters.colOff}{Textual.Formatters.colWh}<size=14>m{Textual.Formatters.sizeOff}{Textual.Formatters.colOff}{Textual.Formatters.colYel}{timeLeft.ToString("ss")}{Textual.Formatters.colOff}{Textual.Formatters.colWh}<size=14>s{Textual.Formatters.sizeOff}{Textual.Formatters.colOff}" :
                     $"{timeLeft.ToString("hh")}h{timeLeft.ToString("mm")}m{timeLeft.ToString("ss")}s";
-            
-            return result;
         }
 
         /// <summary>
@@ -91,14 +81,12 @@ namespace Eco.Welbeto.Helpers
         {
             TimeSpan triggerTime = TimeSpan.FromMilliseconds(msg.TimeLeft);
 
-            var result = Textual.LocalizeFormat
+            return Textual.LocalizeFormat
             (
                 "{0} will trigger in about {1}.",
                 msg.Title,
                 $"{triggerTime.ToString("hh")}h{triggerTime.ToString("mm")}m{triggerTime.ToString("ss")}s"
             );
-
-            return result;
         }
 
         /// <summary>
@@ -108,15 +96,13 @@ namespace Eco.Welbeto.Helpers
         {
             TimeSpan triggerTime = msg.TimeLeft;
 
-            var result = Textual.LocalizeFormat
+            return Textual.LocalizeFormat
             (
                 "{0} will trigger at {1} server time, in about {2}.",
                 msg.Title,
                 FormatTriggerTime(msg, false),
                 $"{triggerTime.ToString("hh")}h{triggerTime.ToString("mm")}m"
             );
-
-            return result;
         }
 
         public static TimeSpan GetTimeLeft
@@ -130,13 +116,11 @@ namespace Eco.Welbeto.Helpers
 
             if (trigger >= now)
             {
-                TimeSpan timeDifference = trigger - now;
-                return timeDifference;
+                return trigger - now;
             }
             else
             {
-                TimeSpan timeDifference = trigger - now + TimeSpan.FromHours(24);
-                return timeDifference;
+                return trigger - now + TimeSpan.FromHours(24);
             }
         }
 
