@@ -1,7 +1,7 @@
 namespace Eco.Welbeto.Helpers
 {
     /// <summary>
-    /// Colour and markup tags for chat and info panels: the names 002 uses for <see cref="Textual.Formatters"/>.
+    /// Colour and markup tags for chat and info panels: the names the Player Manager uses for <see cref="Textual.Formatters"/>.
     /// </summary>
     public static class Tags
     {
