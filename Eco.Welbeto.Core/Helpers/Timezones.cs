@@ -10,9 +10,9 @@ namespace Eco.Welbeto.Helpers
         /// <returns>Valid datetime.</returns>
         public static DateTime? GetCurrentTime()
         {
-            if (WelbetoToolbox.GeneralConfig.OverridenTimezone != TimeZoneInfo.Local)
+            if (WelbetoToolbox.GeneralConfig.OverriddenTimezone != TimeZoneInfo.Local)
             {
-                return ConvertTime(DateTime.Now, WelbetoToolbox.GeneralConfig.OverridenTimezone.Id);
+                return ConvertTime(DateTime.Now, WelbetoToolbox.GeneralConfig.OverriddenTimezone.Id);
             }
 
             return DateTime.Now;
@@ -55,13 +55,11 @@ namespace Eco.Welbeto.Helpers
         /// Gets all avaliable Id timezones.
         /// </summary>
         /// <returns>Hashed list of timezone Ids.</returns>
-        public static HashSet<string> AvaliableTimezones()
+        public static HashSet<string> AvailableTimezones()
         {
-            var result = TimeZoneInfo.GetSystemTimeZones()
+            return TimeZoneInfo.GetSystemTimeZones()
                 .Select(x => x.Id)
                 .ToHashSet();
-
-            return result;
         }
 
         /// <summary>
