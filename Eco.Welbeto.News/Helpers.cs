@@ -25,7 +25,7 @@ namespace Eco.Welbeto.News
                 }
                 else
                 {
-                    if (config.DisplayDelay > 20 && config.DisplayDelay <= maxNewsDelaySeconds)
+                    if (config.DisplayDelay >= defaultDelaySeconds && config.DisplayDelay <= maxNewsDelaySeconds)
                         return true;
                 }
             }
