@@ -274,8 +274,13 @@ namespace Eco.Welbeto.Rules
                 bool confirmed = await Awaitable.ConfirmBoxAsync(user, FormattableStringFactory.Create(text, user.Name));
                 if (confirmed)
                 {
-                    RulesDirector.UsersAccepted.ListMembers.Add(Player.CreateMember(user));
-                    RulesDirector.CommitAcceptanceStorage(RulesDirector.UsersAccepted);
+                    lock (RulesDirector.configSaveLock)
+                    {
+                        if (Helpers.HasAcceptedRules(user))
+                            return;
+                        RulesDirector.UsersAccepted.ListMembers.Add(Player.CreateMember(user));
+                        RulesDirector.CommitAcceptanceStorage(RulesDirector.UsersAccepted);
+                    }
                     if (Player.IsOnline(user))
                         Chat.SendWarning(user, succeeded);
 
