@@ -70,7 +70,7 @@ namespace Eco.Welbeto.Rules
         };
 
         public static readonly List<System.Type> blockables = new List<System.Type> { typeof(Eco.Gameplay.GameActions.ChopTree), typeof(Eco.Gameplay.GameActions.DigOrMine), typeof(Eco.Gameplay.GameActions.DropOrPickupGarbage), typeof(Eco.Gameplay.GameActions.ClaimOrUnclaimProperty) };
-        public static readonly List<string> blockablesStrings = new List<string> { "chopping", "mining", "claiming", "littering"};
+        public static readonly List<string> blockablesStrings = new List<string> { "chopping", "mining", "littering", "claiming"};
 
         public string Info1 { get; set; } = "WelbetoToolbox Light: Rules settings.";
         public bool RulesEnabled { get; set; } = true;
