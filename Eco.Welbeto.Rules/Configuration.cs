@@ -44,14 +44,14 @@ namespace Eco.Welbeto.Rules
                     NameFullPath = Config.confirmFullNamePath,
                     Resource = Eco.Welbeto.Rules.Properties.Resources.RulesConfirmMessage,
                     Id = TextualType.confirm,
-                    ShortName = Config.txtRulesFileName
+                    ShortName = Config.txtConfirmFileName
                 },
             new TextualResource
             {
                 NameFullPath = Config.rulesFullNamePath,
                 Resource = Eco.Welbeto.Rules.Properties.Resources.Rules,
                 Id = TextualType.rules,
-                ShortName = Config.txtConfirmFileName,
+                ShortName = Config.txtRulesFileName,
             },
             new TextualResource
                 {
