@@ -26,7 +26,7 @@ namespace Eco.Welbeto.Rules
                 {
                     return;
                 }
-                configFile = configFile.Replace("welbeto-Rules", "rules-Show");
+                configFile = configFile.Replace("welbeto-Rules", "rules-Show", StringComparison.OrdinalIgnoreCase);
                 Textual.WriteLine("Fixed " + configPath + " with proper command name.");
                 File.WriteAllText(configPath, configFile);
             }

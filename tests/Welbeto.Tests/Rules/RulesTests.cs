@@ -213,6 +213,9 @@ namespace Welbeto.Tests.Rules
             var output = server.Run(Admin, "say Ann /rules-showbutton");
             Assert.Contains("[Ann] PopupConfirmBox: Ann, accept? See /rules-Show.", output);
             Assert.Equal("{0}, accept? See /rules-Show.", File.ReadAllText(server.ConfigPath("RulesConfirmMessage.txt")));
+
+            Write(server, "RulesConfirmMessage.txt", "{0}, accept? See /WELBETO-rules.");
+            Assert.Contains("[Ann] PopupConfirmBox: Ann, accept? See /rules-Show.", server.Run(Admin, "say Ann /rules-showbutton"));
         }
     }
 }
