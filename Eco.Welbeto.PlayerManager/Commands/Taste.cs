@@ -166,7 +166,7 @@ namespace Eco.Welbeto.PlayerManager.Commands
                 }
 
                 FoodItem oldFav = tasteBuds.Favorite;
-                tasteBuds.FoodToTaste[oldFav.Type] = ItemTaste.MakeRandomNonExtremeTaste(foodDiscovered);
+                tasteBuds.FoodToTaste[oldFav.Type] = ItemTaste.MakeRandomNonExtremeTaste(tasteBuds.FavoriteDiscovered);
 
                 propertyToUpdate.SetValue(tasteBuds, food);
 
@@ -241,7 +241,7 @@ namespace Eco.Welbeto.PlayerManager.Commands
                 }
 
                 FoodItem oldWorst = tasteBuds.Worst;
-                tasteBuds.FoodToTaste[oldWorst.Type] = ItemTaste.MakeRandomNonExtremeTaste(foodDiscovered);
+                tasteBuds.FoodToTaste[oldWorst.Type] = ItemTaste.MakeRandomNonExtremeTaste(tasteBuds.WorstDiscovered);
 
                 propertyToUpdate.SetValue(tasteBuds, food);
 

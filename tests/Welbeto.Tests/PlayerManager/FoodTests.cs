@@ -31,7 +31,9 @@ namespace Welbeto.Tests.PlayerManager
         {
             using var server = new Server();
             var output = server.Run(Ann, "join Bob", "say Ann /food-Check Bob", "say Ann /food-SetFavorite Bob, Berries", "say Ann /food-SetFavorite Bob, Vegetable Soup",
-                "say Ann /food-SetFavorite Bob, Meat Stew", "say Ann /food-SetWorst Bob, Meat Stew", "rcon /food-SetWorst Bob, Fried Fish", "rcon /food-Check Bob", "say Ann /food-Check Bob, Bread");
+                "say Ann /food-SetFavorite Bob, Meat Stew", "say Ann /food-SetWorst Bob, Meat Stew", "rcon /food-SetWorst Bob, Fried Fish", "rcon /food-Check Bob", "say Ann /food-Check Bob, Bread",
+                "taste Bob MeatStew discovered", "taste Bob FriedFish discovered", "rcon /food-SetFavorite Bob, Bread", "say Ann /food-SetFavorite Bob, Meat Stew",
+                "say Ann /food-SetWorst Bob, Vegetable Soup", "say Ann /food-SetWorst Bob, Fried Fish", "say Ann /food-Check Bob");
             Assert.Contains(Conf + "Favorite food for <link=\"User:Bob\">Bob</link> is <link>Bread</link>. It is undiscovered by them.", output);
             Assert.Contains(Conf + "Worst food for <link=\"User:Bob\">Bob</link> is <link>Vegetable Soup</link>. It is undiscovered by them.", output);
             Assert.Contains("[Ann] error: Command /food-SetFavorite failed: Your server settings require that food has at least 300 calories and 15 nutrients", output);
@@ -42,6 +44,8 @@ namespace Welbeto.Tests.PlayerManager
             Assert.Contains("[RCON] chat: Worst food for Bob was set to Fried Fish.", output);
             Assert.Contains("[RCON] chat: Favorite food for Bob is Meat Stew. It is undiscovered by them.", output);
             Assert.Contains(Conf + "<link=\"User:Bob\">Bob</link> finds <link>Bread</link> to have ", output);
+            Assert.Contains(Conf + "Favorite food for <link=\"User:Bob\">Bob</link> is <link>Meat Stew</link>. It is discovered by them.", output);
+            Assert.Contains(Conf + "Worst food for <link=\"User:Bob\">Bob</link> is <link>Fried Fish</link>. It is discovered by them.", output);
         }
     }
 }
