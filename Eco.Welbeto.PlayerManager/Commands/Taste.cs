@@ -186,7 +186,7 @@ namespace Eco.Welbeto.PlayerManager.Commands
                 else
                 {
                     var msg = LocalizeFormat("Favorite food for {0} was set to {1}.", targetUser.Name, food.DisplayName);
-                    var oldMsg = LocalizeFormat("Tastiness of old Favorite food {0} was changed to a random value of {1}.", oldFav.MarkedUpName, Enum.GetName(typeof(ItemTaste.TastePreference), tasteBuds.FoodToTaste[oldFav.Type].Preference));
+                    var oldMsg = LocalizeFormat("Tastiness of old Favorite food {0} was changed to a random value of {1}.", oldFav.DisplayName, Enum.GetName(typeof(ItemTaste.TastePreference), tasteBuds.FoodToTaste[oldFav.Type].Preference));
                     Chat.SendRCONMsg(chatClient, msg);
                     Chat.SendRCONMsg(chatClient, oldMsg);
                 }
@@ -261,7 +261,7 @@ namespace Eco.Welbeto.PlayerManager.Commands
                 else
                 {
                     var msg = LocalizeFormat("Worst food for {0} was set to {1}.", targetUser.Name, food.DisplayName);
-                    var oldMsg = LocalizeFormat("Tastiness of old worst food {0} was changed to a random value of {1}.", oldWorst.MarkedUpName, Enum.GetName(typeof(ItemTaste.TastePreference), tasteBuds.FoodToTaste[oldWorst.Type].Preference));
+                    var oldMsg = LocalizeFormat("Tastiness of old worst food {0} was changed to a random value of {1}.", oldWorst.DisplayName, Enum.GetName(typeof(ItemTaste.TastePreference), tasteBuds.FoodToTaste[oldWorst.Type].Preference));
                     Chat.SendRCONMsg(chatClient, msg);
                     Chat.SendRCONMsg(chatClient, oldMsg);
                 }

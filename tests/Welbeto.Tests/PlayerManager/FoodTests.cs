@@ -44,6 +44,8 @@ namespace Welbeto.Tests.PlayerManager
             Assert.Contains("[RCON] chat: Worst food for Bob was set to Fried Fish.", output);
             Assert.Contains("[RCON] chat: Favorite food for Bob is Meat Stew. It is undiscovered by them.", output);
             Assert.Contains(Conf + "<link=\"User:Bob\">Bob</link> finds <link>Bread</link> to have ", output);
+            Assert.Contains("[RCON] chat: Tastiness of old worst food Vegetable Soup was changed", output);
+            Assert.Contains("[RCON] chat: Tastiness of old Favorite food Meat Stew was changed", output);
             Assert.Contains(Conf + "Favorite food for <link=\"User:Bob\">Bob</link> is <link>Meat Stew</link>. It is discovered by them.", output);
             Assert.Contains(Conf + "Worst food for <link=\"User:Bob\">Bob</link> is <link>Fried Fish</link>. It is discovered by them.", output);
         }
