@@ -108,7 +108,7 @@ namespace Eco.Welbeto.PlayerManager
             string locError = "There was an error retrieving detailed IP Address info.";
             string locStatus = "Status";
             string locErrMsg = "Error message";
-            string locMessage = Textual.LocalizeFromArray(locStatus,": ", msgStatus, locErrMsg, ": <i><color=yellow>", msgBody, "</color><i>");
+            string locMessage = Textual.LocalizeFromArray(locStatus,": ", msgStatus, ", ", locErrMsg, ": <i><color=yellow>", msgBody, "</color></i>");
             Welbeto.Errors.Error(user, cmd, null, null, locError, locMessage);
         }
 

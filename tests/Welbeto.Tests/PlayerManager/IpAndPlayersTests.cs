@@ -41,7 +41,7 @@ namespace Welbeto.Tests.PlayerManager
                 var output = server.Run(AnnIds, BobIds, "user Cid ip=5.6.7.8", "say Ann /ip Bob", "say Ann /ip Cid", "say Ann /ip Ann");
                 Assert.Contains("Please wait... Retrieving detailed IP Address information...", output);
                 Assert.Contains("User's <color=yellow>ISP</color> is located in: <color=yellow> United Kingdom </color> City: <color=yellow> London </color> Region: <color=yellow> England </color> Timezone: <color=yellow> +00:00 </color>", output);
-                Assert.Contains("[Ann] error: Command /ip failed: There was an error retrieving detailed IP Address info. Status: ERROR", output);
+                Assert.Contains("[Ann] error: Command /ip failed: There was an error retrieving detailed IP Address info. Status: ERROR, Error message: <i><color=yellow>IP address not found.</color></i>", output);
                 Assert.Contains("The IP Address of user: <link=\"User:Cid\">Cid</link> is: <color=yellow> 5.6.7.8 </color>", output);
                 Assert.Contains("Detailed connection and IP info is disabled for local addresses pools.", output);
                 Assert.Contains("User <link=\"User:Ann\">Ann</link> connects from <color=yellow>local IP address</color>.", output);
