@@ -893,7 +893,7 @@ namespace Eco.Welbeto.PlayerManager
                         if (targetUser.Player != null)
                         {
                             Stomach stomach = targetUser.Player.User.Stomach;
-                            stomach.ClearCalories(user.Player);
+                            stomach.ClearCalories(targetUser.Player);
                             stomach.Contents.RemoveAll((StomachEntry entry) => true);
                             stomach.RecalcAverageNutrients();
                         }
@@ -920,7 +920,7 @@ namespace Eco.Welbeto.PlayerManager
                         if (targetUser.Player != null)
                         {
                             Stomach stomach = targetUser.Player.User.Stomach;
-                            stomach.ClearCalories(user.Player);
+                            stomach.ClearCalories(targetUser.Player);
                             stomach.Contents.RemoveAll((StomachEntry entry) => true);
                             stomach.RecalcAverageNutrients();
                         }
