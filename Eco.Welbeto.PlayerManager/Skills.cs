@@ -625,7 +625,7 @@ namespace Eco.Welbeto.PlayerManager
                             Data.UpdateTargetSkillViews(targetUser, targetSkill.Type);
                             skillSet.RefreshSkills();
                             Skill.OnSkillsChanged.Invoke();
-                            skillSet.Changed(nameof(targetSkill));
+                            skillSet.Changed(nameof(Skillset.Skills));
                             targetUser.Changed(nameof(User.Skillset));
                             targetUser.Changed(nameof(User.Skills));
                             string msgLog = Textual.LocalizeFormat("{0} has abandoned skill {1} for user {2}", 
