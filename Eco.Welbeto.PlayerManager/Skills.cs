@@ -625,7 +625,7 @@ namespace Eco.Welbeto.PlayerManager
                             Data.UpdateTargetSkillViews(targetUser, targetSkill.Type);
                             skillSet.RefreshSkills();
                             Skill.OnSkillsChanged.Invoke();
-                            skillSet.Changed(nameof(targetSkill));
+                            skillSet.Changed(nameof(Skillset.Skills));
                             targetUser.Changed(nameof(User.Skillset));
                             targetUser.Changed(nameof(User.Skills));
                             string msgLog = Textual.LocalizeFormat("{0} has abandoned skill {1} for user {2}", 
@@ -893,7 +893,7 @@ namespace Eco.Welbeto.PlayerManager
                         if (targetUser.Player != null)
                         {
                             Stomach stomach = targetUser.Player.User.Stomach;
-                            stomach.ClearCalories(user.Player);
+                            stomach.ClearCalories(targetUser.Player);
                             stomach.Contents.RemoveAll((StomachEntry entry) => true);
                             stomach.RecalcAverageNutrients();
                         }
@@ -920,7 +920,7 @@ namespace Eco.Welbeto.PlayerManager
                         if (targetUser.Player != null)
                         {
                             Stomach stomach = targetUser.Player.User.Stomach;
-                            stomach.ClearCalories(user.Player);
+                            stomach.ClearCalories(targetUser.Player);
                             stomach.Contents.RemoveAll((StomachEntry entry) => true);
                             stomach.RecalcAverageNutrients();
                         }
