@@ -390,6 +390,8 @@ namespace Eco.Welbeto.ChatTags
                 lock (ChatTagsDirector.configSaveLocker)
                 {
                     {
+                        if (chatTag.TagName.Equals(ChatTagsDirector.Config.OnDutyTag, StringComparison.OrdinalIgnoreCase))
+                            ChatTagsDirector.Config.OnDutyTag = tagNameSanitizedNew;
                         chatTag.TagName = tagNameSanitizedNew;
                         ConfigFiles.SaveConfig();
                         Updates.UpdateTagConfig(chatTag);

@@ -209,6 +209,17 @@ namespace Welbeto.Tests.ChatTags
             Assert.Equal("[chat] <link=\"User:Bob\">Bob</link>: plain", Said(output, "plain"));
         }
 
+        [Fact]
+        public void RenamedOnDutyTagStillGoesOffAndOnDuty()
+        {
+            using var server = new Server();
+            var output = server.Run(With("admin-add Bob", "say Ann /tag-SetOnDutyTag Mod", "say Ann /tag-rename Mod, Guard",
+                "say Bob /offduty", "say Bob off", "say Bob /onduty", "say Bob on"));
+            Assert.DoesNotContain("Default on-duty tag not found.", output);
+            Assert.DoesNotContain(">Guard<", Said(output, "off"));
+            Assert.Contains("<color=#FF0000>Guard</color>", Said(output, "on"));
+        }
+
         // Self-assigned tags
 
         [Fact]
