@@ -262,7 +262,7 @@ namespace Eco.Welbeto.ChatTags.Helpers
                                                         .ToHashSet();
                                 if (adminsList != null && adminsList.Count > 0)
                                 {
-                                    return FormatMembersMaxPerLine(adminsList, 4);
+                                    return FormatMembersMaxPerLine(adminsList, maxPerLine);
                                 }
                                 else
                                 {
@@ -276,7 +276,7 @@ namespace Eco.Welbeto.ChatTags.Helpers
                                                  .ToHashSet();
                                 if (membersSet != null && membersSet.Count > 0)
                                 {
-                                    return FormatMembersMaxPerLine(membersSet, 4);
+                                    return FormatMembersMaxPerLine(membersSet, maxPerLine);
                                 }
                                 else
                                 {
