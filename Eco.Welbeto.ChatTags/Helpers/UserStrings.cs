@@ -210,12 +210,13 @@ namespace Eco.Welbeto.ChatTags.Helpers
             if (ContainsMemberInUserStrings(user, dictionary))
             {
                 Member fetchMember = GetMemberInUserStrings(user, dictionary);
-                string tooltip = dictionary[fetchMember].TrimEnd();
-                //Remove only last sub-tag seperator
-                if (ChatTagsDirector.Config.TooltipTagSeparator == " ")
-                    tooltip = dictionary[fetchMember];
-                if (tooltip.EndsWith(ChatTagsDirector.Config.TooltipTagSeparator) || !tooltip.EndsWith("<br>"))
-                    dictionary[fetchMember] = tooltip[..^1]; //Remove sub-tag seperator: <br>, • or ,
+                string tooltip = dictionary[fetchMember];
+                //Remove only last sub-tag seperator, the one ConditionTooltipStrings builds
+                string separator = ChatTagsDirector.Config.TooltipTagSeparator.Equals("n", StringComparison.OrdinalIgnoreCase) ? "<br>" : ChatTagsDirector.Config.TooltipTagSeparator;
+                if (separator.Equals(string.Empty))
+                    separator = ", ";
+                if (tooltip.EndsWith(separator))
+                    dictionary[fetchMember] = tooltip[..^separator.Length]; //Remove sub-tag seperator: <br>, • or ,
             }
         }
 

@@ -170,6 +170,22 @@ namespace Welbeto.Tests.ChatTags
             Assert.Contains("[Ann] tooltip ChatTagDescription: Keeps order", lines);
         }
 
+        [Fact]
+        public void TooltipSeparatorIsTakenOffWholeAfterTheLastTag()
+        {
+            using var server = new Server();
+            using var session = server.Start();
+            session.TypeAndWait(With("say Ann /tag-add Vip, blue", "say Ann /tag-grant Vip, Bob"));
+            var path = server.ConfigPath("ChatTags.json");
+            File.WriteAllText(path, File.ReadAllText(path).Replace("\"TooltipTagSeparator\": \", \"", "\"TooltipTagSeparator\": \"<br>\""));
+            session.TypeAndWait("say Ann /tag-reload", "hover Ann User:Bob");
+            File.WriteAllText(path, File.ReadAllText(path).Replace("\"TooltipTagSeparator\": \"<br>\"", "\"TooltipTagSeparator\": \"n\""));
+            session.TypeAndWait("say Ann /tag-reload", "hover Ann User:Bob");
+            var roles = session.End().Split('\n').Select(l => l.TrimEnd('\r')).Where(l => l.StartsWith("[Ann] tooltip RolesTip: ")).ToList();
+            Assert.Equal(2, roles.Count);
+            Assert.All(roles, r => Assert.EndsWith("</link><br><link=\"ChatTag:Vip\"><size=16><color=#0000FF><b>Vip</b></color></size></link>", r));
+        }
+
         // Members
 
         [Fact]
