@@ -1409,11 +1409,11 @@ namespace Eco.Welbeto.ChatTags
         }
 
         /*
-            RCON Cmd: /tag-Me NameOfTag
+            Cmd: /tag-Me NameOfTag (players only: the caller is the user)
         */
 
         [ChatSubCommand("tags", "Grants self-assignable chat tag to the user.", "tag-Me", ChatAuthorizationLevel.User)]
-        public static void TagsTagMe(IChatClient chatClient, string tagName)
+        public static void TagsTagMe(User chatClient, string tagName)
         {
             var cmdName = "tag-Me";
             var user = PlayerUtils.GetUser(chatClient.Name);
@@ -1487,11 +1487,11 @@ namespace Eco.Welbeto.ChatTags
         }
 
         /*
-            RCON Cmd: /tag-DelMe NameOfTag
+            Cmd: /tag-DelMe NameOfTag (players only: the caller is the user)
         */
 
         [ChatSubCommand("tags", "Removes self-assignable chat tag from the user.", "tag-DelMe", ChatAuthorizationLevel.User)]
-        public static void TagsTagDelMe(IChatClient chatClient, string tagName)
+        public static void TagsTagDelMe(User chatClient, string tagName)
         {
             var cmdName = "tag-DelMe";
             var user = PlayerUtils.GetUser(chatClient.Name);

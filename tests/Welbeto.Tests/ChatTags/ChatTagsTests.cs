@@ -243,10 +243,12 @@ namespace Welbeto.Tests.ChatTags
         {
             using var server = new Server();
             var output = server.Run("join Ann admin", "join Bob", "say Ann /tag-add Vip, blue", "say Bob /tag-Me Vip", "say Ann /tag-EnableSelfSystem true",
-                "say Bob /tag-Me Vip", "say Ann /tag-MakeSelfAssigned Vip, true", "say Bob /tag-Me Vip", "say Bob mine",
+                "say Bob /tag-Me Vip", "say Ann /tag-MakeSelfAssigned Vip, true", "rcon /tag-Me Vip", "rcon /tag-DelMe Vip", "say Bob /tag-Me Vip", "say Bob mine",
                 "say Bob /tag-DelMe Vip", "say Bob dropped", "say Bob /tag-DelMe Vip", "say Ann /tag-EnableSelfSystem false", "say Bob /tag-DelMe Vip");
             Assert.Equal(2, output.Split('\n').Count(l => l.StartsWith("[Bob] error: Command /tag-") && l.Contains("failed: Self tagging system is not enabled on this server.")));
             Assert.Contains("[Bob] error: This tag is not self assignable.", output);
+            Assert.Contains("[RCON] error: /tag-Me can only be used by a player.", output);
+            Assert.Contains("[RCON] error: /tag-DelMe can only be used by a player.", output);
             Assert.Contains("<color=#0000FF>Vip</color>", Said(output, "mine"));
             Assert.Equal("[chat] <link=\"User:Bob\">Bob</link>: dropped", Said(output, "dropped"));
             Assert.Contains("[Bob] error: Command /tag-DelMe failed: <link=\"User:Bob\">Bob</link> is not a member of <color=yellow>Vip</color> tag.", output);
