@@ -643,7 +643,7 @@ namespace Eco.Welbeto.ChatTags
                     }
                     else
                     {
-                        Chat.SendRCONMsg(chatClient, dt1);
+                        Chat.SendRCONMsg(chatClient, dt2);
                     }
                     Log.LogMe(dt2);
                 }

@@ -192,7 +192,9 @@ namespace Welbeto.Tests.ChatTags
         public void GrantAndRevokeMembership()
         {
             using var server = new Server();
-            var output = server.Run(With("say Ann /tag-grant Mod, Bob", "say Ann /tag-grant Admin, Bob", "say Ann /tag-revoke Mod, Bob", "say Bob revoked", "say Ann /tag-revoke Mod, Bob"));
+            var output = server.Run(With("say Ann /tag-grant Mod, Bob", "say Ann /tag-grant Admin, Bob", "say Ann /tag-revoke Mod, Bob", "say Bob revoked", "say Ann /tag-revoke Mod, Bob",
+                "rcon /tag-grant Mod, Bob"));
+            Assert.Contains("[RCON] chat: Tag Mod has been assigned to Bob.", output);
             Assert.Contains("[Ann] error: Command /tag-grant failed: <link=\"User:Bob\">Bob</link> is already a member of <color=yellow>Mod</color> tag.", output);
             Assert.Contains("[Ann] error: Command /tag-grant failed: Admin tag is assigned automatically to all admins.", output);
             Assert.Equal("[chat] <link=\"User:Bob\">Bob</link>: revoked", Said(output, "revoked"));
