@@ -723,7 +723,7 @@ namespace Eco.Welbeto.ChatTags
 
             lock (ChatTagsDirector.configSaveLocker)
             {
-                if (targetTag.HideForMembers.Any())
+                if (targetTag.HasHiddenMember(targetUser))
                 {
                     if (targetTag.HasHiddenMember(targetUser))
                     {

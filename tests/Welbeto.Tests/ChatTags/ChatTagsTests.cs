@@ -31,8 +31,10 @@ namespace Welbeto.Tests.ChatTags
         public void HiddenTagDoesNotShowUntilUnhidden()
         {
             using var server = new Server();
-            var output = server.Run(With("say Ann /tag-hideOnUser Mod, Bob", "say Bob hidden", "say Ann /tag-unhideOnUser Mod, Bob", "say Bob shown"));
+            var output = server.Run(With("join Cid", "say Ann /tag-grant Mod, Cid", "say Ann /tag-hideOnUser Mod, Bob", "say Bob hidden",
+                "say Ann /tag-unhideOnUser Mod, Cid", "say Ann /tag-unhideOnUser Mod, Bob", "say Bob shown"));
             Assert.DoesNotContain("Mod", Said(output, "hidden"));
+            Assert.Contains("[Ann] error: Command /tag-unHideOnUser failed: Specified tag Mod is not hidden on that user.", output);
             Assert.Contains(Mod, Said(output, "shown"));
         }
 
