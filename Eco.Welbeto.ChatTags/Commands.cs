@@ -390,6 +390,8 @@ namespace Eco.Welbeto.ChatTags
                 lock (ChatTagsDirector.configSaveLocker)
                 {
                     {
+                        if (chatTag.TagName.Equals(ChatTagsDirector.Config.OnDutyTag, StringComparison.OrdinalIgnoreCase))
+                            ChatTagsDirector.Config.OnDutyTag = tagNameSanitizedNew;
                         chatTag.TagName = tagNameSanitizedNew;
                         ConfigFiles.SaveConfig();
                         Updates.UpdateTagConfig(chatTag);
@@ -641,7 +643,7 @@ namespace Eco.Welbeto.ChatTags
                     }
                     else
                     {
-                        Chat.SendRCONMsg(chatClient, dt1);
+                        Chat.SendRCONMsg(chatClient, dt2);
                     }
                     Log.LogMe(dt2);
                 }
@@ -721,7 +723,7 @@ namespace Eco.Welbeto.ChatTags
 
             lock (ChatTagsDirector.configSaveLocker)
             {
-                if (targetTag.HideForMembers.Any())
+                if (targetTag.HasHiddenMember(targetUser))
                 {
                     if (targetTag.HasHiddenMember(targetUser))
                     {
@@ -1407,11 +1409,11 @@ namespace Eco.Welbeto.ChatTags
         }
 
         /*
-            RCON Cmd: /tag-Me NameOfTag
+            Cmd: /tag-Me NameOfTag (players only: the caller is the user)
         */
 
         [ChatSubCommand("tags", "Grants self-assignable chat tag to the user.", "tag-Me", ChatAuthorizationLevel.User)]
-        public static void TagsTagMe(IChatClient chatClient, string tagName)
+        public static void TagsTagMe(User chatClient, string tagName)
         {
             var cmdName = "tag-Me";
             var user = PlayerUtils.GetUser(chatClient.Name);
@@ -1485,11 +1487,11 @@ namespace Eco.Welbeto.ChatTags
         }
 
         /*
-            RCON Cmd: /tag-DelMe NameOfTag
+            Cmd: /tag-DelMe NameOfTag (players only: the caller is the user)
         */
 
         [ChatSubCommand("tags", "Removes self-assignable chat tag from the user.", "tag-DelMe", ChatAuthorizationLevel.User)]
-        public static void TagsTagDelMe(IChatClient chatClient, string tagName)
+        public static void TagsTagDelMe(User chatClient, string tagName)
         {
             var cmdName = "tag-DelMe";
             var user = PlayerUtils.GetUser(chatClient.Name);

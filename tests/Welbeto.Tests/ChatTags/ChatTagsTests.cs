@@ -31,8 +31,10 @@ namespace Welbeto.Tests.ChatTags
         public void HiddenTagDoesNotShowUntilUnhidden()
         {
             using var server = new Server();
-            var output = server.Run(With("say Ann /tag-hideOnUser Mod, Bob", "say Bob hidden", "say Ann /tag-unhideOnUser Mod, Bob", "say Bob shown"));
+            var output = server.Run(With("join Cid", "say Ann /tag-grant Mod, Cid", "say Ann /tag-hideOnUser Mod, Bob", "say Bob hidden",
+                "say Ann /tag-unhideOnUser Mod, Cid", "say Ann /tag-unhideOnUser Mod, Bob", "say Bob shown"));
             Assert.DoesNotContain("Mod", Said(output, "hidden"));
+            Assert.Contains("[Ann] error: Command /tag-unHideOnUser failed: Specified tag Mod is not hidden on that user.", output);
             Assert.Contains(Mod, Said(output, "shown"));
         }
 
@@ -170,13 +172,31 @@ namespace Welbeto.Tests.ChatTags
             Assert.Contains("[Ann] tooltip ChatTagDescription: Keeps order", lines);
         }
 
+        [Fact]
+        public void TooltipSeparatorIsTakenOffWholeAfterTheLastTag()
+        {
+            using var server = new Server();
+            using var session = server.Start();
+            session.TypeAndWait(With("say Ann /tag-add Vip, blue", "say Ann /tag-grant Vip, Bob"));
+            var path = server.ConfigPath("ChatTags.json");
+            File.WriteAllText(path, File.ReadAllText(path).Replace("\"TooltipTagSeparator\": \", \"", "\"TooltipTagSeparator\": \"<br>\""));
+            session.TypeAndWait("say Ann /tag-reload", "hover Ann User:Bob");
+            File.WriteAllText(path, File.ReadAllText(path).Replace("\"TooltipTagSeparator\": \"<br>\"", "\"TooltipTagSeparator\": \"n\""));
+            session.TypeAndWait("say Ann /tag-reload", "hover Ann User:Bob");
+            var roles = session.End().Split('\n').Select(l => l.TrimEnd('\r')).Where(l => l.StartsWith("[Ann] tooltip RolesTip: ")).ToList();
+            Assert.Equal(2, roles.Count);
+            Assert.All(roles, r => Assert.EndsWith("</link><br><link=\"ChatTag:Vip\"><size=16><color=#0000FF><b>Vip</b></color></size></link>", r));
+        }
+
         // Members
 
         [Fact]
         public void GrantAndRevokeMembership()
         {
             using var server = new Server();
-            var output = server.Run(With("say Ann /tag-grant Mod, Bob", "say Ann /tag-grant Admin, Bob", "say Ann /tag-revoke Mod, Bob", "say Bob revoked", "say Ann /tag-revoke Mod, Bob"));
+            var output = server.Run(With("say Ann /tag-grant Mod, Bob", "say Ann /tag-grant Admin, Bob", "say Ann /tag-revoke Mod, Bob", "say Bob revoked", "say Ann /tag-revoke Mod, Bob",
+                "rcon /tag-grant Mod, Bob"));
+            Assert.Contains("[RCON] chat: Tag Mod has been assigned to Bob.", output);
             Assert.Contains("[Ann] error: Command /tag-grant failed: <link=\"User:Bob\">Bob</link> is already a member of <color=yellow>Mod</color> tag.", output);
             Assert.Contains("[Ann] error: Command /tag-grant failed: Admin tag is assigned automatically to all admins.", output);
             Assert.Equal("[chat] <link=\"User:Bob\">Bob</link>: revoked", Said(output, "revoked"));
@@ -209,6 +229,17 @@ namespace Welbeto.Tests.ChatTags
             Assert.Equal("[chat] <link=\"User:Bob\">Bob</link>: plain", Said(output, "plain"));
         }
 
+        [Fact]
+        public void RenamedOnDutyTagStillGoesOffAndOnDuty()
+        {
+            using var server = new Server();
+            var output = server.Run(With("admin-add Bob", "say Ann /tag-SetOnDutyTag Mod", "say Ann /tag-rename Mod, Guard",
+                "say Bob /offduty", "say Bob off", "say Bob /onduty", "say Bob on"));
+            Assert.DoesNotContain("Default on-duty tag not found.", output);
+            Assert.DoesNotContain(">Guard<", Said(output, "off"));
+            Assert.Contains("<color=#FF0000>Guard</color>", Said(output, "on"));
+        }
+
         // Self-assigned tags
 
         [Fact]
@@ -216,10 +247,12 @@ namespace Welbeto.Tests.ChatTags
         {
             using var server = new Server();
             var output = server.Run("join Ann admin", "join Bob", "say Ann /tag-add Vip, blue", "say Bob /tag-Me Vip", "say Ann /tag-EnableSelfSystem true",
-                "say Bob /tag-Me Vip", "say Ann /tag-MakeSelfAssigned Vip, true", "say Bob /tag-Me Vip", "say Bob mine",
+                "say Bob /tag-Me Vip", "say Ann /tag-MakeSelfAssigned Vip, true", "rcon /tag-Me Vip", "rcon /tag-DelMe Vip", "say Bob /tag-Me Vip", "say Bob mine",
                 "say Bob /tag-DelMe Vip", "say Bob dropped", "say Bob /tag-DelMe Vip", "say Ann /tag-EnableSelfSystem false", "say Bob /tag-DelMe Vip");
             Assert.Equal(2, output.Split('\n').Count(l => l.StartsWith("[Bob] error: Command /tag-") && l.Contains("failed: Self tagging system is not enabled on this server.")));
             Assert.Contains("[Bob] error: This tag is not self assignable.", output);
+            Assert.Contains("[RCON] error: /tag-Me can only be used by a player.", output);
+            Assert.Contains("[RCON] error: /tag-DelMe can only be used by a player.", output);
             Assert.Contains("<color=#0000FF>Vip</color>", Said(output, "mine"));
             Assert.Equal("[chat] <link=\"User:Bob\">Bob</link>: dropped", Said(output, "dropped"));
             Assert.Contains("[Bob] error: Command /tag-DelMe failed: <link=\"User:Bob\">Bob</link> is not a member of <color=yellow>Vip</color> tag.", output);
