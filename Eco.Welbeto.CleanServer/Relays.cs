@@ -19,8 +19,8 @@ internal class Relays
     internal static void OnPostInit()
     {
         if (CleanServerDirector.Config is not null &&
-            CleanServerDirector.Config.CleanPeriodically ||
-            CleanServerDirector.Config.CleanAtScheduledTime)
+            (CleanServerDirector.Config.CleanPeriodically ||
+            CleanServerDirector.Config.CleanAtScheduledTime))
         {
             if (CleanServerDirector.Config.CleanPeriodically)
             {
