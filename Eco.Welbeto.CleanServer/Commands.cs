@@ -992,7 +992,7 @@ namespace Eco.Welbeto.CleanServer
             HashSet<BlockPosition> tilePositions = Blocks.GetBlockPositions(radius, position.XYZi());
 
 
-            if (objinRadius != null && objinRadius.Any())
+            if (objinRadius != null)
             {
                 foreach(INetObject target  in objinRadius)
                 {

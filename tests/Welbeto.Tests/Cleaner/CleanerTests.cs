@@ -99,10 +99,11 @@ namespace Welbeto.Tests.Cleaner
             using var server = new Server();
             var output = server.Run([.. World, "rubble 60 0 60", "tree 60 0 61 stump", "debris 60 0 62", "tailings 60 0 63",
                 "storage 60 0 64 tailings 3", "stand Ann 0 0 0",
-                "say Ann /clear-DebrisRadius 15", Debris,
+                "say Ann /clear-DebrisRadius 15", Debris, "debris 0 0 1", "say Ann /clear-DebrisRadius 1",
                 "say Ann /clear-tailingsRadius 15, true, false, false", "say Ann /clear-tailingsRadius 15, true, true, false", Tailings, "say Ann /clear-tailingsRadius 15", Tailings]);
             Assert.Contains("Destroyed <color=yellow>5</color> objects.", output);
             Assert.Contains(DebrisCount(1, 1, 1, 0, 0), output);
+            Assert.Contains("Destroyed <color=yellow>1</color> objects.", output);
             Assert.Contains("[Ann] error: At least one category of tailings cleanup must be set to true!", output);
             Assert.Contains("Destroyed <color=yellow>21</color> tailing blocks and <color=yellow>0</color> wet tailing blocks", output);
             Assert.Contains(TailingsCount(4, 6), output);
