@@ -38,13 +38,13 @@ internal class Assigners
                 else
                 {
                     ErrorConsole(LocalizeFormat("Trigger time {0} is not formatted properly, skipping!", time));
-                    return;
+                    continue;
                 }
 
                 if (!DateTime.TryParseExact(time + ":00", "HH:mm:ss", null, DateTimeStyles.None, out _))
                 {
                     ErrorConsole(LocalizeFormat("Cannot parse {0} trigger time into DateTime, skipping!", time));
-                    return;
+                    continue;
                 }
 
                 var parsedTime = DateTime.ParseExact(time + ":00", "HH:mm:ss", null, DateTimeStyles.None);

@@ -173,6 +173,16 @@ namespace Welbeto.Tests.Cleaner
         }
 
         [Fact]
+        public void AMalformedScheduledTimeIsSkippedAndTheOthersStillRegister()
+        {
+            using var server = new Server();
+            WriteConfig(server, ("\"CleanAtScheduledTime\": false", "\"CleanAtScheduledTime\": true"), ("\"10:00\"", "\"25:00\""));
+            var output = server.Run("rcon /clear-SchedWhen");
+            Assert.Contains("Cannot parse 25:00 trigger time into DateTime, skipping!", output);
+            Assert.Contains("[RCON] chat: Server Scheduled Cleaner Task (18:00) will trigger at 18:00 server time", output);
+        }
+
+        [Fact]
         public void SetTimerRefusesUnderTenMinutesAndRestartsTheTimer()
         {
             using var server = new Server();
