@@ -240,12 +240,12 @@ namespace Eco.Welbeto.CleanServer
                             if (!Player.CallerRCON(chatClient))
                             {
                                 ChatBaseExtended.CBWarning(warn, user.Player, false);
-                                return;
+                                if (trunks == 0) return;
                             }
                             else
                             {
                                 Chat.SendRCONMsg(chatClient, warn);
-                                return;
+                                if (trunks == 0) return;
                             }
 
                         }

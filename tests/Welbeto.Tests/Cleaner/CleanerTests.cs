@@ -62,13 +62,15 @@ namespace Welbeto.Tests.Cleaner
             using var server = new Server();
             var output = server.Run(Admin, "tree 2 0 2", "tree 3 0 3 fallen", "tree 4 0 4 fallen nostump",
                 "say Ann /clear-fallenTrees", Debris, "say Ann /clear-fallenTrees",
-                "say Ann /clear-fallenTrees true", Debris, "say Ann /clear-fallenTrees");
+                "say Ann /clear-fallenTrees true", Debris, "say Ann /clear-fallenTrees",
+                "tree 4 0 4 fallen nostump", "tree 5 0 5 stump", "say Ann /clear-fallenTrees");
             Assert.Contains("Destroyed <color=yellow>2</color> <color=green>fallen trees</color> . Stumps preserved.", output);
             Assert.Contains(DebrisCount(1, 0, 0, 0, 0), output);
             Assert.Contains("[Ann] warning: There are no more fallen trees trunks remaning, only stumps.", output);
             Assert.Contains("Destroyed <color=yellow>1</color> <color=green>fallen trees</color> .", output);
             Assert.Contains(DebrisCount(0, 0, 0, 0, 0), output);
             Assert.Contains("There are currently no fallen trees or tree stumps to remove.", output);
+            Assert.Contains("Destroyed <color=yellow>1</color> <color=green>fallen trees</color> . Stumps preserved.", output);
         }
 
         [Fact]
