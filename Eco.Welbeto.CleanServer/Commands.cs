@@ -294,9 +294,9 @@ namespace Eco.Welbeto.CleanServer
         #region ClearAlldebris
         [ChatSubCommand("CleanServer", "Removes all - fallen trees, stumps, branches and mining rubble.", "clear-alldebris", ChatAuthorizationLevel.Admin)]
 
-        public static void ClearAllDebris(IChatClient chatClient)
+        public static async Task ClearAllDebris(IChatClient chatClient)
         {
-            ClearRubble(chatClient);
+            await ClearRubble(chatClient);
             ClearTreeDebris(chatClient);
             ClearFallenTrees(chatClient, true);
         }

@@ -85,6 +85,16 @@ namespace Welbeto.Tests.Cleaner
         }
 
         [Fact]
+        public void ClearAllDebrisFinishesTheRubbleBeforeGoingOn()
+        {
+            using var server = new Server();
+            var output = server.Run([Admin, "say Ann /clear-treeDebris", .. Enumerable.Range(10, 3000).Select(i => $"rubble {i} 0 0"), "debris 6 0 6", "say Ann /clear-alldebris", Debris]);
+            var rubble = output.IndexOf("Destroyed <color=yellow>3000</color> rubble items.");
+            Assert.InRange(rubble, 0, output.IndexOf("Destroyed <color=yellow>1</color> tree debris items."));
+            Assert.Contains(DebrisCount(0, 0, 0, 0, 0), output);
+        }
+
+        [Fact]
         public void ClearTailingsRemovesTheChosenKinds()
         {
             using var server = new Server();
