@@ -170,6 +170,10 @@ namespace Eco.Welbeto.CleanServer
                    "<color=yellow>", count.ToString(), "</color>");
                     Chat.SendPlayerConf(user, conf);
                 }
+                else
+                {
+                    Chat.SendRCONMsg(chatClient, Textual.LocalizeFormat("Destroyed {0} tree debris items.", count.ToString()));
+                }
             }
             else
             {

@@ -260,10 +260,11 @@ namespace Welbeto.Tests.Cleaner
         public void RconCallersGetPlainText()
         {
             using var server = new Server();
-            var output = server.Run([.. World, "rcon /clear-rubble", "rcon /clear-fallenTrees", "rcon /clear-Tailings", "rcon /clear-periodic true",
+            var output = server.Run([.. World, "rcon /clear-rubble", "rcon /clear-treeDebris", "rcon /clear-fallenTrees", "rcon /clear-Tailings", "rcon /clear-periodic true",
                 "rcon /clear-scheduled false", "rcon /clear-SchedWhen", "rcon /clear-AddHour 7", "rcon /clear-config true, true, true, true, true, true, true, true"]);
             var rcon = output[output.IndexOf("[RCON]")..];
             Assert.Contains("[RCON] chat: Destroyed 1 rubble items.", rcon);
+            Assert.Contains("[RCON] chat: Destroyed 1 tree debris items.", rcon);
             Assert.Contains("[RCON] chat: Destroyed 2 fallen trees. Stumps preserved.", rcon);
             Assert.Contains("In total destroyed: 27 tailings. 21 tailings and 6 wet tailings.", rcon);
             Assert.Equal(3, rcon.Split("[RCON] chat: Setting had been changed.").Length - 1);
