@@ -170,6 +170,10 @@ namespace Eco.Welbeto.CleanServer
                    "<color=yellow>", count.ToString(), "</color>");
                     Chat.SendPlayerConf(user, conf);
                 }
+                else
+                {
+                    Chat.SendRCONMsg(chatClient, Textual.LocalizeFormat("Destroyed {0} tree debris items.", count.ToString()));
+                }
             }
             else
             {
@@ -240,12 +244,12 @@ namespace Eco.Welbeto.CleanServer
                             if (!Player.CallerRCON(chatClient))
                             {
                                 ChatBaseExtended.CBWarning(warn, user.Player, false);
-                                return;
+                                if (trunks == 0) return;
                             }
                             else
                             {
                                 Chat.SendRCONMsg(chatClient, warn);
-                                return;
+                                if (trunks == 0) return;
                             }
 
                         }
@@ -294,9 +298,9 @@ namespace Eco.Welbeto.CleanServer
         #region ClearAlldebris
         [ChatSubCommand("CleanServer", "Removes all - fallen trees, stumps, branches and mining rubble.", "clear-alldebris", ChatAuthorizationLevel.Admin)]
 
-        public static void ClearAllDebris(IChatClient chatClient)
+        public static async Task ClearAllDebris(IChatClient chatClient)
         {
-            ClearRubble(chatClient);
+            await ClearRubble(chatClient);
             ClearTreeDebris(chatClient);
             ClearFallenTrees(chatClient, true);
         }
@@ -992,7 +996,7 @@ namespace Eco.Welbeto.CleanServer
             HashSet<BlockPosition> tilePositions = Blocks.GetBlockPositions(radius, position.XYZi());
 
 
-            if (objinRadius != null && objinRadius.Any())
+            if (objinRadius != null)
             {
                 foreach(INetObject target  in objinRadius)
                 {

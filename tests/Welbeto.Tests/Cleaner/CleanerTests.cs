@@ -62,13 +62,15 @@ namespace Welbeto.Tests.Cleaner
             using var server = new Server();
             var output = server.Run(Admin, "tree 2 0 2", "tree 3 0 3 fallen", "tree 4 0 4 fallen nostump",
                 "say Ann /clear-fallenTrees", Debris, "say Ann /clear-fallenTrees",
-                "say Ann /clear-fallenTrees true", Debris, "say Ann /clear-fallenTrees");
+                "say Ann /clear-fallenTrees true", Debris, "say Ann /clear-fallenTrees",
+                "tree 4 0 4 fallen nostump", "tree 5 0 5 stump", "say Ann /clear-fallenTrees");
             Assert.Contains("Destroyed <color=yellow>2</color> <color=green>fallen trees</color> . Stumps preserved.", output);
             Assert.Contains(DebrisCount(1, 0, 0, 0, 0), output);
             Assert.Contains("[Ann] warning: There are no more fallen trees trunks remaning, only stumps.", output);
             Assert.Contains("Destroyed <color=yellow>1</color> <color=green>fallen trees</color> .", output);
             Assert.Contains(DebrisCount(0, 0, 0, 0, 0), output);
             Assert.Contains("There are currently no fallen trees or tree stumps to remove.", output);
+            Assert.Contains("Destroyed <color=yellow>1</color> <color=green>fallen trees</color> . Stumps preserved.", output);
         }
 
         [Fact]
@@ -80,6 +82,16 @@ namespace Welbeto.Tests.Cleaner
             Assert.Contains("Destroyed <color=yellow>3</color> <color=green>fallen trees</color> .", output);
             Assert.Contains(DebrisCount(0, 0, 0, 0, 0), output);
             Assert.Contains(TailingsCount(21, 6), output);
+        }
+
+        [Fact]
+        public void ClearAllDebrisFinishesTheRubbleBeforeGoingOn()
+        {
+            using var server = new Server();
+            var output = server.Run([Admin, "say Ann /clear-treeDebris", .. Enumerable.Range(10, 3000).Select(i => $"rubble {i} 0 0"), "debris 6 0 6", "say Ann /clear-alldebris", Debris]);
+            var rubble = output.IndexOf("Destroyed <color=yellow>3000</color> rubble items.");
+            Assert.InRange(rubble, 0, output.IndexOf("Destroyed <color=yellow>1</color> tree debris items."));
+            Assert.Contains(DebrisCount(0, 0, 0, 0, 0), output);
         }
 
         [Fact]
@@ -99,10 +111,11 @@ namespace Welbeto.Tests.Cleaner
             using var server = new Server();
             var output = server.Run([.. World, "rubble 60 0 60", "tree 60 0 61 stump", "debris 60 0 62", "tailings 60 0 63",
                 "storage 60 0 64 tailings 3", "stand Ann 0 0 0",
-                "say Ann /clear-DebrisRadius 15", Debris,
+                "say Ann /clear-DebrisRadius 15", Debris, "debris 0 0 1", "say Ann /clear-DebrisRadius 1",
                 "say Ann /clear-tailingsRadius 15, true, false, false", "say Ann /clear-tailingsRadius 15, true, true, false", Tailings, "say Ann /clear-tailingsRadius 15", Tailings]);
             Assert.Contains("Destroyed <color=yellow>5</color> objects.", output);
             Assert.Contains(DebrisCount(1, 1, 1, 0, 0), output);
+            Assert.Contains("Destroyed <color=yellow>1</color> objects.", output);
             Assert.Contains("[Ann] error: At least one category of tailings cleanup must be set to true!", output);
             Assert.Contains("Destroyed <color=yellow>21</color> tailing blocks and <color=yellow>0</color> wet tailing blocks", output);
             Assert.Contains(TailingsCount(4, 6), output);
@@ -172,6 +185,16 @@ namespace Welbeto.Tests.Cleaner
         }
 
         [Fact]
+        public void AMalformedScheduledTimeIsSkippedAndTheOthersStillRegister()
+        {
+            using var server = new Server();
+            WriteConfig(server, ("\"CleanAtScheduledTime\": false", "\"CleanAtScheduledTime\": true"), ("\"10:00\"", "\"25:00\""));
+            var output = server.Run("rcon /clear-SchedWhen");
+            Assert.Contains("Cannot parse 25:00 trigger time into DateTime, skipping!", output);
+            Assert.Contains("[RCON] chat: Server Scheduled Cleaner Task (18:00) will trigger at 18:00 server time", output);
+        }
+
+        [Fact]
         public void SetTimerRefusesUnderTenMinutesAndRestartsTheTimer()
         {
             using var server = new Server();
@@ -237,10 +260,11 @@ namespace Welbeto.Tests.Cleaner
         public void RconCallersGetPlainText()
         {
             using var server = new Server();
-            var output = server.Run([.. World, "rcon /clear-rubble", "rcon /clear-fallenTrees", "rcon /clear-Tailings", "rcon /clear-periodic true",
+            var output = server.Run([.. World, "rcon /clear-rubble", "rcon /clear-treeDebris", "rcon /clear-fallenTrees", "rcon /clear-Tailings", "rcon /clear-periodic true",
                 "rcon /clear-scheduled false", "rcon /clear-SchedWhen", "rcon /clear-AddHour 7", "rcon /clear-config true, true, true, true, true, true, true, true"]);
             var rcon = output[output.IndexOf("[RCON]")..];
             Assert.Contains("[RCON] chat: Destroyed 1 rubble items.", rcon);
+            Assert.Contains("[RCON] chat: Destroyed 1 tree debris items.", rcon);
             Assert.Contains("[RCON] chat: Destroyed 2 fallen trees. Stumps preserved.", rcon);
             Assert.Contains("In total destroyed: 27 tailings. 21 tailings and 6 wet tailings.", rcon);
             Assert.Equal(3, rcon.Split("[RCON] chat: Setting had been changed.").Length - 1);
