@@ -68,9 +68,9 @@ namespace Eco.Welbeto.Helpers
 
                 if (files != null && files.Count > 0)
                 {
-                    if (files.Any(x => x.Contains(allowedExtension, StringComparison.OrdinalIgnoreCase) == true))
+                    if (files.Any(x => Path.GetExtension(x).Equals(allowedExtension, StringComparison.OrdinalIgnoreCase) == true))
                     {
-                        files.RemoveAll(x => x.Contains(allowedExtension, StringComparison.OrdinalIgnoreCase) == true);
+                        files.RemoveAll(x => Path.GetExtension(x).Equals(allowedExtension, StringComparison.OrdinalIgnoreCase) == true);
                     }
                     return files;
                 }

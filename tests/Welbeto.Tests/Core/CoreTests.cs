@@ -115,6 +115,19 @@ namespace Welbeto.Tests.Core
         }
     }
 
+    public class HelperTests
+    {
+        [Fact]
+        public void OldConfigsAreFilesOfAnotherExtension()
+        {
+            var dir = Directory.CreateTempSubdirectory("welbeto-configs-").FullName;
+            Directory.CreateDirectory(Path.Combine(dir, "old.json"));
+            foreach (var file in new[] { "News.json", "News.json.bak", Path.Combine("old.json", "Rules.xml") }) File.WriteAllText(Path.Combine(dir, file), "{}");
+            Assert.Equal([Path.Combine(dir, "News.json.bak"), Path.Combine(dir, "old.json", "Rules.xml")], IO.GetOldConfigsInLocFull(".json", dir).Order(StringComparer.Ordinal));
+            Directory.Delete(dir, true);
+        }
+    }
+
     public class TimezoneTests
     {
         [Fact]
