@@ -200,15 +200,15 @@ namespace Eco.Welbeto.Helpers
 
                 if (architecture == Architecture.X64)
                 {
-                    keyInstalled = RegistryKey.OpenBaseKey(hive, RegistryView.Registry64);
-                    keyInstalled = keyInstalled.OpenSubKey(subKey);
+                    using RegistryKey baseKey = RegistryKey.OpenBaseKey(hive, RegistryView.Registry64);
+                    keyInstalled = baseKey.OpenSubKey(subKey);
                 }
                 else
                 {
-                    keyInstalled = RegistryKey.OpenBaseKey(hive, RegistryView.Registry32);
-                    keyInstalled = keyInstalled.OpenSubKey(subKey);
+                    using RegistryKey baseKey = RegistryKey.OpenBaseKey(hive, RegistryView.Registry32);
+                    keyInstalled = baseKey.OpenSubKey(subKey);
                 }
-                return $"{keyInstalled.GetValue(value)}";
+                using (keyInstalled) return $"{keyInstalled.GetValue(value)}";
             }
             catch (Exception)
             {
