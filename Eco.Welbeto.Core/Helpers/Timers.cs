@@ -35,8 +35,8 @@ namespace Eco.Welbeto.Helpers
             (
                 i => i.Key != null 
                 && i.Key.IsTriggering == true
-                && Timezones.GetCurrentTime().Value.Hour == i.Key.Hour
-                && Timezones.GetCurrentTime().Value.Minute != i.Key.Minutes
+                && (Timezones.GetCurrentTime().Value.Hour != i.Key.Hour
+                || Timezones.GetCurrentTime().Value.Minute != i.Key.Minutes)
             );
         }
         public static bool NeedsTick

@@ -61,7 +61,7 @@ namespace Eco.Welbeto.Timers
                 if (Schedulable == null || !Helpers.Timers.IsGlobalEnabled(Schedulable.GetType().FullName))
                     continue;
 
-                if (Schedulable.IsTriggering && now.Hour == Schedulable.Hour && now.Minute != Schedulable.Minutes)
+                if (Schedulable.IsTriggering && (now.Hour != Schedulable.Hour || now.Minute != Schedulable.Minutes))
                 {
                     Schedulable.IsTriggering = false;
                 }

@@ -113,6 +113,17 @@ namespace Welbeto.Tests.Core
             Assert.Same(schedule, TimerManager.GetSchedulableAsType<ScheduledCleaner>(schedule.Title));
             TimerManager.RemoveSchedulables<ScheduledCleaner>();
         }
+
+        [Fact]
+        public void ScheduleAtMinute59IsFreedOnceItsMinuteIsPast()
+        {
+            // it triggered at :59 of the hour before, and must trigger again the next day
+            var schedule = new ScheduledCleaner { Title = "cleaner at :59", Hour = DateTime.Now.AddHours(-1).Hour, Minutes = 59, IsTriggering = true };
+            TimerManager.AddSchedulable<ScheduledCleaner>(schedule);
+            InProcessCore.Seconds(1);
+            Assert.False(schedule.IsTriggering);
+            TimerManager.RemoveSchedulables<ScheduledCleaner>();
+        }
     }
 
     public class HelperTests
