@@ -212,7 +212,7 @@ namespace Eco.Welbeto.Helpers
                 if (hourOnly == true)
                 {
                     Console.ForegroundColor = ConsoleColor.DarkGreen;
-                    Console.Write(DateTime.Now.ToString("[hh:mm:ss] "));
+                    Console.Write(DateTime.Now.ToString("[HH:mm:ss] "));
                     Console.ResetColor();
                 }
                 Console.ForegroundColor = msgColor;
@@ -459,7 +459,7 @@ namespace Eco.Welbeto.Helpers
                 if (hourOnly == true)
                 {
                     Console.ForegroundColor = ConsoleColor.DarkGreen;
-                    Console.Write(DateTime.Now.ToString("[hh:mm:ss] "));
+                    Console.Write(DateTime.Now.ToString("[HH:mm:ss] "));
                     Console.ResetColor();
                 }
 
@@ -589,7 +589,7 @@ namespace Eco.Welbeto.Helpers
         {
             Console.Write("");
             Console.ForegroundColor = ConsoleColor.DarkGreen;
-            Console.Write(DateTime.Now.ToString("[hh:mm:ss]"));
+            Console.Write(DateTime.Now.ToString("[HH:mm:ss]"));
             Console.ForegroundColor = color;
             Console.Write($" [WelbetoToolbox]: ");
             Console.ResetColor();

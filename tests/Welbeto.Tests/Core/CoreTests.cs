@@ -27,6 +27,18 @@ namespace Welbeto.Tests.Core
         }
 
         [Fact]
+        public void ConsoleTimeIsTheLogsTwentyFourHourTime()
+        {
+            using var server = new Server();
+            var tz = Environment.GetEnvironmentVariable("TZ");
+            Environment.SetEnvironmentVariable("TZ", $"Etc/GMT{DateTime.UtcNow.Hour - 14:+0;-0}"); // 14:xx there
+            string output;
+            try { output = server.Run(); } finally { Environment.SetEnvironmentVariable("TZ", tz); }
+            var logged = File.ReadLines(Path.Combine(server.Dir, "Logs", "WelbetoToolbox.log")).First(l => l.Contains("Starting WelbetoToolbox"));
+            Assert.StartsWith($"[{logged[11..13]}:", output.Split('\n').First(l => l.Contains("Starting WelbetoToolbox")));
+        }
+
+        [Fact]
         public void BrokenConfigIsKeptAndDefaultsUsed()
         {
             using var server = new Server();
