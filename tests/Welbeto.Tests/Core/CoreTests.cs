@@ -27,6 +27,18 @@ namespace Welbeto.Tests.Core
         }
 
         [Fact]
+        public void ConsoleTimeIsTheLogsTwentyFourHourTime()
+        {
+            using var server = new Server();
+            var tz = Environment.GetEnvironmentVariable("TZ");
+            Environment.SetEnvironmentVariable("TZ", $"Etc/GMT{DateTime.UtcNow.Hour - 14:+0;-0}"); // 14:xx there
+            string output;
+            try { output = server.Run(); } finally { Environment.SetEnvironmentVariable("TZ", tz); }
+            var logged = File.ReadLines(Path.Combine(server.Dir, "Logs", "WelbetoToolbox.log")).First(l => l.Contains("Starting WelbetoToolbox"));
+            Assert.StartsWith($"[{logged[11..13]}:", output.Split('\n').First(l => l.Contains("Starting WelbetoToolbox")));
+        }
+
+        [Fact]
         public void BrokenConfigIsKeptAndDefaultsUsed()
         {
             using var server = new Server();
@@ -112,6 +124,36 @@ namespace Welbeto.Tests.Core
             TimerManager.UpdateSchedulable<ScheduledCleaner>(schedule);
             Assert.Same(schedule, TimerManager.GetSchedulableAsType<ScheduledCleaner>(schedule.Title));
             TimerManager.RemoveSchedulables<ScheduledCleaner>();
+        }
+
+        [Fact]
+        public void ScheduleAtMinute59IsFreedOnceItsMinuteIsPast()
+        {
+            // it triggered at :59 of the hour before, and must trigger again the next day
+            var schedule = new ScheduledCleaner { Title = "cleaner at :59", Hour = DateTime.Now.AddHours(-1).Hour, Minutes = 59, IsTriggering = true };
+            TimerManager.AddSchedulable<ScheduledCleaner>(schedule);
+            InProcessCore.Seconds(1);
+            Assert.False(schedule.IsTriggering);
+            TimerManager.RemoveSchedulables<ScheduledCleaner>();
+        }
+    }
+
+    public class HelperTests
+    {
+        [Fact]
+        public void OldConfigsAreFilesOfAnotherExtension()
+        {
+            var dir = Directory.CreateTempSubdirectory("welbeto-configs-").FullName;
+            Directory.CreateDirectory(Path.Combine(dir, "old.json"));
+            foreach (var file in new[] { "News.json", "News.json.bak", Path.Combine("old.json", "Rules.xml") }) File.WriteAllText(Path.Combine(dir, file), "{}");
+            Assert.Equal([Path.Combine(dir, "News.json.bak"), Path.Combine(dir, "old.json", "Rules.xml")], IO.GetOldConfigsInLocFull(".json", dir).Order(StringComparer.Ordinal));
+            Directory.Delete(dir, true);
+        }
+
+        [Fact]
+        public void LinesBreakAfterEveryNthSeparatorEvenWhenTheTextEndsWithOne()
+        {
+            Assert.Equal("Ann, Bob,<br>Cid, Dan,", Format.FormatNewLineEveryNSpaces(2, ',', "Ann, Bob, Cid, Dan,"));
         }
     }
 
