@@ -26,7 +26,7 @@ namespace Eco.Welbeto.Helpers
                     newLineCount++;
                 }
 
-                if (newLineCount == maxPerLine && i + 1 < text.Length)
+                if (maxPerLine > 0 && newLineCount == maxPerLine && i + 1 < text.Length)
                 {
                     _ = text.Remove(i + 1, 1);
                     _ = text.Insert(i + 1, "<br>");

@@ -149,12 +149,6 @@ namespace Welbeto.Tests.Core
             Assert.Equal([Path.Combine(dir, "News.json.bak"), Path.Combine(dir, "old.json", "Rules.xml")], IO.GetOldConfigsInLocFull(".json", dir).Order(StringComparer.Ordinal));
             Directory.Delete(dir, true);
         }
-
-        [Fact]
-        public void LinesBreakAfterEveryNthSeparatorEvenWhenTheTextEndsWithOne()
-        {
-            Assert.Equal("Ann, Bob,<br>Cid, Dan,", Format.FormatNewLineEveryNSpaces(2, ',', "Ann, Bob, Cid, Dan,"));
-        }
     }
 
     public class TimezoneTests

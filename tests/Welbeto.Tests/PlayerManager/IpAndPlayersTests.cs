@@ -74,11 +74,12 @@ namespace Welbeto.Tests.PlayerManager
         public void OnlineVerticalHorizontalAndOverRcon()
         {
             using var server = new Server();
-            var output = server.Run(AnnIds, BobIds, "user Cid", "logout Cid", "say Bob /Online", "say Bob /Online h, 1", "say Bob /Online x", "rcon /Online");
+            var output = server.Run(AnnIds, BobIds, "user Cid", "logout Cid", "say Bob /Online", "say Bob /Online h, 1", "say Bob /Online h, 0", "say Bob /Online x", "rcon /Online");
             Assert.Contains("Online Players: <color=yellow>2</color>\t\tOffline Players: <color=red>1</color>\t\tAll Players: <color=blue>3</color>", output);
             Assert.Contains("<link=\"User:Ann\">Ann</link><br><link=\"User:Bob\">Bob</link>", output);
             Assert.Contains("<link=\"User:Ann\">Ann</link>,<br><link=\"User:Bob\">Bob</link>", output);
-            Assert.Equal(2, output.Split("[Bob] info panel \"Online Players\"").Length - 1);
+            Assert.Contains("<link=\"User:Ann\">Ann</link>, <link=\"User:Bob\">Bob</link>", output);
+            Assert.Equal(3, output.Split("[Bob] info panel \"Online Players\"").Length - 1);
             Assert.Contains("[RCON] chat: Online Players: 2", output);
             Assert.Contains("All Players: 3", output);
             Assert.Contains("List of online players: Ann Bob", output);
