@@ -725,7 +725,6 @@ namespace Eco.Welbeto.ChatTags
             {
                 if (targetTag.HasHiddenMember(targetUser))
                 {
-                    if (targetTag.HasHiddenMember(targetUser))
                     {
                         var hiddenMember = targetTag.GetHiddenMember(targetUser);
                         targetTag.RemoveHiddenMember(hiddenMember);
